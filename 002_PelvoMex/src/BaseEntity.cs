@@ -3764,5 +3764,35 @@ namespace PelvoMex
             TRANSPARENT = 8192,  //transparent	2000H
             HOLLOW = 12288,      //Hollow 3000H
         }
+
+        //元素类型代码，与 EntityType 的取值一致
+        public enum ENTITYTYPE
+        {
+            SINGLETEXT = 1,
+            MULTITEXT = 2,
+            TABELTEXT = 3,
+            IMAGE = 4,
+            TEXTEFF = 5,
+            PICTEFF = 6,
+            DIGITAL = 7,
+            CLOCK = 8,
+            TIMER = 9,
+            TEMPER = 10,
+            HUMIDITY = 11,
+            AVIANIMA = 12,
+        }
+
+        public enum EntityStyle
+        {
+            SinText = 1,
+            ModText = 2,
+            Picture = 4,
+            Animation = 5,
+            Flash = 6,
+            Diaitall = 7,
+            Clock = 8,
+            Timer = 9,
+            Video = 12,
+        }
     }
 }

@@ -444,6 +444,20 @@ namespace PelvoMex
             }
         }
         #endregion
+
+        //节目中元素的类型代码（Play、Ctrl、Dtim 不生成画面）
+        public enum SubUnit
+        {
+            Stext = 1,
+            Dtext = 2,
+            Pict = 4,
+            Data = 7,
+            Time = 8,
+            Tmer = 9,
+            Play = 13,
+            Ctrl = 14,
+            Dtim = 15,
+        }
     }
 
 

@@ -3,7 +3,6 @@
 using System.Drawing;
 using System.Windows.Forms;
 using LEDShowCX.UserClass;
-using LEDShowCX.UserControl;
 using PelvoMex;
 using System.Drawing.Imaging;
 

@@ -6,7 +6,7 @@ using System.Security.Cryptography;
 using System.Windows.Forms;
 using LEDShowCX.UserForms;
 using PelvoMex;
-using PelvoMex.LEDCommunication;
+using static PelvoMex.LEDCommunication;
 using LEDShowCX.UserClass;
 using System.Text;
 using System.Threading;
@@ -398,8 +398,8 @@ namespace LEDShowCX
         {
             BaseScreen ret = new BaseScreen();
             ret.Name = pscrname;
-            ret.Width = ConstPara.UnitList[0].s_width * 8;
-            ret.Height = ConstPara.UnitList[0].s_height * 4;
+            ret.Width = (uint)(ConstPara.UnitList[0].s_width * 8);
+            ret.Height = (uint)(ConstPara.UnitList[0].s_height * 4);
             ret.OEepol = (byte)ConstPara.UnitList[0].s_oe;
             ret.Datapol = (byte)ConstPara.UnitList[0].s_data;
             ret.GetCardStruct = new CardXmlStruct(ConstPara.CardList[0]);

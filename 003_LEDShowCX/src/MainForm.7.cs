@@ -13,7 +13,7 @@ using PelvoMex.Control.EditPanel;
 using PelvoMex.Control.EditText;
 using PelvoMex.Control.EditRuler;
 using PelvoMex.ElemProgram;
-using PelvoMex.LEDCommunication;
+using static PelvoMex.LEDCommunication;
 using LEDShowCX.UserClass;
 using LEDShowCX.UserForms;
 

@@ -37,6 +37,10 @@ namespace LEDShowCX
         public static bool sendSetup2;
         public static bool sendSetup3;
         public static byte[] packageNum = new byte[4];
+        /// <summary>
+        /// IP parameters for the set-IP frame: [0] = 0, [1..4] IP, [5..8] mask, [9..12] gateway.
+        /// </summary>
+        public static byte[] pipConfig = new byte[13];
 
 
         /// <summary>

@@ -18,5 +18,9 @@ namespace LEDShowCX
             }
             base.Dispose(disposing);
         }
+
+        private void InitializeComponent()
+        {
+        }
     }
 }

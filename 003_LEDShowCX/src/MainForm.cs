@@ -15,10 +15,6 @@ namespace LEDShowCX
 {
 	public partial class MainForm : Form
 	{
-		public static byte[] receiveBytes;
-
-		private IContainer components;
-
 		private StatusStrip statusStrip1;
 
 		private MenuStripEx menuStripEx1;
@@ -312,7 +308,7 @@ namespace LEDShowCX
 		{
 			if (ConstPara.SubEntity != null)
 			{
-				byte entityType = ConstPara.SubEntity.EntityType;
+				byte entityType = (byte)ConstPara.SubEntity.EntityType;
 				switch (entityType)
 				{
 				case 1:

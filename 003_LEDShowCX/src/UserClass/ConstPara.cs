@@ -1,7 +1,7 @@
 namespace LEDShowCX.UserClass
 {
     using PelvoMex;
-    using PelvoMex.LEDCommunication;
+    using static PelvoMex.LEDCommunication;
     using System.Collections.Generic;
     using System.Net;
 

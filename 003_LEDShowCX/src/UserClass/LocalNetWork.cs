@@ -4,7 +4,7 @@ using System.Net.Sockets;
 using System.Windows.Forms;
 using System.Net.NetworkInformation;
 using System.Collections.Generic;
-using PelvoMex.LEDCommunication;
+using static PelvoMex.LEDCommunication;
 using Microsoft.Win32;
 
 namespace LEDShowCX.UserClass

@@ -423,9 +423,9 @@ namespace LEDShowCX.UserClass
                         // The division keeps the top 6 bits, giving 64 levels. For example 200 / 4
                         // = 50 = 0b110010, which sets planes 1, 4 and 5.
                         tempr = (byte)(colorr[x] / 4);
-                        // With DataPol1 a set bit lights the LED. Otherwise every bit is inverted,
+                        // With High a set bit lights the LED. Otherwise every bit is inverted,
                         // so a zero sample sets all six planes.
-                        if (_datapol == UnitDataMode.DataPol1)//255为高有效
+                        if (_datapol == UnitDataMode.High)//255为高有效
                         #region 高点亮
                         {
                             if ((tempr & 0x01) != 0)
@@ -483,7 +483,7 @@ namespace LEDShowCX.UserClass
                     for (int x = 0; x < pbmp.Width; x++)
                     {
                         tempg = (byte)(colorg[x] / 4);
-                        if (_datapol == UnitDataMode.DataPol1)//255为高有效
+                        if (_datapol == UnitDataMode.High)//255为高有效
                         #region 高点亮
                         {
                             if ((tempg & 0x01) != 0)
@@ -538,7 +538,7 @@ namespace LEDShowCX.UserClass
                     for (int x = 0; x < pbmp.Width; x++)
                     {
                         tempb = (byte)(colorb[x] / 4);
-                        if (_datapol == UnitDataMode.DataPol1)//255为高有效
+                        if (_datapol == UnitDataMode.High)//255为高有效
                         #region 高点亮
                         {
                             if ((tempb & 0x01) != 0)
@@ -670,7 +670,7 @@ namespace LEDShowCX.UserClass
                     for (int x = 0; x < pbmp.Width; x++)
                     {
                         tempr = (byte)(colorr[x] / 4);
-                        if (_datapol == UnitDataMode.DataPol1)//255为高有效
+                        if (_datapol == UnitDataMode.High)//255为高有效
                         #region 高点亮
                         {
                             if ((tempr & 0x01) != 0)
@@ -725,7 +725,7 @@ namespace LEDShowCX.UserClass
                     for (int x = 0; x < pbmp.Width; x++)
                     {
                         tempg = (byte)(colorg[x] / 4);
-                        if (_datapol == UnitDataMode.DataPol1)//255为高有效
+                        if (_datapol == UnitDataMode.High)//255为高有效
                         #region 高点亮
                         {
                             if ((tempg & 0x01) != 0)
@@ -780,7 +780,7 @@ namespace LEDShowCX.UserClass
                     for (int x = 0; x < pbmp.Width; x++)
                     {
                         tempb = (byte)(colorb[x] / 4);
-                        if (_datapol == UnitDataMode.DataPol1)//255为高有效
+                        if (_datapol == UnitDataMode.High)//255为高有效
                         #region 高点亮
                         {
                             if ((tempb & 0x01) != 0)
@@ -1839,7 +1839,7 @@ namespace LEDShowCX.UserClass
             itfst = null; otfst = null; srfst = null; rgfst = null; rgfsr = null; rgfsb = null;
 
             //——把源数据整合成为可执行的媒体数据（文件拷贝挪移方式，解除文件对象占用，提高速度）
-            bool plr = (_datapol == UnitDataMode.DataPol1) ? false : true;
+            bool plr = (_datapol == UnitDataMode.High) ? false : true;
             UserFileSystem.ReadWriteFile(tempbinfilename, binfilename, headerbytes.ToArray(), plr);
             headerbytes.Clear();
 
@@ -2048,7 +2048,7 @@ namespace LEDShowCX.UserClass
 
             // Polarity and colour order are cached in fields before any encoding, because every
             // GetBitmapBytes call reads them.
-            _datapol = (ConstPara.CurScreen.Scr.Datapol == 0) ? UnitDataMode.DataPol0 : UnitDataMode.DataPol1;
+            _datapol = (ConstPara.CurScreen.Scr.Datapol == 0) ? UnitDataMode.Low : UnitDataMode.High;
             _colorsort = ConstPara.CurScreen.Scr.ColorSort;       //发送数据的色彩顺序
 
             int allpro = ConstPara.CurScreen.Pronum;

@@ -1028,7 +1028,7 @@ namespace LEDShowCX.UserClass
                         continue;
                     }
                     //加上透明的
-                    if (pdent.AdditinEff == 0x2000)
+                    if (pdent.AdditinEff == BaseEntity.ADDITIONEFF.TRANSPARENT)
                     {
                         resultbmp.MakeTransparent(Color.Black);
                     }

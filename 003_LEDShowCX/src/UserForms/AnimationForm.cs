@@ -1,5 +1,5 @@
 using PelvoMex;
-using PelvoMex.BaseEntity;
+using Animation = PelvoMex.BaseEntity.Animation;
 using LEDShowCX.UserClass;
 using SWFToImage;
 using System;
@@ -1840,7 +1840,7 @@ namespace LEDShowCX.UserForms
 			this.comboBox1 = new System.Windows.Forms.ComboBox();
 			this.label1 = new System.Windows.Forms.Label();
 			this.checkBox1 = new System.Windows.Forms.CheckBox();
-			this.faceTitlePanel1 = new LEDShowCX.UserForms.FaceTitlePanel(this.components);
+			this.faceTitlePanel1 = new LEDShowCX.FaceTitlePanel(this.components);
 			this.timer1 = new System.Windows.Forms.Timer(this.components);
 			this.timer2 = new System.Windows.Forms.Timer(this.components);
 			this.toolStrip1.SuspendLayout();
@@ -2074,7 +2074,7 @@ namespace LEDShowCX.UserForms
 			this.faceTitlePanel1.Name = "faceTitlePanel1";
 			this.faceTitlePanel1.Size = new System.Drawing.Size(215, 30);
 			this.faceTitlePanel1.TabIndex = 0;
-			this.faceTitlePanel1.TitleDirection = LEDShowCX.UserForms.FaceTitlePanel.TitlePanelDirection.Horizontal;
+			this.faceTitlePanel1.TitleDirection = LEDShowCX.FaceTitlePanel.TitlePanelDirection.Horizontal;
 			this.faceTitlePanel1.TitleStr = "参数调整";
 			this.timer1.Tick += new System.EventHandler(timer1_Tick);
 			this.timer2.Tick += new System.EventHandler(timer2_Tick);

@@ -78,7 +78,7 @@ namespace LEDShowCX.UserForms
                 (LEDShowCX.UserClass.ConstPara.LocalIP.Address == 0) ||
                 (LEDShowCX.UserClass.ConstPara.LocalSubnet == null) ||
                 (LEDShowCX.UserClass.ConstPara.LocalSubnet.Address == 0) ||
-                (LEDShowCX.UserClass.ConstPara.CurIP == 0) ||
+                (new System.Net.IPAddress(LEDShowCX.UserClass.ConstPara.CurIP).Address == 0) ||
                 (!UserClass.LocalNetWork.ReQueryCurNet()))
             {
                 iRe = UserClass.LocalNetWork.QueryCurNet();

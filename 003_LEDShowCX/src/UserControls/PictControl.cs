@@ -1,0 +1,19 @@
+using System;
+
+namespace LEDShowCX.UserControls
+{
+    using System.Windows.Forms;
+
+    public class PictControl : UserControl
+    {
+        public event LEDShowCX.UserForms.DispllayForm.NameEventHandle uRefreshEvent;
+
+        public void LoadLanguage()
+        {
+        }
+
+        public void ControlRefresh()
+        {
+        }
+    }
+}

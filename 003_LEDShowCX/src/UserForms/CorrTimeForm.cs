@@ -1,0 +1,12 @@
+using System;
+using System.Windows.Forms;
+
+namespace LEDShowCX.UserForms
+{
+    public class CorrTimeForm : Form
+    {
+        public void LoadLanguage()
+        {
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+using System.Windows.Forms;
+
+namespace LEDShowCX.UserForms
+{
+    public class UpdateForm : Form
+    {
+        public void LoadLanguage()
+        {
+        }
+    }
+}
