@@ -164,6 +164,10 @@ namespace RichTextEdit
         {
             TempRicha.Rtf = "{\\rtf1\\rtlch}";
             TempRichb.Rtf = "{\\rtf1\\rtlch}";
+            // The handles are created here, before any colour is set: Mono's RichTextBox drops the
+            // formatting of its text when its handle is created after a colour change.
+            TempRicha.CreateControl();
+            TempRichb.CreateControl();
 
             // EM_GETPARAFORMAT reads cbSize to tell which structure version it was given. It has
             // to be set before the first call.

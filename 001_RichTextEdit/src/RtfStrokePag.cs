@@ -23,6 +23,10 @@ namespace  RichTextEdit
 		{
 			TempRicha.Rtf = "{\\rtf1\\rtlch}";
 			TempRichb.Rtf = "{\\rtf1\\rtlch}";
+			// The handles are created here, before any colour is set: Mono's RichTextBox drops the
+			// formatting of its text when its handle is created after a colour change.
+			TempRicha.CreateControl();
+			TempRichb.CreateControl();
 			pf.cbSize = Marshal.SizeOf(pf);
 			// 0x180 is PFM_SPACEAFTER | PFM_LINESPACING, so the query fills dySpaceAfter,
 			// dyLineSpacing and bLineSpacingRule.
