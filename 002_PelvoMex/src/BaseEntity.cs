@@ -180,6 +180,7 @@ namespace PelvoMex
                         break;
                     case 5:
                     case 6:
+                    case 12:
                         _dData = new Animation();
                         break;
                     case 7:

@@ -337,6 +337,11 @@ namespace LEDShowCX
         /// </summary>
         private void Controls_uRefreshEvent(string pname)
         {
+            // A panel reports the name of the object it changed, which the selected node shows.
+            if (treeView1.SelectedNode != null)
+            {
+                treeView1.SelectedNode.Text = pname;
+            }
             ShowViewForm();
         }
 
