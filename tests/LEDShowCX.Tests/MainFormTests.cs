@@ -32,6 +32,7 @@ namespace LEDShowCX.Tests
         public void AddingMovingAndCopyingElementsChangesTheProgramAsTheTreeShows()
         {
             TreeView tree = MainFormHost.Field<TreeView>("treeView1");
+            tree.SelectedNode = tree.Nodes[0];
             tree.SelectedNode = tree.Nodes[0].Nodes[0];
             BaseProgram program = ConstPara.SubProgram;
             int before = program.ElemNum;

@@ -70,7 +70,7 @@ namespace LEDShowCX.Tests
             Assert.Equal(12, ConstPara.SubEntity.X);
             Assert.Equal(ConstPara.EffectList[1].s_value, ConstPara.SubEntity.Eff.s_value);
             Assert.Equal(7, ConstPara.SubEntity.Eff.s_speed);
-            Assert.Equal(1, ConstPara.SubEntity.SelEffIndex);
+            Assert.Equal(ConstPara.EffectList[1].s_index, ConstPara.SubEntity.SelEffIndex);
             Assert.False(((BaseEntity.Text)ConstPara.SubEntity.Data).IsBorder);
         }
 

@@ -134,12 +134,12 @@ namespace LEDShowCX.UserControls
         }
 
         /// <summary>
-        /// A choice among the names of ConstPara's effect, border or background list; the chosen
-        /// entry is stored whole.
+        /// A choice among the names of ConstPara's effect, border or background list, found by the
+        /// element's selected index (s_index); the chosen entry is stored whole.
         /// </summary>
         protected void ListRow(string key, Func<List<EffeXmlStruct>> list, Func<EffeXmlStruct> get, Action<EffeXmlStruct> set)
         {
-            ChoiceRow(key, () => list().ConvertAll(e => e.s_name), () => list().FindIndex(e => e.s_index == get().s_index && e.s_name == get().s_name),
+            ChoiceRow(key, () => list().ConvertAll(e => e.s_name), () => list().FindIndex(e => e.s_index == get().s_index),
                 index => set(list()[index]));
         }
 

@@ -1,16 +1,21 @@
 using System;
-using System.Windows.Forms;
+using PelvoMex;
+using LEDShowCX.UserClass;
 
 namespace LEDShowCX.UserForms
 {
-    public class AVIForm : Form
+    /// <summary>
+    /// Video dialog of an AVI element: the animation dialog, which reads AVI files with AviFile, under
+    /// its own title. The main window opens it without loading its language, so it loads it itself.
+    /// </summary>
+    public class AVIForm : AnimationForm
     {
-        public void LoadLanguage()
+        public AVIForm()
         {
-        }
-
-        public void ReDrawForm()
-        {
+            LoadLanguage();
+            CustomCultureInfo culture = new CustomCultureInfo(ConstPara.AppLanguageFile);
+            Text = culture.GetElemName("//Language/AVIForm/Title");
+            culture.Close();
         }
     }
 }

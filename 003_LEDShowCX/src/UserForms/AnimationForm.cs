@@ -1118,13 +1118,15 @@ namespace LEDShowCX.UserForms
 					_CartFrDelay[0] = FrmDelay[0];
 					_Animation.Speed.Add(FrmDelay[0]);
 					// Frame j's delay starts at byte offset j*4. A value shorter than frameCount*4
-					// bytes throws, and the catch below then marks the load as failed.
+					// bytes (Mono's GDI+ gives the first frame's delay only) leaves the remaining
+					// frames with the last delay it holds.
 					for (int j = 1; j < frameCount; j++)
 					{
-						byImg[0] = dataInfo.Value[j * 4];
-						byImg[1] = dataInfo.Value[1 + j * 4];
-						byImg[2] = dataInfo.Value[2 + j * 4];
-						byImg[3] = dataInfo.Value[3 + j * 4];
+						int at = Math.Min(j, dataInfo.Value.Length / 4 - 1) * 4;
+						byImg[0] = dataInfo.Value[at];
+						byImg[1] = dataInfo.Value[1 + at];
+						byImg[2] = dataInfo.Value[2 + at];
+						byImg[3] = dataInfo.Value[3 + at];
 						_CartFrDelay[j] = (ushort)Math.Max(BitConverter.ToInt32(byImg, 0), 1);
 						_Animation.Speed.Add(_CartFrDelay[j]);
 					}
