@@ -29,11 +29,16 @@ namespace WinApiStub
             RichTextBox box = Control.FromHandle(new IntPtr(hwnd)) as RichTextBox;
             if (box == null)
                 return 0;
+            HardenWraps(box);
             int line;
             switch ((int)msg)
             {
                 case EM_GETLINECOUNT:
-                    return box.GetLineFromCharIndex(box.TextLength) + 1;
+                    // The line of the last character, and the empty line after a final line break.
+                    string text = box.Text;
+                    if (text.Length == 0)
+                        return 1;
+                    return box.GetLineFromCharIndex(text.Length - 1) + (text.EndsWith("\n") ? 2 : 1);
                 case EM_LINEINDEX:
                     line = (int)wparam < 0 ? box.GetLineFromCharIndex(box.SelectionStart) : (int)wparam;
                     return LineStart(box, line);
@@ -59,6 +64,71 @@ namespace WinApiStub
             if (form != null && cmd == 9 && form.WindowState == FormWindowState.Minimized)
                 form.WindowState = FormWindowState.Normal;
             return 1;
+        }
+
+        private class Wrapping
+        {
+            public string Text;
+            public int Limit;
+            public List<int> Breaks = new List<int>();
+        }
+
+        private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<RichTextBox, Wrapping> wrapped =
+            new System.Runtime.CompilerServices.ConditionalWeakTable<RichTextBox, Wrapping>();
+
+        // Mono's RichTextBox fails to read the alignment of a wrapped line of the first paragraph, so
+        // the box does not wrap: the lines are broken here instead, where a rich edit control wraps
+        // them (after the last space that fits the right margin, else before the first character
+        // that does not fit), each with a line break of its own. When the margin or the box's width
+        // changes, those breaks are taken out and the text is broken again.
+        private static void HardenWraps(RichTextBox box)
+        {
+            int limit = box.RightMargin > 0 ? box.RightMargin : box.ClientSize.Width;
+            Wrapping state = wrapped.GetOrCreateValue(box);
+            if (state.Text == box.Text && state.Limit == limit)
+                return;
+            box.WordWrap = false;
+            int start = box.SelectionStart, length = box.SelectionLength;
+            if (state.Text == box.Text)
+            {
+                for (int b = state.Breaks.Count - 1; b >= 0; b--)
+                {
+                    box.Select(state.Breaks[b], 1);
+                    box.SelectedText = string.Empty;
+                }
+            }
+            state.Breaks.Clear();
+            string text = box.Text;
+            int lineStart = 0, lastSpace = -1;
+            for (int i = 0; i < text.Length; i++)
+            {
+                if (text[i] == '\n')
+                {
+                    lineStart = i + 1;
+                    lastSpace = -1;
+                    continue;
+                }
+                int right = (i + 1 < text.Length && text[i + 1] != '\n'
+                    ? box.GetPositionFromCharIndex(i + 1).X
+                    : box.GetPositionFromCharIndex(i).X + CharWidth(box, i)) - box.GetPositionFromCharIndex(lineStart).X;
+                if (right > limit && i > lineStart)
+                {
+                    int at = lastSpace >= lineStart ? lastSpace + 1 : i;
+                    box.Select(at, 0);
+                    box.SelectedText = "\n";
+                    state.Breaks.Add(at);
+                    text = box.Text;
+                    lineStart = at + 1;
+                    lastSpace = -1;
+                    i = at;
+                    continue;
+                }
+                if (text[i] == ' ')
+                    lastSpace = i;
+            }
+            box.Select(start, length);
+            state.Text = box.Text;
+            state.Limit = limit;
         }
 
         private static int LineStart(RichTextBox box, int line)
