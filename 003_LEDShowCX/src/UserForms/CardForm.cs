@@ -86,7 +86,6 @@ namespace LEDShowCX.UserForms
             {
                 if (!LocalNetWork.QueryCurNet())
                 {
-                    label1.Text = Words("//Language/ClearProForm/Label2");
                     return false;
                 }
             }
