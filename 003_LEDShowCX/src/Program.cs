@@ -1,5 +1,8 @@
 using System;
+using System.Reflection;
 using System.Windows.Forms;
+
+[assembly: AssemblyVersion("1.0.0.0")]
 
 namespace LEDShowCX
 {

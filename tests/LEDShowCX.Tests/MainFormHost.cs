@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 
@@ -44,6 +46,47 @@ namespace LEDShowCX.Tests
             {
                 throw e.InnerException;
             }
+        }
+
+        private static IEnumerable<Control> All(Control c)
+        {
+            foreach (Control child in c.Controls)
+            {
+                yield return child;
+                foreach (Control grandchild in All(child))
+                    yield return grandchild;
+            }
+        }
+
+        /// <summary>
+        /// Answers the next file dialog the program opens with a file name, as a user types it and
+        /// presses Open; a dialog still open after a few seconds is closed.
+        /// </summary>
+        internal static Timer AnswerFileDialog(string file)
+        {
+            int ticks = 0;
+            var timer = new Timer { Interval = 200 };
+            timer.Tick += delegate
+            {
+                foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Text == "Open").ToList())
+                {
+                    ComboBox name = All(dialog).OfType<ComboBox>().FirstOrDefault(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown);
+                    Button open = All(dialog).OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == "Open");
+                    timer.Stop();
+                    if (++ticks > 25 || name == null || open == null)
+                    {
+                        dialog.Close();
+                        return;
+                    }
+                    name.Text = file;
+                    open.PerformClick();
+                    return;
+                }
+                if (++ticks > 25)
+                    timer.Stop();
+            };
+            timer.Start();
+            return timer;
         }
 
         internal static T Field<T>(string name)

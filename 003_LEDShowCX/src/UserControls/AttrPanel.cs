@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
+using System.Text;
 using PelvoMex;
 using LEDShowCX.UserClass;
 using LEDShowCX.UserForms;
@@ -139,8 +141,62 @@ namespace LEDShowCX.UserControls
         /// </summary>
         protected void ListRow(string key, Func<List<EffeXmlStruct>> list, Func<EffeXmlStruct> get, Action<EffeXmlStruct> set)
         {
-            ChoiceRow(key, () => list().ConvertAll(e => e.s_name), () => list().FindIndex(e => e.s_index == get().s_index),
-                index => set(list()[index]));
+            List<EffeXmlStruct> entries = null;
+            ChoiceRow(key, () => (entries = list()).ConvertAll(e => e.s_name), () => entries.FindIndex(e => e.s_index == get().s_index),
+                index => set(entries[index]));
+        }
+
+        /// <summary>
+        /// The background choices: ConstPara.BackgroundList, whose "E_0_0" means none, then the
+        /// effects imported into Effect\ that the language's list file (ConstPara.AppBackFile) names,
+        /// each by its display name with its key as s_name.
+        /// </summary>
+        internal static List<EffeXmlStruct> Backgrounds()
+        {
+            List<EffeXmlStruct> list = ConstPara.BackgroundList.ConvertAll(e => e);
+            CustomCultureInfo culture = new CustomCultureInfo(ConstPara.AppLanguageFile);
+            string none = culture.GetElemName("//Language/ElemPanel/NoBackground");
+            culture.Close();
+            for (int i = 0; i < list.Count; i++)
+            {
+                EffeXmlStruct e = list[i];
+                e.s_name = e.s_name == "E_0_0" ? none : e.s_name;
+                keys[e.s_name] = list[i].s_name;
+                list[i] = e;
+            }
+            string file = ConstPara.AppBackDIR + ConstPara.AppBackFile;
+            if (File.Exists(file))
+            {
+                foreach (string line in File.ReadAllLines(file, Encoding.Unicode))
+                {
+                    BackEffstrcut item = new BackEffstrcut(line.Split(','));
+                    // Only effects whose files are in Effect\ under a 7-character key, the only
+                    // keys the renderers match.
+                    if (item.Value.Length != 7 || Directory.GetFiles(ConstPara.AppBackDIR, item.Value + "_*.hwtj").Length == 0)
+                    {
+                        continue;
+                    }
+                    EffeXmlStruct e = new EffeXmlStruct();
+                    e.s_index = (ushort)list.Count;
+                    e.s_name = item.Name;
+                    e.s_value = 1;
+                    e.s_speed = 20;
+                    e.s_valid = true;
+                    list.Add(e);
+                    keys[item.Name] = item.Value;
+                }
+            }
+            return list;
+        }
+
+        // The effect key of each background's display name.
+        private static readonly Dictionary<string, string> keys = new Dictionary<string, string>();
+
+        private static EffeXmlStruct BackgroundKey(EffeXmlStruct e)
+        {
+            string key;
+            e.s_name = keys.TryGetValue(e.s_name, out key) ? key : e.s_name;
+            return e;
         }
 
         protected void ColorRow(string key, Func<Color> get, Action<Color> set)
@@ -215,7 +271,7 @@ namespace LEDShowCX.UserControls
             if (effects)
             {
                 ListRow("//Language/ElemPanel/Border", () => ConstPara.BorderList, () => ConstPara.SubEntity.Border, v => ConstPara.SubEntity.Border = v);
-                ListRow("//Language/ElemPanel/Background", () => ConstPara.BackgroundList, () => ConstPara.SubEntity.Back, v => ConstPara.SubEntity.Back = v);
+                ListRow("//Language/ElemPanel/Background", Backgrounds, () => ConstPara.SubEntity.Back, v => ConstPara.SubEntity.Back = BackgroundKey(v));
                 ColorRow("//Language/ElemPanel/BackColor", () => ConstPara.SubEntity.BackGroundColor, v => ConstPara.SubEntity.BackGroundColor = v);
                 CheckRow("//Language/ElemPanel/Transparent", () => ConstPara.SubEntity.AdditinEff == BaseEntity.ADDITIONEFF.TRANSPARENT,
                     v => ConstPara.SubEntity.AdditinEff = v ? BaseEntity.ADDITIONEFF.TRANSPARENT : BaseEntity.ADDITIONEFF.CONVR);

@@ -1,12 +1,9 @@
-using System;
-using System.Windows.Forms;
-
 namespace LEDShowCX.UserForms
 {
-    public class PSAbout : Form
+    /// <summary>
+    /// The About dialog Config.ini's App_About=true chooses; it shows what NewAbout shows.
+    /// </summary>
+    public class PSAbout : NewAbout
     {
-        public void LoadLanguage()
-        {
-        }
     }
 }
