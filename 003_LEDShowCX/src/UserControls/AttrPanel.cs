@@ -60,6 +60,21 @@ namespace LEDShowCX.UserControls
             get { return ConstPara.SubEntity == null ? string.Empty : ConstPara.SubEntity.Name; }
         }
 
+        /// <summary>
+        /// The texts of the keys the format gives for 0 to count-1 in the language file.
+        /// </summary>
+        internal static string[] Names(string format, int count)
+        {
+            CustomCultureInfo culture = new CustomCultureInfo(ConstPara.AppLanguageFile);
+            string[] names = new string[count];
+            for (int i = 0; i < count; i++)
+            {
+                names[i] = culture.GetElemName(string.Format(format, i));
+            }
+            culture.Close();
+            return names;
+        }
+
         private void Changed(Action save)
         {
             if (refreshing)

@@ -12,8 +12,8 @@ namespace LEDShowCX.UserControls
         public ClockControl()
         {
             ElementRows(false);
-            string[] shapes = null;
-            Func<string[]> marks = () => shapes ?? (shapes = Names("Mark", 4));
+            // The mark shapes 0-3: custom, dot, diamond, square.
+            Func<string[]> marks = () => Names("//Language/ClockPanel/Mark{0}", 4);
             string[] sizes = { "0.5", "1", "2", "3" };
             ChoiceRow("//Language/ClockPanel/CType", marks, () => Clock().CType, v => Clock().CType = v);
             ChoiceRow("//Language/ClockPanel/CSize", () => sizes, () => Clock().CSize, v => Clock().CSize = v);
@@ -45,17 +45,5 @@ namespace LEDShowCX.UserControls
             return (BaseEntity.Clock)ConstPara.SubEntity.Data;
         }
 
-        // The mark shapes 0-3 (custom, dot, diamond, square) by their names in the language file.
-        private static string[] Names(string key, int count)
-        {
-            CustomCultureInfo culture = new CustomCultureInfo(ConstPara.AppLanguageFile);
-            string[] names = new string[count];
-            for (int i = 0; i < count; i++)
-            {
-                names[i] = culture.GetElemName("//Language/ClockPanel/" + key + i);
-            }
-            culture.Close();
-            return names;
-        }
     }
 }

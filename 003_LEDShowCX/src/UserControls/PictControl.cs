@@ -31,14 +31,7 @@ namespace LEDShowCX.UserControls
         /// </summary>
         internal static string[] Layouts()
         {
-            CustomCultureInfo culture = new CustomCultureInfo(ConstPara.AppLanguageFile);
-            string[] names = new string[5];
-            for (int i = 0; i < names.Length; i++)
-            {
-                names[i] = culture.GetElemName("//Language/Disarray/ImageLayout/Layout" + i);
-            }
-            culture.Close();
-            return names;
+            return Names("//Language/Disarray/ImageLayout/Layout{0}", 5);
         }
 
         /// <summary>

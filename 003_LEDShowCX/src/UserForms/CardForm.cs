@@ -145,6 +145,14 @@ namespace LEDShowCX.UserForms
             }
         }
 
+        /// <summary>
+        /// A number from 0 to 99 as BCD, as the screen header writes times.
+        /// </summary>
+        protected static byte Bcd(int value)
+        {
+            return (byte)((value / 10) << 4 | value % 10);
+        }
+
         protected static byte[] Int32Bytes(int value)
         {
             return BitConverter.GetBytes(value);

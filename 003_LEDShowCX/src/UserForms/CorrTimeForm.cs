@@ -34,11 +34,6 @@ namespace LEDShowCX.UserForms
             nowBox.Text = Words("//Language/CorrTimeForm/Now");
         }
 
-        private static byte Bcd(int value)
-        {
-            return (byte)((value / 10) << 4 | value % 10);
-        }
-
         /// <summary>
         /// The 0x37 frame for a time.
         /// </summary>

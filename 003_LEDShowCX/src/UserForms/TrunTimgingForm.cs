@@ -56,11 +56,6 @@ namespace LEDShowCX.UserForms
             }
         }
 
-        private static byte Bcd(int value)
-        {
-            return (byte)((value / 10) << 4 | value % 10);
-        }
-
         /// <summary>
         /// The 0x39 frame for the screen's timed on/off settings.
         /// </summary>
