@@ -366,6 +366,8 @@ namespace LEDShowCX
                 ConstPara.CurProject = new LEDProject();
                 ConstPara.CurProject.OpenFile(pprojname);
                 ConstPara.AppProjFile = pprojname;
+                // The tree is rebuilt on the opened project's first screen, not the one before.
+                ConstPara.SubScreen = null;
             }
             else
             {

@@ -17,6 +17,11 @@ namespace LEDShowCX.Tests
 
         internal static string StartPath { get { return Application.StartupPath; } }
 
+        /// <summary>
+        /// Config.ini and the tree's first screen and program as the start left them.
+        /// </summary>
+        internal static string StartConfig, StartScreen, StartProgram;
+
         internal static MainForm Form
         {
             get
@@ -30,6 +35,10 @@ namespace LEDShowCX.Tests
                     _form = new MainForm();
                     _form.Show();
                     Application.DoEvents();
+                    StartConfig = File.ReadAllText(Path.Combine(StartPath, "Config.ini"));
+                    TreeView tree = Field<TreeView>("treeView1");
+                    StartScreen = tree.Nodes[0].Text;
+                    StartProgram = tree.Nodes[0].Nodes[0].Text;
                 }
                 return _form;
             }
@@ -62,13 +71,13 @@ namespace LEDShowCX.Tests
         /// Answers the next file dialog the program opens with a file name, as a user types it and
         /// presses Open; a dialog still open after a few seconds is closed.
         /// </summary>
-        internal static Timer AnswerFileDialog(string file)
+        internal static Timer AnswerFileDialog(string file, string title = "Open")
         {
             int ticks = 0;
             var timer = new Timer { Interval = 200 };
             timer.Tick += delegate
             {
-                foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Text == "Open").ToList())
+                foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Text == title).ToList())
                 {
                     ComboBox name = All(dialog).OfType<ComboBox>().FirstOrDefault(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown);
                     Button open = All(dialog).OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == "Open");

@@ -15,17 +15,15 @@ namespace LEDShowCX.Tests
             MainForm form = MainFormHost.Form;
             string project = Path.Combine(MainFormHost.StartPath, "Project", "project_1.ufpj");
             Assert.True(File.Exists(project));
-            string ini = File.ReadAllText(Path.Combine(MainFormHost.StartPath, "Config.ini"));
-            Assert.Contains("Project_FileName=", ini);
-            Assert.Contains("project_1.ufpj", ini);
+            Assert.Contains("Project_FileName=", MainFormHost.StartConfig);
+            Assert.Contains("project_1.ufpj", MainFormHost.StartConfig);
             var opened = new LEDProject();
             opened.OpenFile(project);
             Assert.Equal("Screen-1", opened.GetScreen(0).Scr.Name);
             Assert.Equal(256u, opened.GetScreen(0).Scr.Width);
             Assert.Equal("Program-1", opened.GetScreen(0).GetProg(0).Name);
-            TreeView tree = MainFormHost.Field<TreeView>("treeView1");
-            Assert.Equal("Screen-1", tree.Nodes[0].Text);
-            Assert.Equal("Program-1", tree.Nodes[0].Nodes[0].Text);
+            Assert.Equal("Screen-1", MainFormHost.StartScreen);
+            Assert.Equal("Program-1", MainFormHost.StartProgram);
         }
 
         [Fact]
@@ -56,6 +54,37 @@ namespace LEDShowCX.Tests
             Assert.Equal(before + 4, program.ElemNum);
             Assert.Equal(8, program.GetElem(before + 3).EntityType);
             Assert.Equal(program.ElemNum, tree.Nodes[0].Nodes[0].Nodes.Count);
+        }
+    
+        [Fact]
+        public void OpenShowsTheOpenedProjectAndEditsGoToIt()
+        {
+            MainForm form = MainFormHost.Form;
+            var project = new LEDProject();
+            var screen = new LEDProject.ScreenData();
+            screen.Scr = ModelTests.NewScreen(128, 32);
+            screen.Scr.Name = "Opened";
+            // Its only program is number 2, where the project the window had open starts with number 1.
+            var program = new BaseProgram { Name = "Shown" };
+            screen.AddProg(new BaseProgram { Name = "Removed" });
+            screen.AddProg(program);
+            screen.RemoveProg(0);
+            program.AddData(new BaseEntity { EntityType = 8, Name = "Clock-1" });
+            project.AddScreen(screen);
+            screen.Scr.Index = 1;
+            string file = Path.Combine(Path.GetTempPath(), "ledshow-open.ufpj");
+            project.SaveFile(file);
+
+            Timer answer = MainFormHost.AnswerFileDialog(file, "Open project");
+            MainFormHost.Call("FileOpenmni_Click", null, EventArgs.Empty);
+            answer.Stop();
+            TreeView tree = MainFormHost.Field<TreeView>("treeView1");
+            Assert.Equal("Opened", tree.Nodes[0].Text);
+            Assert.Equal("Clock-1", tree.Nodes[0].Nodes[0].Nodes[0].Text);
+            Assert.Same(ConstPara.CurProject.GetScreen(0), ConstPara.CurScreen);
+            MainFormHost.Call("EditDialmni_Click", null, EventArgs.Empty);
+            Assert.Equal(2, ConstPara.CurProject.GetScreen(0).GetProg(0).ElemNum);
+            Assert.Contains("ledshow-open.ufpj", File.ReadAllText(Path.Combine(MainFormHost.StartPath, "Config.ini")));
         }
     }
 }
