@@ -181,6 +181,7 @@ namespace LEDShowCX
             this.statusStrip1.Name = "statusStrip1";
             this.statusStrip1.Items.AddRange(new ToolStripItem[] { this.toolStripStatusLabel1, this.toolStripStatusLabel2, this.toolStripStatusLabel3, this.toolStripStatusLabel4 });
             this.SetupUpmni.Visible = false;   // no label and no action in the code
+            this.SetupEffmni.Text = "Effect library...";   // no label in the language files
             this.Flashtsb.Text = "Flash";
             this.AVItab.Text = "AVI";
             // The screen tree on the left, under its title.

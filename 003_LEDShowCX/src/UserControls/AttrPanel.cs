@@ -151,34 +151,34 @@ namespace LEDShowCX.UserControls
         }
 
         /// <summary>
-        /// A choice among the names of ConstPara's effect, border or background list, found by the
-        /// element's selected index (s_index); the chosen entry is stored whole.
+        /// A choice among named list entries, found by the element's selected index (s_index); the
+        /// chosen entry is stored whole.
         /// </summary>
-        protected void ListRow(string key, Func<List<EffeXmlStruct>> list, Func<EffeXmlStruct> get, Action<EffeXmlStruct> set)
+        protected void ListRow(string key, Func<List<KeyValuePair<string, EffeXmlStruct>>> list, Func<EffeXmlStruct> get, Action<EffeXmlStruct> set)
         {
-            List<EffeXmlStruct> entries = null;
-            ChoiceRow(key, () => (entries = list()).ConvertAll(e => e.s_name), () => entries.FindIndex(e => e.s_index == get().s_index),
-                index => set(entries[index]));
+            List<KeyValuePair<string, EffeXmlStruct>> entries = null;
+            ChoiceRow(key, () => (entries = list()).ConvertAll(e => e.Key), () => entries.FindIndex(e => e.Value.s_index == get().s_index),
+                index => set(entries[index].Value));
+        }
+
+        // The entries of ConstPara's effect or border list, by their names.
+        private static List<KeyValuePair<string, EffeXmlStruct>> Named(List<EffeXmlStruct> list)
+        {
+            return list.ConvertAll(e => new KeyValuePair<string, EffeXmlStruct>(e.s_name, e));
         }
 
         /// <summary>
         /// The background choices: ConstPara.BackgroundList, whose "E_0_0" means none, then the
         /// effects imported into Effect\ that the language's list file (ConstPara.AppBackFile) names,
-        /// each by its display name with its key as s_name.
+        /// by their display names.
         /// </summary>
-        internal static List<EffeXmlStruct> Backgrounds()
+        internal static List<KeyValuePair<string, EffeXmlStruct>> Backgrounds()
         {
-            List<EffeXmlStruct> list = ConstPara.BackgroundList.ConvertAll(e => e);
             CustomCultureInfo culture = new CustomCultureInfo(ConstPara.AppLanguageFile);
             string none = culture.GetElemName("//Language/ElemPanel/NoBackground");
             culture.Close();
-            for (int i = 0; i < list.Count; i++)
-            {
-                EffeXmlStruct e = list[i];
-                e.s_name = e.s_name == "E_0_0" ? none : e.s_name;
-                keys[e.s_name] = list[i].s_name;
-                list[i] = e;
-            }
+            List<KeyValuePair<string, EffeXmlStruct>> list = ConstPara.BackgroundList.ConvertAll(
+                e => new KeyValuePair<string, EffeXmlStruct>(e.s_name == "E_0_0" ? none : e.s_name, e));
             string file = ConstPara.AppBackDIR + ConstPara.AppBackFile;
             if (File.Exists(file))
             {
@@ -193,25 +193,14 @@ namespace LEDShowCX.UserControls
                     }
                     EffeXmlStruct e = new EffeXmlStruct();
                     e.s_index = (ushort)list.Count;
-                    e.s_name = item.Name;
+                    e.s_name = item.Value;
                     e.s_value = 1;
                     e.s_speed = 20;
                     e.s_valid = true;
-                    list.Add(e);
-                    keys[item.Name] = item.Value;
+                    list.Add(new KeyValuePair<string, EffeXmlStruct>(item.Name, e));
                 }
             }
             return list;
-        }
-
-        // The effect key of each background's display name.
-        private static readonly Dictionary<string, string> keys = new Dictionary<string, string>();
-
-        private static EffeXmlStruct BackgroundKey(EffeXmlStruct e)
-        {
-            string key;
-            e.s_name = keys.TryGetValue(e.s_name, out key) ? key : e.s_name;
-            return e;
         }
 
         protected void ColorRow(string key, Func<Color> get, Action<Color> set)
@@ -279,14 +268,14 @@ namespace LEDShowCX.UserControls
             NumberRow("//Language/ElemPanel/Height", 1, 4096, () => ConstPara.SubEntity.Height, v => ConstPara.SubEntity.Height = (ushort)v);
             if (effects)
             {
-                ListRow("//Language/ElemPanel/Effect", () => ConstPara.EffectList, () => ConstPara.SubEntity.Eff, v => ConstPara.SubEntity.Eff = v);
+                ListRow("//Language/ElemPanel/Effect", () => Named(ConstPara.EffectList), () => ConstPara.SubEntity.Eff, v => ConstPara.SubEntity.Eff = v);
             }
             NumberRow("//Language/ElemPanel/Speed", 1, 255, () => ConstPara.SubEntity.Eff.s_speed, v => { EffeXmlStruct e = ConstPara.SubEntity.Eff; e.s_speed = (byte)v; ConstPara.SubEntity.Eff = e; });
             NumberRow("//Language/ElemPanel/Stay", 0, 255, () => ConstPara.SubEntity.Eff.s_stop, v => { EffeXmlStruct e = ConstPara.SubEntity.Eff; e.s_stop = (byte)v; ConstPara.SubEntity.Eff = e; });
             if (effects)
             {
-                ListRow("//Language/ElemPanel/Border", () => ConstPara.BorderList, () => ConstPara.SubEntity.Border, v => ConstPara.SubEntity.Border = v);
-                ListRow("//Language/ElemPanel/Background", Backgrounds, () => ConstPara.SubEntity.Back, v => ConstPara.SubEntity.Back = BackgroundKey(v));
+                ListRow("//Language/ElemPanel/Border", () => Named(ConstPara.BorderList), () => ConstPara.SubEntity.Border, v => ConstPara.SubEntity.Border = v);
+                ListRow("//Language/ElemPanel/Background", Backgrounds, () => ConstPara.SubEntity.Back, v => ConstPara.SubEntity.Back = v);
                 ColorRow("//Language/ElemPanel/BackColor", () => ConstPara.SubEntity.BackGroundColor, v => ConstPara.SubEntity.BackGroundColor = v);
                 CheckRow("//Language/ElemPanel/Transparent", () => ConstPara.SubEntity.AdditinEff == BaseEntity.ADDITIONEFF.TRANSPARENT,
                     v => ConstPara.SubEntity.AdditinEff = v ? BaseEntity.ADDITIONEFF.TRANSPARENT : BaseEntity.ADDITIONEFF.CONVR);
