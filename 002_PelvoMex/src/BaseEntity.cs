@@ -173,6 +173,7 @@ namespace PelvoMex
                 {
                     case 1:
                     case 2:
+                    case 3:
                         _dData = new Text();
                         break;
                     case 4:

@@ -389,6 +389,7 @@ namespace LEDShowCX
                 ConstPara.CurScreen.Scr.Pronum = 1;
                 ConstPara.CurScreen.Scr.Index = 1;
                 ConstPara.SubProgram.Name = ProgramHead + "-" + ConstPara.SubProgram.Index;
+                ConstPara.AppProjFile = pprojname;
                 ConstPara.CurProject.SaveFile(ConstPara.AppProjFile);
             }
             SystemAPI.WritePrivateProfileString("Project", "Project_FileName", ConstPara.AppProjFile, ConstPara.AppConfigFile);

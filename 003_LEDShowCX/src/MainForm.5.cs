@@ -372,8 +372,8 @@ namespace LEDShowCX
                     }
 
                     // The panel for an item is chosen by its EntityType. Text animations, picture
-                    // animations and AVI share one panel. A type with no case leaves the screen
-                    // and program panels hidden and changes nothing else.
+                    // animations and AVI share one panel. A type with no panel (temperature,
+                    // humidity) leaves every panel hidden.
                     LEDShowCX.UserClass.ConstPara.SubEntity = LEDShowCX.UserClass.ConstPara.SubProgram.GetElem(LEDShowCX.UserClass.ConstPara.CurNodeName);
                     switch (LEDShowCX.UserClass.ConstPara.SubEntity.EntityType)
                     {
@@ -575,6 +575,12 @@ namespace LEDShowCX
                             }
                             break;
                         default:
+                            this.textControl1.Visible = false;
+                            this.pictControl1.Visible = false;
+                            this.digitalControl1.Visible = false;
+                            this.clockControl1.Visible = false;
+                            this.timerControl1.Visible = false;
+                            this.videoControl1.Visible = false;
                             break;
                     }
                     break;

@@ -607,7 +607,7 @@ namespace LEDShowCX
             SelShowAttr();
         }
 
-        private void treeView1_NodeMouseClick(object sender, TreeNodeMouseClickEventArgs e)
+        private void treeView1_NodeMouseClick(object sender, MouseEventArgs e)
         {
 
             if (e.Button == System.Windows.Forms.MouseButtons.Right)
@@ -696,6 +696,7 @@ namespace LEDShowCX
             // The display panel's screen position is taken once the form is shown, when the layout
             // is final.
             UserLocation = this.splitContainer1.Panel2.PointToScreen(new System.Drawing.Point(panel9.Location.X, panel9.Location.Y));
+            ShowViewForm();
         }
 
         private void bsocket_ReceiveEvent(System.Net.IPEndPoint pipendpoint, byte[] pdata)

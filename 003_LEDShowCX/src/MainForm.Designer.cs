@@ -193,7 +193,7 @@ namespace LEDShowCX
             this.treeView1.Dock = DockStyle.Fill;
             this.treeView1.HideSelection = false;
             this.treeView1.AfterSelect += new TreeViewEventHandler(this.treeView1_AfterSelect);
-            this.treeView1.NodeMouseClick += new TreeNodeMouseClickEventHandler(this.treeView1_NodeMouseClick);
+            this.treeView1.MouseDown += new MouseEventHandler(this.treeView1_NodeMouseClick);
             this.faceTitlePanel1.Name = "faceTitlePanel1";
             this.faceTitlePanel1.Dock = DockStyle.Top;
             this.faceTitlePanel1.Height = 24;

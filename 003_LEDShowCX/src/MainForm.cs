@@ -353,12 +353,13 @@ namespace LEDShowCX
 			}
 			this.UserDisplayForm.uRefresh();
 			// A window that is already visible is only restored with ShowWindow command 9. A first
-			// showing positions it 10 px inside panel9, in screen coordinates.
+			// showing, once the main window is shown, positions it 10 px inside panel9, in screen
+			// coordinates.
 			if (this.UserDisplayForm.Visible)
 			{
 				SystemAPI.ShowWindow(this.UserDisplayForm.Handle, 9);
 			}
-			else
+			else if (this.Visible)
 			{
 				System.Drawing.Point point = this.splitContainer1.Panel2.PointToScreen(new System.Drawing.Point(this.panel9.Location.X + 10, this.panel9.Location.Y + 10));
 				this.UserDisplayForm.Location = point;

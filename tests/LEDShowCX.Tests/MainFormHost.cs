@@ -69,7 +69,7 @@ namespace LEDShowCX.Tests
 
         /// <summary>
         /// Answers the next file dialog the program opens with a file name, as a user types it and
-        /// presses Open; a dialog still open after a few seconds is closed.
+        /// presses Open or Save; a dialog still open after a few seconds is closed.
         /// </summary>
         internal static Timer AnswerFileDialog(string file, string title = "Open")
         {
@@ -80,7 +80,7 @@ namespace LEDShowCX.Tests
                 foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Text == title).ToList())
                 {
                     ComboBox name = All(dialog).OfType<ComboBox>().FirstOrDefault(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown);
-                    Button open = All(dialog).OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == "Open");
+                    Button open = All(dialog).OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == "Open" || b.Text.Replace("&", "") == "Save");
                     timer.Stop();
                     if (++ticks > 25 || name == null || open == null)
                     {

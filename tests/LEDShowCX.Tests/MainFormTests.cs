@@ -24,6 +24,19 @@ namespace LEDShowCX.Tests
             Assert.Equal("Program-1", opened.GetScreen(0).GetProg(0).Name);
             Assert.Equal("Screen-1", MainFormHost.StartScreen);
             Assert.Equal("Program-1", MainFormHost.StartProgram);
+
+            // File > New on a file that does not exist makes the chosen file the project, leaving the open one.
+            string open = ConstPara.AppProjFile;
+            byte[] before = File.ReadAllBytes(open);
+            string chosen = Path.Combine(Path.GetTempPath(), "ledshow-new.ufpj");
+            File.Delete(chosen);
+            Timer answer = MainFormHost.AnswerFileDialog(chosen, "New project");
+            MainFormHost.Call("FileNewmni_Click", null, EventArgs.Empty);
+            answer.Stop();
+            Assert.True(File.Exists(chosen));
+            Assert.Equal(before, File.ReadAllBytes(open));
+            Assert.Equal(chosen, ConstPara.AppProjFile);
+            Assert.Contains("ledshow-new.ufpj", File.ReadAllText(Path.Combine(MainFormHost.StartPath, "Config.ini")));
         }
 
         [Fact]
