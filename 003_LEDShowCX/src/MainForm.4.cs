@@ -348,7 +348,7 @@ namespace LEDShowCX
             faceTitlePanel3.TitleStr = commonconfig.GetElemName("//Language/MainForm/Parameter/Title");
             //状态栏
             toolStripStatusLabel1.Text = commonconfig.GetElemName("//Language/MainForm/Status/ProjLabel");
-            toolStripStatusLabel2.Text = commonconfig.GetElemName("//Language/MainForm/Status/ProjPath");
+            toolStripStatusLabel2.Text = ConstPara.AppProjFile;
             toolStripStatusLabel3.Text = commonconfig.GetElemName("//Language/MainForm/Status/CommLabel");
             toolStripStatusLabel4.Text = commonconfig.GetElemName("//Language/MainForm/Status/CommStat");
 

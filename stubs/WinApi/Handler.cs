@@ -108,9 +108,11 @@ namespace WinApiStub
                     lastSpace = -1;
                     continue;
                 }
+                // Both positions are read before CharWidth, whose selection scrolls the box sideways.
+                int left = box.GetPositionFromCharIndex(lineStart).X;
                 int right = (i + 1 < text.Length && text[i + 1] != '\n'
                     ? box.GetPositionFromCharIndex(i + 1).X
-                    : box.GetPositionFromCharIndex(i).X + CharWidth(box, i)) - box.GetPositionFromCharIndex(lineStart).X;
+                    : box.GetPositionFromCharIndex(i).X + CharWidth(box, i)) - left;
                 if (right > limit && i > lineStart)
                 {
                     int at = lastSpace >= lineStart ? lastSpace + 1 : i;

@@ -1,5 +1,7 @@
 using System;
 using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
 using LEDShowCX.UserClass;
 using PelvoMex;
 using Xunit;
@@ -41,6 +43,59 @@ namespace LEDShowCX.Tests
             Assert.True(differing > 20, "pixels that differ: " + differing);
             // Nothing is drawn outside the element.
             Assert.Equal(0, lit(later, new Rectangle(90, 0, 38, 64)));
+
+            // A multi-line element previews with the editor's pages: a line that fits the width stays one row.
+            var lines = new BaseEntity { EntityType = 2, Name = "Text-2" };
+            lines.Width = 64;
+            lines.Height = 16;
+            string rtf = @"{\rtf1\ansi{\fonttbl{\f0 Arial;}}{\colortbl;\red255\green0\blue0;}\f0\fs16\cf1 ";
+            ((BaseEntity.Text)lines.Data).RTF = rtf + @"First line\par Secondlineismuchlongerthanthat}";
+            ((BaseEntity.Text)lines.Data).IsBorder = false;
+            lines.Eff = scroll;
+            // An empty text on an imported background of three frames (blue, green, white) of 1, 2 and 3 s.
+            var back = new BaseEntity { EntityType = 1, Name = "Text-3" };
+            back.Y = 32;
+            back.Width = 16;
+            back.Height = 8;
+            back.AdditinEff = BaseEntity.ADDITIONEFF.TRANSPARENT;
+            back.Back = new EffeXmlStruct { s_name = "E_10_99" };
+            var strip = new Bitmap(16, 24);
+            using (Graphics g = Graphics.FromImage(strip))
+            {
+                g.Clear(Color.Blue);
+                g.FillRectangle(Brushes.Lime, 0, 8, 16, 8);
+                g.FillRectangle(Brushes.White, 0, 16, 16, 8);
+            }
+            var png = new MemoryStream();
+            strip.Save(png, ImageFormat.Png);
+            var hwtj = new MemoryStream();
+            var w = new BinaryWriter(hwtj);
+            w.Write(new byte[128]); w.Write((short)16); w.Write((short)8); w.Write((short)3);
+            w.Write((short)1000); w.Write((short)2000); w.Write((short)3000);
+            w.Write(144); w.Write(png.ToArray());
+            string file = Path.Combine(ConstPara.AppBackDIR, "E_10_99_16_8.hwtj");
+            File.WriteAllBytes(file, hwtj.ToArray());
+            program.AddData(lines);
+            program.AddData(back);
+            try
+            {
+                preview.BuildData();
+                Func<int, Color> shown = t => preview.GetFrameBitmap(t).GetPixel(8, 36);
+                Assert.Equal(Color.Blue.ToArgb(), shown(500).ToArgb());
+                Assert.Equal(Color.Lime.ToArgb(), shown(1500).ToArgb());
+                Assert.Equal(Color.White.ToArgb(), shown(3500).ToArgb());
+                Assert.Equal(Color.Blue.ToArgb(), shown(6500).ToArgb());
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+            var editor = new RichTextEdit.RtfPaging();
+            editor.LoadRtfPar(rtf + "Secondlineismuchlongerthanthat}", 64, 16, ConstPara.EditText004);
+            int longLine = editor.PageNum;
+            editor.LoadRtfPar(((BaseEntity.Text)lines.Data).RTF, 64, 16, ConstPara.EditText004);
+            Assert.Equal(longLine + 1, editor.PageNum);
+            Assert.Equal(new Size(64, 16 * editor.PageNum), lines.SourBitmap[0].Size);
         }
     }
 }

@@ -329,11 +329,11 @@ namespace LEDShowCX.UserClass
             Bitmap srcRTFbmp = null;
             if (typ.IsBorder)
             {
-                srcRTFbmp = STextBorderRTF(pbe);
+                srcRTFbmp = MTextBorderRTF(pbe);
             }
             else
             {
-                srcRTFbmp = STextRTF(pbe);
+                srcRTFbmp = MTextRTF(pbe);
             }
             pbe.SourBitmap.Clear();
             pbe.SourBitmap.Add(srcRTFbmp);
@@ -936,13 +936,12 @@ namespace LEDShowCX.UserClass
 
             for (int i = 0; i < allnum; i++)
             {
-                curtal += pden.BackStop[i] * 10;
-                // Because curtal is added to before the comparison, frame i is chosen once the
-                // time reaches the end of stop i, not its start.
+                // curtal is the start of stop i: frame i shows from there for its own stop.
                 if (((pcurtime) % (stoptime)) >= curtal)
                 {
                     curnum = i;
                 }
+                curtal += pden.BackStop[i] * 10;
             }
             if (pden.BackImage != null)
             {
@@ -1017,7 +1016,8 @@ namespace LEDShowCX.UserClass
                             }
                             break;
                         case 5:
-                        case 6: resultbmp = AnimationFrameBitmap(pdent, pcurtime); break;
+                        case 6:
+                        case 12: resultbmp = AnimationFrameBitmap(pdent, pcurtime); break;
                         case (int)(BaseProgram.SubUnit.Data): resultbmp = DigiFrameBitmap(pdent, pcurtime); break;
                         case (int)(BaseProgram.SubUnit.Time): resultbmp = ClockFrameBitmap(pdent, pcurtime); break;
                         case (int)(BaseProgram.SubUnit.Tmer): resultbmp = TimerFrameBitmap(pdent, pcurtime); break;

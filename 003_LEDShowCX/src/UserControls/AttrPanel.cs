@@ -40,6 +40,11 @@ namespace LEDShowCX.UserControls
                 label.Value.Text = culture.GetElemName(label.Key);
             }
             culture.Close();
+            // A panel on screen reloads its choice lists in the new language.
+            if (Visible)
+            {
+                ControlRefresh();
+            }
         }
 
         public void ControlRefresh()

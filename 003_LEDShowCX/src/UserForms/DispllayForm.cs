@@ -179,9 +179,9 @@ namespace LEDShowCX.UserForms
         private void DrawElem(BaseEntity pelem)
         {
             BaseEntity pInfoEntity = pelem;
-            // Items without a rendered bitmap are skipped; only the first bitmap is drawn,
-            // stretched to the item's bounds.
-            if (pInfoEntity.SourBitmap.Count > 0)
+            // Items without a rendered bitmap (an empty text after a preview holds null) are
+            // skipped; only the first bitmap is drawn, stretched to the item's bounds.
+            if (pInfoEntity.SourBitmap.Count > 0 && pInfoEntity.SourBitmap[0] != null)
             {
                 viewControl1.uDrawImage(pInfoEntity.SourBitmap[0], new Rectangle((int)pInfoEntity.X, (int)pInfoEntity.Y, (int)pInfoEntity.Width, (int)pInfoEntity.Height), false);
             }
