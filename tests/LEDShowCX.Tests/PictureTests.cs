@@ -1,6 +1,8 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Reflection;
+using LEDShowCX.UserForms;
 using LEDShowCX.UserClass;
 using PelvoMex;
 using Xunit;
@@ -62,6 +64,38 @@ namespace LEDShowCX.Tests
             Assert.Equal(red, stretched.GetPixel(34, 16).ToArgb());
             Assert.Equal(black, fitted.GetPixel(2, 10).ToArgb());
             Assert.Equal(red, fitted.GetPixel(20, 10).ToArgb());
+        }
+
+        [Fact]
+        public void TheAnimationDialogStoresEachGifFrameDelayAndFrameZero()
+        {
+            MainForm form = MainFormHost.Form;
+            var elem = new BaseEntity { EntityType = 5, Name = "Animation-1" };
+            elem.Width = 8;
+            elem.Height = 4;
+            elem.StopTime.AddRange(new ushort[] { 5, 5, 5, 5 });   // the delays of an animation it had before
+            ConstPara.SubEntity = elem;
+            var dialog = new AnimationForm();
+            dialog.LoadLanguage();
+            dialog.ReDrawForm();
+            dialog.Show();
+            Func<string, object> field = name => typeof(AnimationForm).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
+            Action<string> press = name => typeof(AnimationForm).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(dialog, new object[] { null, EventArgs.Empty });
+            // Frames red, lime and blue of 8x4 with delays of 20, 50 and 80.
+            System.Windows.Forms.Timer answer = MainFormHost.AnswerFileDialog(Path.Combine(MainFormHost.StartPath, "delays.gif"));
+            press("toolStripButton1_Click");
+            answer.Stop();
+            // Preview plays until a later frame has been drawn, then Stop and OK.
+            press("toolStripButton2_Click");
+            var played = System.Diagnostics.Stopwatch.StartNew();
+            while ((int)field("counttime") < 400 && played.ElapsedMilliseconds < 5000)
+                System.Windows.Forms.Application.DoEvents();
+            Assert.NotEqual(0, (int)field("_CartPlayFram"));
+            press("toolStripButton3_Click");
+            press("toolStripButton4_Click");
+            Assert.Equal(new ushort[] { 20, 50, 80 }, elem.StopTime.ToArray());
+            Assert.Equal(3, ((BaseEntity.Animation)elem.Data).Allnum);
+            Assert.Equal(Color.Red.ToArgb(), elem.SourBitmap[0].GetPixel(4, 2).ToArgb());
         }
     }
 }

@@ -1117,12 +1117,18 @@ namespace LEDShowCX.UserForms
 					FrmDelay[0] = (ushort)Math.Max(BitConverter.ToInt32(byImg, 0), 1);
 					_CartFrDelay[0] = FrmDelay[0];
 					_Animation.Speed.Add(FrmDelay[0]);
-					// Frame j's delay starts at byte offset j*4. A value shorter than frameCount*4
-					// bytes (Mono's GDI+ gives the first frame's delay only) leaves the remaining
-					// frames with the last delay it holds.
+					// Frame j's delay starts at byte offset j*4. Where the value is shorter (Mono's
+					// GDI+ gives the selected frame's delay only), frame j is selected and its own
+					// delay read.
 					for (int j = 1; j < frameCount; j++)
 					{
-						int at = Math.Min(j, dataInfo.Value.Length / 4 - 1) * 4;
+						int at = j * 4;
+						if (dataInfo.Value.Length < at + 4)
+						{
+							_GifIntptr.SelectActiveFrame(_GifFrameDim, j);
+							dataInfo = _GifIntptr.GetPropertyItem(20736);
+							at = 0;
+						}
 						byImg[0] = dataInfo.Value[at];
 						byImg[1] = dataInfo.Value[1 + at];
 						byImg[2] = dataInfo.Value[2 + at];
@@ -1393,7 +1399,8 @@ namespace LEDShowCX.UserForms
 			{
 				try
 				{
-					// The new delays are appended to StopTime, which is not cleared first.
+					// The new delays replace the element's delays, one a frame.
+					ConstPara.SubEntity.StopTime.Clear();
 					ConstPara.SubEntity.StopTime.AddRange(_CartFrDelay);
 					Bitmap sourBitmap = new Bitmap((int)ConstPara.SubEntity.Width, (int)ConstPara.SubEntity.Height);
 					Graphics sourGraphics = Graphics.FromImage(sourBitmap);
@@ -1411,9 +1418,12 @@ namespace LEDShowCX.UserForms
 						Graphics oldGraphics = Graphics.FromImage(_OldPicBuf);
 						oldGraphics.Clear(Color.Black);
 						oldGraphics.DrawImage(loadBmp, new Point(0, 0));
-						// The rotation is rebuilt from the stored frame, but the LED image below
-						// is drawn from the current scaled buffer.
+						// The rotation and the scaled buffer are rebuilt from the stored frame, as
+						// RefreshCartFrame does for a played one, so the LED image below is that frame.
 						OldPicToRotePic();
+						Graphics turnGraphics = Graphics.FromImage(_TurnPicBuf);
+						turnGraphics.DrawImage(_RotPicBuf, new Rectangle(0, 0, _RotPicBuf.Width, _RotPicBuf.Height), new Rectangle(0, 0, _TurnPicBuf.Width, _TurnPicBuf.Height), GraphicsUnit.Pixel);
+						turnGraphics.Dispose();
 						Bitmap movPicBmp = new Bitmap(_PicLedRec.Width, _PicLedRec.Height, PixelFormat.Format32bppRgb);
 						Graphics movGraphics = Graphics.FromImage(movPicBmp);
 						switch (_Animation.ImageLayout)

@@ -40,8 +40,17 @@ namespace LEDShowCX.UserForms
             {
                 return false;
             }
-            File.WriteAllBytes(Path.Combine(folder, HeaderFile), header);
-            File.WriteAllBytes(Path.Combine(folder, ProgramFile), program);
+            try
+            {
+                File.WriteAllBytes(Path.Combine(folder, HeaderFile), header);
+                File.WriteAllBytes(Path.Combine(folder, ProgramFile), program);
+            }
+            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
+            {
+                progressBar1.Value = 0;
+                label1.Text = Words("//Language/ExportForm/Failed") + " " + folder;
+                return false;
+            }
             progressBar1.Value = 100;
             label1.Text = Words("//Language/Disarray/MessageTip/Tip14") + " " + folder;
             return true;

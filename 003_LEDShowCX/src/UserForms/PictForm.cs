@@ -114,7 +114,21 @@ namespace LEDShowCX.UserForms
                 dialog.Filter = "Pictures|*.bmp;*.jpg;*.jpeg;*.png;*.gif|All Files|*.*";
                 if (dialog.ShowDialog(this) == DialogResult.OK)
                 {
-                    using (Image image = Image.FromFile(dialog.FileName))
+                    Image image;
+                    try
+                    {
+                        image = Image.FromFile(dialog.FileName);
+                    }
+                    catch (OutOfMemoryException)
+                    {
+                        // Not a picture: refused as the animation dialog refuses a file it cannot load.
+                        CustomCultureInfo culture = new CustomCultureInfo(ConstPara.AppLanguageFile);
+                        MessageBox.Show(this, culture.GetElemName("//Language/AnimationForm/Label6"),
+                            culture.GetElemName("//Language/Disarray/MessageTip/Tip1"), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                        culture.Close();
+                        return;
+                    }
+                    using (image)
                     {
                         _source = new Bitmap(image);
                     }

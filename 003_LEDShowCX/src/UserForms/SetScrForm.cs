@@ -126,8 +126,16 @@ namespace LEDShowCX.UserForms
 
         private void Store()
         {
-            edit.ClientIPAddress = pcBox.Text.Trim();
-            edit.ServerIPAddress = cardBox.Text.Trim();
+            // An address that does not parse stays out of the screen, which keeps the one it had.
+            IPAddress parsed;
+            if (IPAddress.TryParse(pcBox.Text.Trim(), out parsed))
+            {
+                edit.ClientIPAddress = pcBox.Text.Trim();
+            }
+            if (IPAddress.TryParse(cardBox.Text.Trim(), out parsed))
+            {
+                edit.ServerIPAddress = cardBox.Text.Trim();
+            }
             ConstPara.CurScreen.Scr = edit;
             ConstPara.SubScreen = edit;
         }
