@@ -193,6 +193,7 @@ namespace LEDShowCX
             this.treeView1.Dock = DockStyle.Fill;
             this.treeView1.HideSelection = false;
             this.treeView1.AfterSelect += new TreeViewEventHandler(this.treeView1_AfterSelect);
+            // On the press: Mono opens the context menu then, before a node click is raised.
             this.treeView1.MouseDown += new MouseEventHandler(this.treeView1_NodeMouseClick);
             this.faceTitlePanel1.Name = "faceTitlePanel1";
             this.faceTitlePanel1.Dock = DockStyle.Top;
