@@ -1214,9 +1214,9 @@ namespace PelvoMex
 
                 for(int i=0;i<recordnum;i++)
                 {
-                    // A missing source file makes GetFileData return null, which AddRange rejects
-                    // with an exception.
-                    byte[] bfdata = _sdata [i].GetFileData();
+                    // A missing source file (types 3, 10 and 11, or a picture with none chosen)
+                    // adds nothing, as in SaveProgramData.
+                    byte[] bfdata = _sdata [i].GetFileData() ?? new byte[0];
                     temlist.AddRange(bfdata);
                     // Extra data is appended only for types 7, 8 and 9, in the same place the
                     // constructor reserved room for it.
@@ -1328,8 +1328,7 @@ namespace PelvoMex
                 tembyte = null;
                 for(int i = 0;i <tempnum;i++ )
                 {
-                    // A missing source file writes nothing here, unlike GetProgramData, which
-                    // throws.
+                    // A missing source file writes nothing here.
                     _sdata[i].SaveFileData(fs);
                     if (_sdata[i].Elemtype == 7)
                     {
@@ -2079,7 +2078,8 @@ namespace PelvoMex
                 public int GetFileLength()
                 {
                     int templong = 0;
-                    // Opening a missing file throws here; the caller does not check for that.
+                    // A missing source file counts as empty.
+                    if (!File.Exists(_filename)) return 0;
                     System.IO.FileStream fs = new FileStream(_filename,FileMode .Open);
                     templong =(int)fs.Length;
                     fs.Close();
@@ -2098,6 +2098,7 @@ namespace PelvoMex
                     UInt16 temphei = 0;
                     UInt16 tempcount = 0;
                     byte[] tempbyte = new byte[2];
+                    if (!File.Exists(_filename)) return 0;
                     // The source file header holds width as a 16-bit value at byte 0, height at
                     // byte 2, and frame count at byte 8.
                     System.IO.FileStream fs = new FileStream(_filename, FileMode.Open);

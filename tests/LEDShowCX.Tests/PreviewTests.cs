@@ -77,6 +77,8 @@ namespace LEDShowCX.Tests
             File.WriteAllBytes(file, hwtj.ToArray());
             program.AddData(lines);
             program.AddData(back);
+            // A table holds no text yet: it previews as an empty text's black frame.
+            program.AddData(new BaseEntity { EntityType = 3, Name = "Table-1", X = 96, Y = 48, Width = 32, Height = 16 });
             try
             {
                 preview.BuildData();
@@ -85,6 +87,7 @@ namespace LEDShowCX.Tests
                 Assert.Equal(Color.Lime.ToArgb(), shown(1500).ToArgb());
                 Assert.Equal(Color.White.ToArgb(), shown(3500).ToArgb());
                 Assert.Equal(Color.Blue.ToArgb(), shown(6500).ToArgb());
+                Assert.Equal(0, WinApiTests.Lit(preview.GetFrameBitmap(500), new Rectangle(96, 48, 32, 16), c => c.ToArgb() != Color.Black.ToArgb()));
             }
             finally
             {

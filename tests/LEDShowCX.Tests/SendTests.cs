@@ -78,8 +78,12 @@ namespace LEDShowCX.Tests
             var program = new BaseProgram();
             var clock = new BaseEntity { EntityType = 8, Name = "Clock-1" };
             program.AddData(clock);
+            // A temperature element gets no source file; it still gets its record, at its place.
+            var temperature = new BaseEntity { EntityType = 10, Name = "Temp-1", X = 64, Y = 16, Width = 32, Height = 16 };
+            program.AddData(temperature);
             screen.AddProg(program);
             ConstPara.CurScreen = screen;
+            File.Delete(ConstPara.AppProjPath + "01.bin");
             string folder = Path.Combine(Path.GetTempPath(), "ledshow-export-" + Guid.NewGuid());
             Directory.CreateDirectory(folder);
             using (var dialog = new ExportForm())
@@ -88,7 +92,11 @@ namespace LEDShowCX.Tests
             Assert.Equal("V1.00.01", System.Text.Encoding.ASCII.GetString(header, 0, 8));
             Assert.Equal(128, header[8] | header[9] << 8);
             Assert.Equal(1, header[36] | header[37] << 8);
-            Assert.True(new FileInfo(Path.Combine(folder, "program.bin")).Length > 50);
+            byte[] data = File.ReadAllBytes(Path.Combine(folder, "program.bin"));
+            Assert.Equal(2, data[13]);
+            Assert.Equal(new[] { 64, 16, 95, 31 }, Enumerable.Range(0, 4).Select(i => (int)BitConverter.ToUInt16(data, 50 + 64 + 2 + 2 * i)).ToArray());
+            // The temperature's data starts where the clock's ends: at the end of the file.
+            Assert.Equal(data.Length, BitConverter.ToInt32(data, 50 + 64 + 10));
         }
     }
 }

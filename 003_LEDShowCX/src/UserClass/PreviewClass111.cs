@@ -972,6 +972,7 @@ namespace LEDShowCX.UserClass
                         case (int)(BaseProgram.SubUnit.Ctrl): break;
                         case (int)(BaseProgram.SubUnit.Dtim): break;
                         case (int)(BaseProgram.SubUnit.Stext): BuildSText(itt); BuildBackground(itt); break;
+                        case 3:
                         case (int)(BaseProgram.SubUnit.Dtext): BuildMText(itt); BuildBackground(itt); break;
                         case (int)(BaseProgram.SubUnit.Pict): BuildPicture(itt); BuildBackground(itt); break;
                         case (int)(BaseProgram.SubUnit.Data): BulidDigitall(itt); break;
