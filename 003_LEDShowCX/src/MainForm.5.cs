@@ -36,6 +36,9 @@ namespace LEDShowCX
                     // screen. The screen node key is CurScreen.Index.
                     LEDShowCX.UserClass.ConstPara.CurScreen.RemoveProg(LEDShowCX.UserClass.ConstPara.SubProgram);
                     this.treeView1.Nodes[LEDShowCX.UserClass.ConstPara.CurScreen.Index.ToString()].Nodes.RemoveByKey(LEDShowCX.UserClass.ConstPara.CurNodeName);
+                    // With no program left after it, the tree selects none; the screen is selected instead.
+                    if (this.treeView1.SelectedNode == null)
+                        this.treeView1.SelectedNode = this.treeView1.Nodes[LEDShowCX.UserClass.ConstPara.CurScreen.Index.ToString()];
                     break;
                 case 2:
                     if (MessageBox.Show(delInfo, infoFoot, MessageBoxButtons.OKCancel, MessageBoxIcon.Information) != DialogResult.OK)
@@ -49,6 +52,9 @@ namespace LEDShowCX
                     // The node path follows screen index, then program index, then item key. It
                     // matches how AddTreeElem and AddTreeProgram name their nodes.
                     this.treeView1.Nodes[LEDShowCX.UserClass.ConstPara.CurScreen.Index.ToString()].Nodes[LEDShowCX.UserClass.ConstPara.SubProgram.Index.ToString()].Nodes.RemoveByKey(LEDShowCX.UserClass.ConstPara.CurNodeName);
+                    // With no item left after it, the tree selects none; the program is selected instead.
+                    if (this.treeView1.SelectedNode == null)
+                        this.treeView1.SelectedNode = this.treeView1.Nodes[LEDShowCX.UserClass.ConstPara.CurScreen.Index.ToString()].Nodes[LEDShowCX.UserClass.ConstPara.SubProgram.Index.ToString()];
 
                     break;
                 default:	//0

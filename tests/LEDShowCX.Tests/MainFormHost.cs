@@ -98,6 +98,21 @@ namespace LEDShowCX.Tests
             return timer;
         }
 
+        /// <summary>
+        /// Presses OK on each message box with this title until stopped.
+        /// </summary>
+        internal static Timer AnswerMessageBox(string title)
+        {
+            var timer = new Timer { Interval = 200 };
+            timer.Tick += delegate
+            {
+                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Text == title).ToList())
+                    box.DialogResult = DialogResult.OK;
+            };
+            timer.Start();
+            return timer;
+        }
+
         internal static T Field<T>(string name)
         {
             return (T)typeof(MainForm).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Form);

@@ -68,6 +68,37 @@ namespace LEDShowCX.Tests
             Assert.Equal(8, program.GetElem(before + 3).EntityType);
             Assert.Equal(program.ElemNum, tree.Nodes[0].Nodes[0].Nodes.Count);
         }
+
+        [Fact]
+        public void DeletingTheLastNodeOfAListSelectsItsParentAndAddsGoOn()
+        {
+            TreeView tree = MainFormHost.Field<TreeView>("treeView1");
+            TreeNode screenNode = tree.Nodes[0];
+            tree.SelectedNode = screenNode;
+            MainFormHost.Call("EditProgrammni_Click", null, EventArgs.Empty);
+            TreeNode programNode = tree.SelectedNode;
+            BaseProgram program = ConstPara.SubProgram;
+            MainFormHost.Call("Edittempurmni_Click", null, EventArgs.Empty);
+            Assert.Equal(1, program.ElemNum);
+
+            Timer answer = MainFormHost.AnswerMessageBox("Information");
+            MainFormHost.Call("EditDelmni_Click", null, EventArgs.Empty);
+            Assert.Equal(0, program.ElemNum);
+            Assert.Same(programNode, tree.SelectedNode);
+            Assert.Equal(1, ConstPara.CurNodeLevel);
+            MainFormHost.Call("EditHumimni_Click", null, EventArgs.Empty);
+            Assert.Equal(1, program.ElemNum);
+
+            // The program, now the screen's last, goes too: the screen is selected and takes a new program.
+            tree.SelectedNode = programNode;
+            int programs = ConstPara.CurScreen.ProList.Count;
+            MainFormHost.Call("EditDelmni_Click", null, EventArgs.Empty);
+            answer.Stop();
+            Assert.Equal(programs - 1, ConstPara.CurScreen.ProList.Count);
+            Assert.Same(screenNode, tree.SelectedNode);
+            MainFormHost.Call("EditProgrammni_Click", null, EventArgs.Empty);
+            Assert.Equal(programs, ConstPara.CurScreen.ProList.Count);
+        }
     
         [Fact]
         public void OpenShowsTheOpenedProjectAndEditsGoToIt()
