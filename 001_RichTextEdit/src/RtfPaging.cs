@@ -371,7 +371,7 @@ namespace RichTextEdit
                     {
                         if (pf.bLineSpacingRule == 5)
                         {
-                            LineJH[0] = pf.dyLineSpacing / 20 * LineTH[0];
+                            LineJH[0] = pf.dyLineSpacing * LineTH[0] / 20;
                         }
                         else
                         {
@@ -567,7 +567,7 @@ namespace RichTextEdit
                         {
                             if (pf.bLineSpacingRule == 5)
                             {
-                                LineJH[i] = pf.dyLineSpacing / 20 * LineTH[i];
+                                LineJH[i] = pf.dyLineSpacing * LineTH[i] / 20;
                             }
                             else
                             {
@@ -1046,8 +1046,8 @@ namespace RichTextEdit
         }
 
         /// <summary>
-        /// Returns the top-left page of AllPageBit. The bitmap belongs to this object and is
-        /// disposed on the next call or load, so callers must not keep it.
+        /// Returns the top-left page of AllPageBit. The bitmap is handed to the caller, which may
+        /// keep it after the next call, load or Dispose.
         /// </summary>
         public Bitmap GetFirstPage()
         {
@@ -1061,7 +1061,9 @@ namespace RichTextEdit
             biG.DrawImage(AllPageBit, new Rectangle(0, 0, U_drawWidth, U_drawHeight),
                 new Rectangle(0, 0, U_drawWidth, U_drawHeight), GraphicsUnit.Pixel);
             biG.Dispose();
-            return PageBuff;
+            Bitmap first = PageBuff;
+            PageBuff = null;
+            return first;
         }
 
         /// <summary>
@@ -1076,7 +1078,7 @@ namespace RichTextEdit
             Graphics biG;
             Point[] Pot;
             
-            if(pn > ScreenNu)
+            if(pn >= ScreenNu)
             {
                 return 1;
             }
@@ -1165,10 +1167,19 @@ namespace RichTextEdit
                             }
                             // The last character has no next position, so the line's end x is used
                             // for its width.
-                            w = Math.Min(LineTW[ln_index] - Pot[hr].X, n);
-                            Rt[hr] = new Rectangle(Pot[hr].X + (int)x, m, w, j);
-                            pt.Add(Rt);
-                            st[0] = LineStr[ln_index];
+                            if (hr >= 0)
+                            {
+                                w = Math.Min(LineTW[ln_index] - Pot[hr].X, n);
+                                Rt[hr] = new Rectangle(Pot[hr].X + (int)x, m, w, j);
+                            }
+                            if (pt != null)
+                            {
+                                pt.Add(Rt);
+                            }
+                            if (st != null)
+                            {
+                                st[0] = LineStr[ln_index];
+                            }
                         }
                         else
                         {
@@ -1264,11 +1275,20 @@ namespace RichTextEdit
                                     Rt[i] = new Rectangle(Pot[i].X + (int)x, m, w, j);
                                     x += ix;
                                 }
-                                w = Math.Min(LineTW[ln_index] - Pot[hr].X, n);
-                                Rt[hr] = new Rectangle(Pot[hr].X + (int)x, m, w, j);
+                                if (hr >= 0)
+                                {
+                                    w = Math.Min(LineTW[ln_index] - Pot[hr].X, n);
+                                    Rt[hr] = new Rectangle(Pot[hr].X + (int)x, m, w, j);
+                                }
                                 y += (LineTH[ln_index] + LineJH[ln_index]) / 15;
-                                pt.Add(Rt);
-                                st[ln_index] = LineStr[ln_index];
+                                if (pt != null)
+                                {
+                                    pt.Add(Rt);
+                                }
+                                if (st != null)
+                                {
+                                    st[ln_index] = LineStr[ln_index];
+                                }
                             }
                         }
                     }
@@ -1363,8 +1383,11 @@ namespace RichTextEdit
                         Rt[i] = new Rectangle(Pot[i].X + (int)x, m, w, j);
                         x += ix;
                     }
-                    w = Math.Min(LineTW[ln_index] - Pot[hr].X, ln_len);
-                    Rt[hr] = new Rectangle(Pot[hr].X + (int)x, m, w, j);
+                    if (hr >= 0)
+                    {
+                        w = Math.Min(LineTW[ln_index] - Pot[hr].X, ln_len);
+                        Rt[hr] = new Rectangle(Pot[hr].X + (int)x, m, w, j);
+                    }
                     if (pt != null)
                     {
                         pt.Clear();
@@ -1481,11 +1504,20 @@ namespace RichTextEdit
                                 Rt[i] = new Rectangle(Pot[i].X + (int)x, m, w, j);
                                 x += ix;
                             }
-                            w = Math.Min(LineTW[ln_index] - Pot[hr].X, ln_len);
-                            Rt[hr] = new Rectangle(Pot[hr].X + (int)x, m, w, j);
+                            if (hr >= 0)
+                            {
+                                w = Math.Min(LineTW[ln_index] - Pot[hr].X, ln_len);
+                                Rt[hr] = new Rectangle(Pot[hr].X + (int)x, m, w, j);
+                            }
                             n += (LineTH[ln_index] + LineJH[ln_index]) / 15;
-                            pt.Add(Rt);
-                            st[ln_index] = LineStr[ln_index];
+                            if (pt != null)
+                            {
+                                pt.Add(Rt);
+                            }
+                            if (st != null)
+                            {
+                                st[ln_index] = LineStr[ln_index];
+                            }
                         }
                     }
                     else
@@ -1544,10 +1576,19 @@ namespace RichTextEdit
                                     Rt[i] = new Rectangle(Pot[i].X + (int)x, m, w, j);
                                     x += ix;
                                 }
-                                w = Math.Min(LineTW[ln_index] - Pot[hr].X, ln_len);
-                                Rt[hr] = new Rectangle(Pot[hr].X + (int)x, m, w, j);
-                                pt.Add(Rt);
-                                st[ln_index] = LineStr[ln_index];
+                                if (hr >= 0)
+                                {
+                                    w = Math.Min(LineTW[ln_index] - Pot[hr].X, ln_len);
+                                    Rt[hr] = new Rectangle(Pot[hr].X + (int)x, m, w, j);
+                                }
+                                if (pt != null)
+                                {
+                                    pt.Add(Rt);
+                                }
+                                if (st != null)
+                                {
+                                    st[ln_index] = LineStr[ln_index];
+                                }
                             }
                         }
                         else
@@ -1638,10 +1679,19 @@ namespace RichTextEdit
                                         Rt[i] = new Rectangle(Pot[i].X + (int)x, m, w, j);
                                         x += ix;
                                     }
-                                    w = Math.Min(LineTW[ln_index] - Pot[hr].X, n);
-                                    Rt[hr] = new Rectangle(Pot[hr].X + (int)x, m, w, j);
-                                    pt.Add(Rt);
-                                    st[ln_index] = LineStr[ln_index];
+                                    if (hr >= 0)
+                                    {
+                                        w = Math.Min(LineTW[ln_index] - Pot[hr].X, n);
+                                        Rt[hr] = new Rectangle(Pot[hr].X + (int)x, m, w, j);
+                                    }
+                                    if (pt != null)
+                                    {
+                                        pt.Add(Rt);
+                                    }
+                                    if (st != null)
+                                    {
+                                        st[ln_index] = LineStr[ln_index];
+                                    }
                                     y += (LineTH[ln_index] + LineJH[ln_index]) / 15;
                                 }
                             }

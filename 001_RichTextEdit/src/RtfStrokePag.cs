@@ -414,7 +414,7 @@ namespace  RichTextEdit
 				}
 				else if (pf.bLineSpacingRule == 5)
 				{ // Multiple
-					LineJH[0] = pf.dyLineSpacing/20 * LineTH[0];
+					LineJH[0] = pf.dyLineSpacing * LineTH[0]/20;
 				}
 				else
 				{
@@ -595,7 +595,7 @@ namespace  RichTextEdit
 					}
 					else if (pf.bLineSpacingRule == 5)
 					{ // Multiple
-						LineJH[p] = pf.dyLineSpacing/20 * LineTH[p];
+						LineJH[p] = pf.dyLineSpacing * LineTH[p]/20;
 					}
 					else
 					{
@@ -988,6 +988,7 @@ namespace  RichTextEdit
 			Guff.Dispose();
 
 			Bp = PageBuff;
+			PageBuff = null;
 
 			return Bp;
 		}
@@ -1001,7 +1002,7 @@ namespace  RichTextEdit
 		/// <returns>0 取影片成功,1 取影片失敗</returns>
 		public int GetOnePage(int pn,ref Bitmap bp,ref ArrayList pt,ref string[] st)
 		{
-			if (pn > ScreenNu)
+			if (pn >= ScreenNu)
 			{
 				return 1;
 			}
@@ -1096,8 +1097,11 @@ namespace  RichTextEdit
 								ox += kw;
 							}
 						
-							TempW = Math.Min(LineTW[k] - TPot[h].X,i);
-							TRct[h] = new Rectangle(TPot[h].X + (int)ox,top, TempW,TempH);
+							if (h >= 0)
+							{
+								TempW = Math.Min(LineTW[k] - TPot[h].X,i);
+								TRct[h] = new Rectangle(TPot[h].X + (int)ox,top, TempW,TempH);
+							}
 
 							if (pt != null)
 							{
@@ -1214,8 +1218,11 @@ namespace  RichTextEdit
 									TRct[j] = new Rectangle(TPot[j].X + (int)ox, top, TempW,TempHH);
 									ox += kw;
 								}
-								TempW = Math.Min(LineTW[h] - TPot[n].X,w);
-								TRct[n] = new Rectangle(TPot[n].X + (int)ox, top, TempW,TempHH);
+								if (n >= 0)
+								{
+									TempW = Math.Min(LineTW[h] - TPot[n].X,w);
+									TRct[n] = new Rectangle(TPot[n].X + (int)ox, top, TempW,TempHH);
+								}
 
 								if (pt != null)
 								{
@@ -1322,8 +1329,11 @@ namespace  RichTextEdit
 						TRct[j] = new Rectangle(TPot[j].X + (int)ox, h, TempW,TempH);
 						ox += kw;
 					}
-					TempW = Math.Min(LineTW[0] - TPot[k].X,i);
-					TRct[k] = new Rectangle(TPot[k].X + (int)ox,h, TempW,TempH);
+					if (k >= 0)
+					{
+						TempW = Math.Min(LineTW[0] - TPot[k].X,i);
+						TRct[k] = new Rectangle(TPot[k].X + (int)ox,h, TempW,TempH);
+					}
 
 					if (pt != null)
 					{
@@ -1445,8 +1455,11 @@ namespace  RichTextEdit
 								TRct[q] = new Rectangle(TPot[q].X + (int)ox, top, TempW,TempH);
 								ox += kw;
 							}
-							TempW = Math.Min(LineTW[p] - TPot[n].X,i);
-							TRct[n] = new Rectangle(TPot[n].X + (int)ox,top, TempW,TempH);
+							if (n >= 0)
+							{
+								TempW = Math.Min(LineTW[p] - TPot[n].X,i);
+								TRct[n] = new Rectangle(TPot[n].X + (int)ox,top, TempW,TempH);
+							}
 
 							// 本行高
 							j += (LineTH[p] + LineJH[p]) / 15;
@@ -1528,8 +1541,11 @@ namespace  RichTextEdit
 								ox += kw;
 							}
 
-							int TempW = Math.Min(LineTW[j] - TPot[n].X,i);
-							TRct[n] = new Rectangle(TPot[n].X + (int)ox,top,TempW, TempH);
+							if (n >= 0)
+							{
+								int TempW = Math.Min(LineTW[j] - TPot[n].X,i);
+								TRct[n] = new Rectangle(TPot[n].X + (int)ox,top,TempW, TempH);
+							}
 
 							if (pt != null)
 							{
@@ -1649,8 +1665,11 @@ namespace  RichTextEdit
 								}
 
 								int TempR;
-								TempR = Math.Min(LineTW[h] - TPot[q].X,w);
-								TRct[q] = new Rectangle(TPot[q].X + (int)ox,n, TempR,TempH);
+								if (TPot.Length > 0)
+								{
+									TempR = Math.Min(LineTW[h] - TPot[q].X,w);
+									TRct[q] = new Rectangle(TPot[q].X + (int)ox,n, TempR,TempH);
+								}
 
 								if (pt != null)
 								{

@@ -901,6 +901,7 @@ namespace PelvoMex
                 }
                 //释放资源
                 tmpgraphics.Dispose();
+                tmpbmp.Dispose();
             }
 
             /// <summary>
@@ -2997,9 +2998,10 @@ namespace PelvoMex
                     }
                     else
                     {
-                        // Without days, the total hours are rounded to the nearest whole hour.
-                        // Example: 25.6 h gives 26.
-                        tmpstr += Math.Round(Math.Round(Math.Abs(tmptime.TotalHours)));
+                        // Without days, the total hours are rounded to the nearest whole hour,
+                        // or cut to whole hours when minutes or seconds show the rest. Example:
+                        // 25.6 h gives 26 alone, 25 beside its minutes.
+                        tmpstr += (_minuteshow || _secondshow) ? Math.Floor(Math.Abs(tmptime.TotalHours)) : Math.Round(Math.Round(Math.Abs(tmptime.TotalHours)));
                     }
                     if (_unittime)
                     {
@@ -3011,7 +3013,7 @@ namespace PelvoMex
                 {
                     if (!_dayshow && !_hourshow)
                     {
-                        tmpstr += Math.Round(Math.Round(Math.Abs(tmptime.TotalMinutes)));
+                        tmpstr += _secondshow ? Math.Floor(Math.Abs(tmptime.TotalMinutes)) : Math.Round(Math.Round(Math.Abs(tmptime.TotalMinutes)));
                     }
                     else if (!_hourshow)
                     {
@@ -3245,7 +3247,7 @@ namespace PelvoMex
                     }
                     else
                     {
-                        tmpstr += Math.Round(Math.Round(Math.Abs(tmptime.TotalHours)));
+                        tmpstr += (this._minuteshow || this._secondshow) ? Math.Floor(Math.Abs(tmptime.TotalHours)) : Math.Round(Math.Round(Math.Abs(tmptime.TotalHours)));
                     }
                     if (_unittime)
                     {
@@ -3258,7 +3260,7 @@ namespace PelvoMex
                 {
                     if (!this._dayshow && !this._hourshow)
                     {
-                        tmpstr += Math.Round(Math.Round(Math.Abs(tmptime.TotalMinutes)));
+                        tmpstr += this._secondshow ? Math.Floor(Math.Abs(tmptime.TotalMinutes)) : Math.Round(Math.Round(Math.Abs(tmptime.TotalMinutes)));
                     }
                     else if (!this._hourshow)
                     {

@@ -300,6 +300,7 @@ namespace PelvoMex
             }
         }
         private static readonly object EVENT_CARDCHANGED = new object();
+        [NonSerialized]
         private System.ComponentModel.EventHandlerList _Events; // 事件处理程序信息
         /// <summary>
         /// Created the first time it is used, so a card with no subscribers has no handler list.

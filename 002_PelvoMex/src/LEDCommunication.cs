@@ -199,25 +199,29 @@ namespace PelvoMex
                         Thread.Sleep(100);
 
                     }
-                    catch (System.Exception exception)
+                    catch (System.Exception)
                     {
                         if (OnStateChanged != null)
                         {
-                            // Running = false is reported before rethrowing, so subscribers learn
-                            // the listener stopped. The finally block may still start a new
-                            // thread.
+                            // Running = false is reported, and the exception ends here: on this
+                            // thread nothing could catch it, and the process would end. The
+                            // finally block may still start a new thread.
                             OnStateChanged(this, new ServerStateChangeEventArgs(false));
                         }
-                        throw exception;
                     }
                     finally
                     {
                         //线程再次启动
-                        if (_IsInit)
+                        lock (this)
                         {
-                            // The next thread starts only while _IsInit is true. Stop clears it
-                            // first, so no new thread starts after Stop.
-                            InitializeThread();
+                            // The next thread starts only while _IsInit is true and from the
+                            // current receive thread. Stop clears the flag first, and a Start
+                            // that follows at once starts its own thread, so an old thread
+                            // starts none.
+                            if (_IsInit && _ThreadReceive == Thread.CurrentThread)
+                            {
+                                InitializeThread();
+                            }
                         }
                     }
                 }
@@ -258,10 +262,13 @@ namespace PelvoMex
                 /// </summary>
                 public void Start()
                 {
-                    //服务器初始化
-                    InitializeClient();
-                    //启动线程
-                    InitializeThread();
+                    lock (this)
+                    {
+                        //服务器初始化
+                        InitializeClient();
+                        //启动线程
+                        InitializeThread();
+                    }
                 }
                 public void Stop()
                 {
@@ -480,7 +487,7 @@ namespace PelvoMex
             }
             private int _clientport;
 
-            private bool _isclienclose;
+            private bool _isclienclose = true;
             public bool IsCloseClient
             {
                 get { return _isclienclose; }

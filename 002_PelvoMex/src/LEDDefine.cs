@@ -97,12 +97,13 @@ namespace PelvoMex
                 XmlSerializer serializer = new XmlSerializer(type);
 
                 //Write the serialized XML file
-                Stream writer = new FileStream(pfile, FileMode.Create,
-                    FileAccess.Write, FileShare.None);
-                // FileMode.Create truncates any existing file, so a failed Serialize can leave a
-                // partly written file behind.
-                serializer.Serialize(writer, pobj);
-                writer.Close();
+                using (Stream writer = new FileStream(pfile, FileMode.Create,
+                    FileAccess.Write, FileShare.None))
+                {
+                    // FileMode.Create truncates any existing file, so a failed Serialize can leave
+                    // a partly written file behind; the file is closed either way.
+                    serializer.Serialize(writer, pobj);
+                }
             }
             catch (System.Exception ex)
             {
@@ -131,12 +132,13 @@ namespace PelvoMex
                     XmlSerializer serializer = new XmlSerializer(ptype);
                     // FileShare.None holds the file exclusively while reading, so a concurrent
                     // open of the same file fails.
-                    Stream reader = new FileStream(pfile, FileMode.Open,
-                        FileAccess.Read, FileShare.None);
-                    // The result must be cast by the caller to ptype; a root element that does not
-                    // match ptype throws.
-                    results = serializer.Deserialize(reader);
-                    reader.Close();
+                    using (Stream reader = new FileStream(pfile, FileMode.Open,
+                        FileAccess.Read, FileShare.None))
+                    {
+                        // The result must be cast by the caller to ptype; a root element that does
+                        // not match ptype throws, and the file is closed either way.
+                        results = serializer.Deserialize(reader);
+                    }
                 }
             }
             catch (System.Exception ex)
@@ -172,9 +174,8 @@ namespace PelvoMex
             xmlElem.AppendChild(node);
             xmlDoc.AppendChild(xmlElem);
             xmlDoc.Save(pfilename);
-            // Always returns false, even when the file was written successfully; a failed Save
-            // throws instead.
-            return false;
+            // Returns true once the file is written; a failed Save throws instead.
+            return true;
         }
     }
 

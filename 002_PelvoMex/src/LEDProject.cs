@@ -261,9 +261,10 @@ namespace PelvoMex
                 if (File.Exists(pfile)) File.Delete(pfile);
                 //创建新文件
                 System.Runtime.Serialization.IFormatter fformatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
-                System.IO.Stream foper = new System.IO.FileStream(pfile, FileMode.Create, FileAccess.Write);
-                fformatter.Serialize(foper, this);
-                foper.Close();
+                using (System.IO.Stream foper = new System.IO.FileStream(pfile, FileMode.Create, FileAccess.Write))
+                {
+                    fformatter.Serialize(foper, this);
+                }
                 return true;
             }
             catch
@@ -284,9 +285,12 @@ namespace PelvoMex
 
 
                 System.Runtime.Serialization.IFormatter fformatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
-                Stream foper = new FileStream(pfile, FileMode.Open, FileAccess.ReadWrite);
-                LEDProject fLE = (LEDProject)fformatter.Deserialize(foper);
-                foper.Close();
+                fformatter.Binder = new ProjectBinder();
+                LEDProject fLE;
+                using (Stream foper = new FileStream(pfile, FileMode.Open, FileAccess.ReadWrite))
+                {
+                    fLE = (LEDProject)fformatter.Deserialize(foper);
+                }
                 //               -----简易的克隆------
                 _Index = fLE._Index;
                 _version = fLE._version;
@@ -297,6 +301,36 @@ namespace PelvoMex
             catch
             {
                 throw new Exception(ErroeCode.LEDProject.ToString());
+            }
+        }
+        /// <summary>
+        /// Lets a project file name only the project's own types, the drawing types, and lists and
+        /// arrays of them, so that reading a file builds no other type.
+        /// </summary>
+        private sealed class ProjectBinder : System.Runtime.Serialization.SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Type.GetType(typeName + ", " + assemblyName);
+                if (type == null || !Allowed(type))
+                {
+                    throw new System.Runtime.Serialization.SerializationException(typeName);
+                }
+                return type;
+            }
+
+            private static bool Allowed(Type type)
+            {
+                if (type.IsArray)
+                {
+                    return Allowed(type.GetElementType());
+                }
+                if (type.IsGenericType)
+                {
+                    return type.GetGenericTypeDefinition() == typeof(List<>) && Allowed(type.GetGenericArguments()[0]);
+                }
+                return type.Assembly == typeof(LEDProject).Assembly || type.IsPrimitive || type == typeof(string) || type == typeof(Version)
+                    || (type.Assembly == typeof(System.Drawing.Bitmap).Assembly && type.Namespace == "System.Drawing");
             }
         }
         #endregion

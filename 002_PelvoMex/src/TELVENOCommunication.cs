@@ -404,22 +404,24 @@ namespace PelvoMex
                     // datagrams are picked up at most about ten times a second.
                     Thread.Sleep(100);
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
-                    // Subscribers learn that the server stopped running before the exception
-                    // propagates out of the thread.
+                    // Subscribers learn that the server stopped running; the exception ends here,
+                    // as on this thread nothing could catch it and the process would end.
                     if (OnStateChanged != null)
                     {
                         OnStateChanged(this, new ServerStateChangeEventArgs(false));
                     }
-                    throw e;
                 }
                 finally
                 {
                     // The finally block starts a fresh receive thread after every pass, including
                     // one that ended in an exception, so each thread handles exactly one datagram
-                    // and the loop continues until Stop aborts the current thread.
-                    InitializeThread();
+                    // and the loop continues until Stop has closed and cleared the client.
+                    if (_UDPClient != null)
+                    {
+                        InitializeThread();
+                    }
                 }
             }
             private void InitializeClient()
@@ -453,9 +455,12 @@ namespace PelvoMex
             {
                 try
                 {
-                    // Stop expects Start to have run first, because _ThreadReceive is only
-                    // assigned by InitializeThread.
-                    _ThreadReceive.Abort();
+                    // _ThreadReceive is only assigned by InitializeThread, so a server that was
+                    // never started has no thread to abort.
+                    if (_ThreadReceive != null)
+                    {
+                        _ThreadReceive.Abort();
+                    }
                     if (_UDPClient != null)
                     {
                         _UDPClient.Close();

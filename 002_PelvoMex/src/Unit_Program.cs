@@ -26,6 +26,7 @@ namespace PelvoMex
         private UnitDataMode _UnitDataPolarity;//模组Data特性
         private UnitScnMode _UnitScanNum;//模组扫描模式
 
+        [NonSerialized]
         private EventHandlerList _Events;//事件集合
 
 		//卡属性更改数发送

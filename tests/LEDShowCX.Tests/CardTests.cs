@@ -1,8 +1,11 @@
 using System;
 using System.IO;
 using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using CardStandIn;
 using LEDShowCX.UserClass;
+using PelvoMex;
 using Xunit;
 
 namespace LEDShowCX.Tests
@@ -63,6 +66,48 @@ namespace LEDShowCX.Tests
             {
                 card.Stop();
             }
+        }
+
+        private static int FreePort()
+        {
+            using (var probe = new UdpClient(0))
+                return ((IPEndPoint)probe.Client.LocalEndPoint).Port;
+        }
+
+        [Fact]
+        public void UdpServersListenPastAFailingHandlerAndStopForGood()
+        {
+            int port = FreePort();
+            var server = new LEDCommunication.LEDBaseSocket.UDP_Server { ClientPort = port };
+            var got = new System.Collections.Concurrent.ConcurrentQueue<byte>();
+            server.OnRecivedData += (sender, e) =>
+            {
+                got.Enqueue(e.Data[0]);
+                if (e.Data[0] == 1) throw new InvalidOperationException("handler fails");
+            };
+            server.Start();
+            using (var client = new UdpClient())
+            {
+                client.Send(new byte[] { 1 }, 1, "127.0.0.1", port);
+                Thread.Sleep(300);
+                client.Send(new byte[] { 2 }, 1, "127.0.0.1", port);
+            }
+            for (int i = 0; i < 30 && got.Count < 2; i++) Thread.Sleep(100);
+            server.Stop();
+            Assert.Equal(new byte[] { 1, 2 }, got.ToArray());
+
+            var other = new TELVENOBaseSocket.UDP_Server { ClientPort = FreePort() };
+            int events = 0;
+            other.OnRecivedData += (sender, e) => Interlocked.Increment(ref events);
+            other.Start();
+            Thread.Sleep(200);
+            other.Stop();
+            Thread.Sleep(300);
+            int stopped = events;
+            Thread.Sleep(500);
+            Assert.Equal(stopped, events);
+            // A server that never started stops without error.
+            new TELVENOBaseSocket.UDP_Server().Stop();
         }
     }
 }

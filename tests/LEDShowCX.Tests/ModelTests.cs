@@ -41,7 +41,6 @@ namespace LEDShowCX.Tests
 
             var opened = new LEDProject();
             opened.OpenFile(file);
-            File.Delete(file);
             Assert.Equal(1, opened.ScrNum);
             var scr = opened.GetScreen(0);
             Assert.Equal("Screen-1", scr.Scr.Name);
@@ -50,6 +49,28 @@ namespace LEDShowCX.Tests
             BaseEntity e = scr.GetProg(0).GetElem(0);
             Assert.Equal("Text-1", e.Name);
             Assert.Equal(@"{\rtf1 hello}", ((BaseEntity.Text)e.Data).RTF);
+
+            // A file that holds another type is refused before that type is built, and is closed
+            // again, as is a list file that does not read.
+            using (var stream = File.Create(file))
+                new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(stream, new NotAProject());
+            Assert.ThrowsAny<Exception>(() => new LEDProject().OpenFile(file));
+            Assert.False(NotAProject.Built);
+            File.WriteAllText(file, "<NotAList />");
+            Assert.ThrowsAny<Exception>(() => XmlOperation.XmlReadList(file, typeof(CardXmlStruct[])));
+            File.WriteAllText(file, string.Empty);
+            File.Delete(file);
+        }
+
+        [Serializable]
+        public class NotAProject : System.Runtime.Serialization.IDeserializationCallback
+        {
+            public static bool Built;
+
+            public void OnDeserialization(object sender)
+            {
+                Built = true;
+            }
         }
 
         [Fact]

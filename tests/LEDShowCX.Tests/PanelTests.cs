@@ -122,6 +122,23 @@ namespace LEDShowCX.Tests
             Set(panel, "TimerPanel/Label3", false);
             Assert.Equal(target, ((BaseEntity.Timer)ConstPara.SubEntity.Data).DestTime);
             Assert.False(((BaseEntity.Timer)ConstPara.SubEntity.Data).DayShow);
+
+            // With days hidden, the hours beside the minutes are whole hours: 25 h 40 min shows 2540.
+            var timer = (BaseEntity.Timer)ConstPara.SubEntity.Data;
+            timer.SecondShow = false;
+            timer.UnitTime = false;
+            timer.Align = 0;
+            timer.DestTime = DateTime.Now.AddSeconds(25 * 3600 + 40 * 60 + 30);
+            var shown = timer.GetTimerBitmap(64, 8);
+            var expected = new System.Drawing.Bitmap(64, 8);
+            using (var g = System.Drawing.Graphics.FromImage(expected))
+            {
+                g.TextRenderingHint = System.Drawing.Text.TextRenderingHint.SingleBitPerPixelGridFit;
+                g.DrawString("2540", timer.TextFont, new System.Drawing.SolidBrush(timer.TimeColor), 0, 0, System.Drawing.StringFormat.GenericTypographic);
+            }
+            for (int x = 0; x < 64; x++)
+                for (int y = 0; y < 8; y++)
+                    Assert.Equal(expected.GetPixel(x, y), shown.GetPixel(x, y));
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Text;
 using RichTextEdit;
 using Xunit;
@@ -48,6 +49,36 @@ namespace LEDShowCX.Tests
 
             pager.LoadRtfPar(@"{\rtf1 }", 160, 32, 0x80000000);
             Assert.True(pager.ElemEmpty);
+        }
+
+        [Fact]
+        public void PagersGiveRectanglesForAnEmptyLineRefuseAPagePastTheLastAndHandOverTheFirstPage()
+        {
+            const string gap = @"{\rtf1\ansi{\fonttbl{\f0 Arial;}}\f0\fs40 HELLO\par\par WORLD}";
+            var pager = new RtfPaging();
+            // One centred line a page, with rectangles: page 1 is the empty line.
+            pager.LoadRtfPar(gap, 160, 32, 0x90000000);
+            Assert.Equal(3, pager.PageNum);
+            Bitmap page = null; ArrayList rects = null; string[] lines = null;
+            Assert.Equal(0, pager.GetOnePage(0, ref page, ref rects, ref lines));
+            rects = new ArrayList(); lines = new string[0];
+            Assert.Equal(0, pager.GetOnePage(1, ref page, ref rects, ref lines));
+            Assert.Empty((Rectangle[])rects[0]);
+            Assert.Equal(1, pager.GetOnePage(3, ref page, ref rects, ref lines));
+
+            var stroke = new RtfStrokePag();
+            // Paged lines with rectangles.
+            stroke.LoadRtfPar(gap, 160, 96, 0x10000000);
+            Assert.Equal(1, stroke.PageNum);
+            Assert.Equal(0, stroke.GetOnePage(0, ref page, ref rects, ref lines));
+            Assert.Equal(new[] { 5, 0, 5 }, rects.Cast<Rectangle[]>().Select(r => r.Length));
+            Assert.Equal(1, stroke.GetOnePage(1, ref page, ref rects, ref lines));
+            // The first page stays the caller's after the pagers are done with.
+            Bitmap first = stroke.GetFirstPage(), plain = pager.GetFirstPage();
+            stroke.Dispose();
+            pager.Dispose();
+            Assert.Equal(160, first.Width);
+            Assert.Equal(160, plain.Width);
         }
 
         [Fact]
