@@ -50,17 +50,16 @@ namespace LEDShowCX
                 else
                 {
                     Bitmap bmpTemp;
-                    Bitmap picFile = pp.Data;
+                    // The picture is turned on a copy, so pp.Data keeps its stored orientation.
+                    Bitmap picFile = new Bitmap(pp.Data);
                     // Roteangle codes: 1, 2 and 3 turn the picture by 90, 180 and 270 degrees, 4
                     // mirrors it horizontally, and 5 turns it by 180 and mirrors it. Any other
                     // value leaves it as it is.
                     switch (pp.Roteangle)
                     {
                         case 1:
-                            // RotateFlip changes pp.Data itself, not a copy, so every call applies
-                            // the rotation again to the already turned bitmap. Turning by 90 or
-                            // 270 also swaps Width and Height, which all the layout maths below
-                            // reads afterwards.
+                            // Turning by 90 or 270 swaps Width and Height, which all the layout
+                            // maths below reads afterwards.
                             picFile.RotateFlip(RotateFlipType.Rotate90FlipNone);
                             break;
                         case 2:
@@ -215,12 +214,12 @@ namespace LEDShowCX
                 else
                 {
                     Bitmap bmpTemp;
-                    Bitmap picFile = pp.Data[0];
+                    Bitmap picFile = new Bitmap(pp.Data[0]);
                     switch (pp.Roteangle)
                     {
                         case 1:
-                            // Rotating changes pp.Data[0] in place, so the stored first frame
-                            // keeps the turn between previews.
+                            // The copy is turned, so the stored first frame keeps its
+                            // orientation between previews.
                             picFile.RotateFlip(RotateFlipType.Rotate90FlipNone);
                             break;
                         case 2:

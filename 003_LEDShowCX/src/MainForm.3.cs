@@ -263,7 +263,7 @@ namespace LEDShowCX
                         {
                             case "YYYY-MM-DD":
                             case "YYYY/MM/DD":
-                                potArray[0] = new Point(0, y);
+                                potArray[0] = new Point(potArray[0].X, y);
                                 potArray[1] = new Point((potArray[0].X + timeSize[2]), y);
                                 potArray[2] = new Point((potArray[1].X + timeSize[2]), y);
                                 potArray[3] = new Point((potArray[2].X + timeSize[2]), y);
@@ -278,6 +278,21 @@ namespace LEDShowCX
                                 potArray[14] = new Point((potArray[10].X + timeSize[2]), y);
                                 break;
                             case "MM/DD/YYYY":
+                                // The cells keep their meaning (0-3 year, 4 and 7 separators, 5-6
+                                // month, 8-9 day); only their order changes: month, day, year.
+                                potArray[5] = new Point(potArray[0].X, y);
+                                potArray[6] = new Point((potArray[5].X + timeSize[2]), y);
+                                potArray[4] = new Point((potArray[6].X + timeSize[2]), y);
+                                potArray[8] = new Point((potArray[4].X + timeSize[2]), y);
+                                potArray[9] = new Point((potArray[8].X + timeSize[2]), y);
+                                potArray[7] = new Point((potArray[9].X + timeSize[2]), y);
+                                potArray[0] = new Point((potArray[7].X + timeSize[2]), y);
+                                potArray[1] = new Point((potArray[0].X + timeSize[2]), y);
+                                potArray[2] = new Point((potArray[1].X + timeSize[2]), y);
+                                potArray[3] = new Point((potArray[2].X + timeSize[2]), y);
+                                potArray[10] = new Point((potArray[3].X + timeSize[2]), y);
+                                potArray[11] = new Point((potArray[10].X + timeSize[2]), y);
+                                potArray[14] = new Point((potArray[10].X + timeSize[2]), y);
                                 break;
                             case "YYYY年MM月DD日":
                                 potArray[1] = new Point((potArray[0].X + timeSize[2]), y);
@@ -396,12 +411,12 @@ namespace LEDShowCX
                     }
                     else
                     {
-                        // When the panel is no taller than the content, the rows start one row
-                        // height down, at 1, 2 and 3 times timeSize[0], and may run past the
-                        // bottom edge.
-                        dPot = new Point(dPot.X, timeSize[0]);
-                        wPot = new Point(wPot.X, timeSize[0] * 2);
-                        tPot = new Point(tPot.X, timeSize[0] * 3);
+                        // When the panel is no taller than the content, the rows follow each
+                        // other from the top, at 0, 1 and 2 times timeSize[0], and may run past
+                        // the bottom edge.
+                        dPot = new Point(dPot.X, 0);
+                        wPot = new Point(wPot.X, timeSize[0]);
+                        tPot = new Point(tPot.X, timeSize[0] * 2);
                     }
                     #endregion
 
@@ -514,7 +529,9 @@ namespace LEDShowCX
                             break;
                         case "MM/DD/YYYY":
                             destLen[0] = timeSize[2] * 8 + timeSize[4] * 4;
-                            break;
+                            // The glyphs are those of YYYY/MM/DD; the layout put the month and day
+                            // cells first.
+                            goto case "YYYY/MM/DD";
                         case "YYYY年MM月DD日":
                             g.DrawString("2", digPara.TextFont, clrDate, potArray[0], StringFormat.GenericTypographic);
                             g.DrawString("0", digPara.TextFont, clrDate, potArray[1], StringFormat.GenericTypographic);

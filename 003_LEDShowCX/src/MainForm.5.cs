@@ -122,9 +122,12 @@ namespace LEDShowCX
                     break;
                 case (byte)BaseEntity.ENTITYTYPE.TEXTEFF:
                     headstr = xmlInfo.GetElemName("//Language/Disarray/ScreenElem/Animation") + "-";
-                    // For text animations the additional effect is reset to the enum's zero value.
-                    // Picture animations keep theirs.
-                    LEDShowCX.UserClass.ConstPara.SubEntity.AdditinEff = (BaseEntity.ADDITIONEFF)0;
+                    // For new text animations the additional effect is reset to the enum's zero
+                    // value. Picture animations and pasted items keep theirs.
+                    if (pelem == null)
+                    {
+                        LEDShowCX.UserClass.ConstPara.SubEntity.AdditinEff = (BaseEntity.ADDITIONEFF)0;
+                    }
                     break;
                 case (byte)BaseEntity.ENTITYTYPE.PICTEFF:
                     headstr = xmlInfo.GetElemName("//Language/Disarray/ScreenElem/Animation") + "-";
@@ -132,14 +135,18 @@ namespace LEDShowCX
                 case (byte)BaseEntity.ENTITYTYPE.DIGITAL:
                     headstr = xmlInfo.GetElemName("//Language/Disarray/ScreenElem/Digital") + "-";
                     {
-                        // Digital, clock and timer items get their own starting effect settings.
-                        // Any fields not set here keep default(EffeXmlStruct).
+                        // New digital, clock and timer items get their own starting effect
+                        // settings; pasted ones keep theirs. Any fields not set here keep
+                        // default(EffeXmlStruct).
                         EffeXmlStruct digi = default(EffeXmlStruct);
                         digi.s_index = 100;
                         digi.s_value = 32;
                         digi.s_speed = 20;
                         digi.s_stop = 1;
-                        LEDShowCX.UserClass.ConstPara.SubEntity.Eff = digi;
+                        if (pelem == null)
+                        {
+                            LEDShowCX.UserClass.ConstPara.SubEntity.Eff = digi;
+                        }
                     }
                     break;
                 case (byte)BaseEntity.ENTITYTYPE.CLOCK:
@@ -150,7 +157,10 @@ namespace LEDShowCX
                         clock.s_value = 33;
                         clock.s_speed = 20;
                         clock.s_stop = 1;
-                        LEDShowCX.UserClass.ConstPara.SubEntity.Eff = clock;
+                        if (pelem == null)
+                        {
+                            LEDShowCX.UserClass.ConstPara.SubEntity.Eff = clock;
+                        }
                     }
                     break;
                 case (byte)BaseEntity.ENTITYTYPE.TIMER:
@@ -160,7 +170,10 @@ namespace LEDShowCX
                         timer.s_value = 34;
                         timer.s_speed = 20;
                         timer.s_stop = 1;
-                        LEDShowCX.UserClass.ConstPara.SubEntity.Eff = timer;
+                        if (pelem == null)
+                        {
+                            LEDShowCX.UserClass.ConstPara.SubEntity.Eff = timer;
+                        }
                         BaseEntity.Timer sttimer = (BaseEntity.Timer)(object)LEDShowCX.UserClass.ConstPara.SubEntity.Data;
 
                         headstr = xmlInfo.GetElemName("//Language/Disarray/ScreenElem/Timer") + "-";
@@ -722,7 +735,8 @@ namespace LEDShowCX
             // this runs. The model lists were swapped first, so the tree order ends up matching
             // them.
             TreeNode tmpNode=(TreeNode)node.Clone();
-            this.treeView1.SelectedNode.Parent.Nodes.Insert(prevnode.Index,tmpNode);
+            // A screen node has no parent: its list is the tree's own.
+            (node.Parent != null ? node.Parent.Nodes : this.treeView1.Nodes).Insert(prevnode.Index,tmpNode);
             node.Remove();
             this.treeView1.SelectedNode=tmpNode;
         }
@@ -784,7 +798,7 @@ namespace LEDShowCX
             // goes in one past the next sibling. For example, with the node at 2 and its next
             // sibling at 3, the clone goes in at 4, and removing the original moves it to 3.
             // Inserting at nextnode.Index alone would put it back where it started.
-            this.treeView1.SelectedNode.Parent.Nodes.Insert(nextnode.Index+1,tmpNode);
+            (node.Parent != null ? node.Parent.Nodes : this.treeView1.Nodes).Insert(nextnode.Index+1,tmpNode);
             node.Remove();
             this.treeView1.SelectedNode=tmpNode;
         }

@@ -103,12 +103,12 @@ namespace LEDShowCX
             Bitmap bmp = new Bitmap(be.Width, be.Height * StopFrameNum);
             Graphics g = Graphics.FromImage(bmp);
             g.Clear(Color.Black);
-            if (istj)
+            if (!istj)
             {
-                // With a size-matched file, a 192-wide source region of 64 rows per frame is
-                // stretched onto the whole strip. With the fallback file the image is drawn
-                // unscaled at its natural size.
-                g.DrawImage(Image.FromStream(ms), new Rectangle(0, 0, bmp.Width, bmp.Height), new Rectangle(0, 0, 192 , 64 * StopFrameNum), GraphicsUnit.Pixel);
+                // With the fallback file, its 256-wide source region of 64 rows per frame is
+                // stretched onto the whole strip. A size-matched file is drawn unscaled at its
+                // natural size.
+                g.DrawImage(Image.FromStream(ms), new Rectangle(0, 0, bmp.Width, bmp.Height), new Rectangle(0, 0, 256 , 64 * StopFrameNum), GraphicsUnit.Pixel);
             }
             else
             {
@@ -487,6 +487,8 @@ namespace LEDShowCX
                         case (ushort)PelvoMex.BaseEntity.EntityStyle.ModText://组装多行文本区域
                             w_elem.SourBitmap.Clear();
                             w_elem.SourBitmap.Add(GetMTextBitmap(w_elem));
+                            // As for single-line text, the stop times of the previous build go first.
+                            w_elem.BackStop.Clear();
                             // For multi-line text a background frame is always built when there is
                             // no effect file, even when the colour is black.
                             if (!ExistsEff(w_elem.Back.s_name))
@@ -562,10 +564,10 @@ namespace LEDShowCX
                             Bitmap w_bt = new Bitmap(w_elem.Width, w_elem.Height);
                             Graphics w_gp = Graphics.FromImage(w_bt);
                             w_gp.Clear(Color.Black);
-                            Bitmap w_bp = w_pic.Data;
+                            // The picture is turned on a copy, so the stored picture keeps its
+                            // orientation for the next build.
+                            Bitmap w_bp = new Bitmap(w_pic.Data);
 
-                            // RotateFlip changes w_bp in place, and w_bp is the same object as
-                            // w_pic.Data, so the stored picture itself is rotated.
                             switch (w_pic.Roteangle)
                             {
                                 case 1://顺时针旋转90度

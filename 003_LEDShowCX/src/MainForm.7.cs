@@ -175,6 +175,8 @@ namespace LEDShowCX
                     sww.WriteLine(abc.Value + "," + abc.Name);
                 }
                 sww.Close();
+                // The block files are named by these Simplified Chinese keys.
+                string[] tempzhCNname = tempname;
               #region 繁体兼容
                 // The list is reused for Traditional Chinese; tempname is reset below so a key
                 // found for a Simplified Chinese name is not carried over.
@@ -304,7 +306,7 @@ namespace LEDShowCX
                     // The output name is built from the Simplified Chinese key plus the size, for
                     // example "E_40_40_320_160.hwtj", and an existing file with that name is
                     // overwritten.
-                    FileStream btempst = new FileStream(ConstPara.AppBackDIR + tempname[i] + "_" + tempelemW + "_" + tempelemH + ".hwtj", FileMode.Create);
+                    FileStream btempst = new FileStream(ConstPara.AppBackDIR + tempzhCNname[i] + "_" + tempelemW + "_" + tempelemH + ".hwtj", FileMode.Create);
                     btempst.Write(bMsgBuf, 0, bMsgBuf.Length);
                     btempst.Close();
                 }

@@ -489,8 +489,8 @@ namespace LEDShowCX
 		}
 
 		/// <summary>
-		/// Removal acts only at tree level 2. The node is removed under the fixed path
-		/// Nodes[0].Nodes[1], not under the current screen and program indices.
+		/// Removal acts only at tree level 2. The node, keyed by the item's Index, is removed
+		/// under the current screen and program, as DelTreeElem finds them.
 		/// </summary>
 		private void DelObjData()
 		{
@@ -498,7 +498,7 @@ namespace LEDShowCX
 			if (curNodeLevel == 2)
 			{
 				ConstPara.SubProgram.RemoveData(ConstPara.SubEntity);
-				this.treeView1.Nodes[0].Nodes[1].Nodes.RemoveByKey(ConstPara.SubEntity.Name);
+				this.treeView1.Nodes[ConstPara.CurScreen.Index.ToString()].Nodes[ConstPara.SubProgram.Index.ToString()].Nodes.RemoveByKey(ConstPara.SubEntity.Index.ToString());
 			}
 		}
 

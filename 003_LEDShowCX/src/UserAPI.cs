@@ -926,7 +926,8 @@ namespace LEDShowCX
 			}
 
 			///**3、构成总位图**///
-			int realTotelHeight = upArr[upArr.Length - 1];
+			// A source with no lit line still gives a bitmap, one black row high.
+			int realTotelHeight = Math.Max(upArr[upArr.Length - 1], 1);
 			if (!psize.IsEmpty)
 			{
 				// When a page size is given, the result is always a whole number of pages tall.

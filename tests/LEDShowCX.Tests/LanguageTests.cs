@@ -93,6 +93,8 @@ namespace LEDShowCX.Tests
             string file = Path.Combine(Path.GetTempPath(), "ledshow-test.uflib");
             File.WriteAllBytes(file, lib.ToArray());
 
+            // The English list has one entry more, so its new key differs; the file takes the Simplified Chinese key.
+            File.AppendAllText(Path.Combine(effects, "enUSlist.txt"), "E_10_10,Other\r\n", Encoding.Unicode);
             Timer timer = MainFormHost.AnswerFileDialog(file);
             try
             {
@@ -100,7 +102,7 @@ namespace LEDShowCX.Tests
                 string written = Path.Combine(effects, "E_10_10_16_8.hwtj");
                 Assert.Equal(block, File.ReadAllBytes(written));
                 File.Delete(written);
-                Assert.EndsWith("E_10_10,Stars", File.ReadAllLines(Path.Combine(effects, "enUSlist.txt"), Encoding.Unicode).Last());
+                Assert.EndsWith("E_11_11,Stars", File.ReadAllLines(Path.Combine(effects, "enUSlist.txt"), Encoding.Unicode).Last());
                 Assert.EndsWith("E_10_10,星空", File.ReadAllLines(Path.Combine(effects, "zhCNlist.txt"), Encoding.Unicode).Last());
             }
             finally

@@ -61,11 +61,15 @@ namespace LEDShowCX.Tests
             Assert.Equal(8, program.GetElem(before + 1).EntityType);
             Assert.Equal(4, program.GetElem(before + 2).EntityType);
 
-            // Copy and paste the selected element: a fifth element of the same kind.
+            // Copy and paste the selected element: a fifth element of the same kind, with its effect settings.
+            EffeXmlStruct eff = ConstPara.SubEntity.Eff;
+            eff.s_speed = 7;
+            ConstPara.SubEntity.Eff = eff;
             MainFormHost.Call("ObjCopy", null, EventArgs.Empty);
             MainFormHost.Call("ObjPaste", null, EventArgs.Empty);
             Assert.Equal(before + 4, program.ElemNum);
             Assert.Equal(8, program.GetElem(before + 3).EntityType);
+            Assert.Equal(7, program.GetElem(before + 3).Eff.s_speed);
             Assert.Equal(program.ElemNum, tree.Nodes[0].Nodes[0].Nodes.Count);
         }
 
@@ -116,6 +120,11 @@ namespace LEDShowCX.Tests
             program.AddData(new BaseEntity { EntityType = 8, Name = "Clock-1" });
             project.AddScreen(screen);
             screen.Scr.Index = 1;
+            var second = new LEDProject.ScreenData();
+            second.Scr = ModelTests.NewScreen(64, 32);
+            second.Scr.Name = "Second";
+            second.Scr.Index = 2;
+            project.AddScreen(second);
             string file = Path.Combine(Path.GetTempPath(), "ledshow-open.ufpj");
             project.SaveFile(file);
 
@@ -129,6 +138,15 @@ namespace LEDShowCX.Tests
             MainFormHost.Call("EditDialmni_Click", null, EventArgs.Empty);
             Assert.Equal(2, ConstPara.CurProject.GetScreen(0).GetProg(0).ElemNum);
             Assert.Contains("ledshow-open.ufpj", File.ReadAllText(Path.Combine(MainFormHost.StartPath, "Config.ini")));
+
+            // Screens move up and down in the project and the tree alike.
+            tree.SelectedNode = tree.Nodes[1];
+            MainFormHost.Call("ObjMoveUp", null, EventArgs.Empty);
+            Assert.Equal(new[] { "Second", "Opened" }, new[] { tree.Nodes[0].Text, tree.Nodes[1].Text });
+            Assert.Equal("Second", ConstPara.CurProject.GetScreen(0).Scr.Name);
+            MainFormHost.Call("ObjMoveDown", null, EventArgs.Empty);
+            Assert.Equal(new[] { "Opened", "Second" }, new[] { tree.Nodes[0].Text, tree.Nodes[1].Text });
+            Assert.Equal("Opened", ConstPara.CurProject.GetScreen(0).Scr.Name);
         }
     }
 }

@@ -140,5 +140,18 @@ namespace LEDShowCX.Tests
                 for (int y = 0; y < 8; y++)
                     Assert.Equal(expected.GetPixel(x, y), shown.GetPixel(x, y));
         }
+
+        [Fact]
+        public void TheDisplayTakesTheSelectionBorderAwayAgain()
+        {
+            var view = new ViewControl { Width = 200, Height = 100 };
+            view.CreateControl();
+            view.uChangeSize(64, 32);
+            view.uZoomNum = 1;
+            view.uDrawSelBorder(new System.Drawing.Rectangle(0, 0, 10, 10));
+            view.uClearSelBorder();
+            var shown = (System.Drawing.Bitmap)typeof(ViewControl).GetField("_showAllbmp", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(view);
+            Assert.NotEqual(System.Drawing.Color.Yellow.ToArgb(), shown.GetPixel(0, 0).ToArgb());
+        }
     }
 }

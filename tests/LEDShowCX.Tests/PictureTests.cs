@@ -64,6 +64,29 @@ namespace LEDShowCX.Tests
             Assert.Equal(red, stretched.GetPixel(34, 16).ToArgb());
             Assert.Equal(black, fitted.GetPixel(2, 10).ToArgb());
             Assert.Equal(red, fitted.GetPixel(20, 10).ToArgb());
+
+            // A turned picture looks the same each time it is drawn, and drawing or previewing it leaves the stored one as it was.
+            var wide = new Bitmap(10, 4);
+            using (Graphics g = Graphics.FromImage(wide)) g.Clear(Color.Red);
+            picture.Data = wide;
+            picture.Roteangle = 1;
+            Bitmap once = draw(0), twice = draw(0);
+            Assert.Equal(red, once.GetPixel(2, 8).ToArgb());
+            Assert.Equal(red, twice.GetPixel(2, 8).ToArgb());
+            var program = new BaseProgram();
+            program.AddData(elem);
+            ConstPara.SubProgram = program;   // the program the preview window shows
+            new PreviewClass111(program, 40, 20).BuildData();
+            Assert.Equal(new Size(10, 4), picture.Data.Size);
+            var video = new BaseEntity { EntityType = 12, Name = "Video-1", Width = 40, Height = 20 };
+            var animation = (BaseEntity.Animation)video.Data;
+            animation.Allnum = 1;
+            animation.Data.Add(new Bitmap(wide));
+            animation.Width = 10;
+            animation.Height = 4;
+            animation.Roteangle = 1;
+            MainFormHost.Call("InitVideo", video);
+            Assert.Equal(new Size(10, 4), animation.Data[0].Size);
         }
 
         [Fact]

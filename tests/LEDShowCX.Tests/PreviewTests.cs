@@ -100,5 +100,27 @@ namespace LEDShowCX.Tests
             Assert.Equal(longLine + 1, editor.PageNum);
             Assert.Equal(new Size(64, 16 * editor.PageNum), lines.SourBitmap[0].Size);
         }
+
+        [Fact]
+        public void EffectsCoverThePageRowByRowAndAShortPictureIsOnePage()
+        {
+            int white = Color.White.ToArgb();
+            var page = new Bitmap(8, 16);
+            using (Graphics g = Graphics.FromImage(page)) g.Clear(Color.White);
+            var effects = new EffectClass();
+            // 0x07 ends with every row shown, the top one too.
+            var frames = effects.EffFunction0x07(page, 8, 16);
+            Assert.Equal(white, frames[frames.Count - 1].GetPixel(0, 0).ToArgb());
+            // 0x12's first pass shows the first row of each block of eight.
+            Assert.Equal(white, effects.EffFunction0x12(page, 8, 16)[8].GetPixel(0, 8).ToArgb());
+            // 0x0C and 0x0D take one frame per row, also on a page wider than it is tall.
+            var wide = new Bitmap(32, 8);
+            Assert.Equal(8, effects.EffFunction0x0C(wide, 32, 8).Count);
+            Assert.Equal(8, effects.EffFunction0x0D(wide, 32, 8).Count);
+            // The page effect shows a picture shorter than the screen as one page.
+            var shortPicture = new Bitmap(8, 4);
+            using (Graphics g = Graphics.FromImage(shortPicture)) g.Clear(Color.White);
+            Assert.Equal(white, new EffectClass111().EffFunction0x01(shortPicture, new Size(8, 16), 1, 1, 0).GetPixel(0, 0).ToArgb());
+        }
     }
 }

@@ -230,9 +230,8 @@ namespace LEDShowCX.UserClass
                     Bitmap vbmp = new Bitmap(pwid, phei);
                     Graphics vgbmp = Graphics.FromImage(vbmp);
                     vgbmp.Clear(Color.Black);
-                    // Row indices start at 1, so destination and source row 0 are never drawn and
-                    // stay black.
-                    for (int j = 1;j<=phei;j++)
+                    // Every row of the page, 0 to phei - 1, is drawn.
+                    for (int j = 0;j<phei;j++)
                     {
                         if (j % 2 != 0)
                         {
@@ -469,9 +468,8 @@ namespace LEDShowCX.UserClass
             //按页数捡屏
             for (int m = 0; m < vPageCount; m++)
             {//按切换次数捡屏
-                // The frame count follows pwid, but i is used as the height of the bottom band
-                // shown in place.
-                for (int i = 1; i <= pwid; i++)
+                // One frame per row: i is the height of the bottom band shown in place.
+                for (int i = 1; i <= phei; i++)
                 {
                     Bitmap vbmp = new Bitmap(pwid, phei);
                     Graphics vgbmp = Graphics.FromImage(vbmp);
@@ -506,9 +504,8 @@ namespace LEDShowCX.UserClass
             //按页数捡屏
             for (int m = 0; m < vPageCount; m++)
             {//按切换次数捡屏
-                // The frame count follows pwid, and i is the height of the top band shown in
-                // place.
-                for (int i = 1; i <= pwid; i++)
+                // One frame per row: i is the height of the top band shown in place.
+                for (int i = 1; i <= phei; i++)
                 {
                     Bitmap vbmp = new Bitmap(pwid, phei);
                     Graphics vgbmp = Graphics.FromImage(vbmp);
@@ -709,9 +706,9 @@ namespace LEDShowCX.UserClass
                     for (int j = 0; j < phei; j++)
                     {
                         //8次一循环
-                        if (ilocate % 8 == 0)
+                        if (j % 8 == 0)
                         {
-                            // ilocate keeps its value across passes and pages. It sets the y of
+                            // ilocate is the first row of j's block of eight. It sets the y of
                             // the drawn band, which is i rows high.
                             ilocate = j; //重点在于多少次显示一条,用于计算y值
                         }

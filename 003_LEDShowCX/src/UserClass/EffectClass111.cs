@@ -28,10 +28,13 @@ namespace LEDShowCX.UserClass
             Graphics g = System.Drawing.Graphics.FromImage(bmp);
             g.Clear(Color.Black);
 
-            // This uses floor division, so a trailing partial page is never shown. If the picture
-            // is shorter than the screen, height_count is 0 and the modulo below throws
-            // DivideByZeroException.
+            // A trailing partial page counts as a page, so a picture shorter than the screen is
+            // one page.
             int height_count = pic_height / bmp.Height;
+            if (pic_height % bmp.Height != 0)
+            {
+                height_count++;
+            }
 
             // Each page is held for staytime and then the next page is shown, wrapping after the
             // last. A pstop of 0 makes staytime 0, and the division throws.

@@ -1351,9 +1351,9 @@ namespace LEDShowCX.UserClass
             Graphics tGraphics = System.Drawing.Graphics.FromImage(newbmp);
             tGraphics.Clear(Color.Black); //先清空
 
-            Bitmap tBitmap = pe.Data;
+            Bitmap tBitmap = new Bitmap(pe.Data);
 
-            // RotateFlip changes pe.Data itself, so the stored picture stays rotated after export.
+            // The copy is turned, so the stored picture keeps its orientation after export.
             switch (pe.Roteangle) //先根据旋转值来旋转原图
             {
                 case 1:

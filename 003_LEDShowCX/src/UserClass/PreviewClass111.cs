@@ -358,7 +358,7 @@ namespace LEDShowCX.UserClass
             Bitmap bmpsour = new Bitmap(pbe.Width, pbe.Height);
             Graphics tmpgrp = Graphics.FromImage(bmpsour);
             tmpgrp.Clear(Color.Black);
-            Bitmap srcbmp = pic.Data;
+            Bitmap srcbmp = new Bitmap(pic.Data);
             //矩形平铺可能会用到
             //重新获取scrbmp
             //先进行旋转

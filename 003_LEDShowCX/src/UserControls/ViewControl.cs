@@ -255,7 +255,9 @@ namespace LEDShowCX.UserControls
         {
             Pen pen = new Pen(Color.Yellow, 1f);
             pen.DashStyle = DashStyle.Solid;
-            Graphics graphics = Graphics.FromImage(this._showAllbmp);
+            // The border is drawn on a copy of the view in _showSelbmp, so _showAllbmp stays
+            // without it and uClearSelBorder can take it away.
+            Graphics graphics = Graphics.FromImage(this._showSelbmp);
             graphics.DrawImage(this._showAllbmp, 0, 0);
             // The coordinates are scaled by the zoom like the content, with the same minus-1 so
             // the border stays inside the region.
@@ -263,7 +265,7 @@ namespace LEDShowCX.UserControls
             graphics.Dispose();
             pen.Dispose();
             Graphics graphics2 = this.panel2.CreateGraphics();
-            graphics2.DrawImage(this._showAllbmp, new Point(0, 0));
+            graphics2.DrawImage(this._showSelbmp, new Point(0, 0));
             graphics2.Dispose();
         }
 

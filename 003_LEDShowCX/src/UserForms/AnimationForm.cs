@@ -287,14 +287,19 @@ namespace LEDShowCX.UserForms
 			{
 				_OldPicBuf.Dispose();
 			}
-			// RefreshCartFrame assumes a non-null frame. It rebuilds the whole chain for the
-			// current playback frame: source, then rotated, then scaled, then LED, then view.
+			// RefreshCartFrame rebuilds the whole chain for the current playback frame: source, then rotated, then scaled, then LED, then view.
 			Bitmap SoureFrameBmp = GetSoureFrameBmp(_CartPlayFram);
+			if (SoureFrameBmp == null)
+			{
+				// Without its source file only the stored first frame can be shown.
+				SoureFrameBmp = new Bitmap(_Animation.Data[0]);
+			}
 			_OldPicBuf = new Bitmap(SoureFrameBmp.Width, SoureFrameBmp.Height);
 			Graphics oldGraphics = Graphics.FromImage(_OldPicBuf);
 			oldGraphics.Clear(Color.Black);
 			oldGraphics.DrawImage(SoureFrameBmp, new Point(0, 0));
 			oldGraphics.Dispose();
+			SoureFrameBmp.Dispose();
 			OldPicToRotePic();
 			if (_TurnPicBuf != null)
 			{
@@ -1029,9 +1034,8 @@ namespace LEDShowCX.UserForms
 		private void InitPictRota()
 		{
 			OldPicToRotePic();
-			// This uses the scaled buffer from before the rebuild below, so the zoom crop keeps
-			// the previous scaled size.
-			_PicZoomCutRect = new Rectangle(0, 0, _TurnPicBuf.Width, _TurnPicBuf.Height);
+			// The zoom crop takes the turned size, which the scaled buffer gets below.
+			_PicZoomCutRect = new Rectangle(0, 0, _RotPicBuf.Width, _RotPicBuf.Height);
 			_PicZoomCoe = 1.0;
 			_PicSelRec = new RectangleF(0f, 0f, _PicSelRecSize.Width, _PicSelRecSize.Height);
 			if (_TurnPicBuf != null)
@@ -1269,7 +1273,9 @@ namespace LEDShowCX.UserForms
 				{
 					_GifIntptr.SelectActiveFrame(_GifFrameDim, pnum);
 					_GifIntptr.Save(StreamA, ImageFormat.Png);
-					tempBmp = new Bitmap(Image.FromStream(StreamA));
+					Image frame = Image.FromStream(StreamA);
+					tempBmp = new Bitmap(frame);
+					frame.Dispose();
 				}
 				break;
 			case 2:
@@ -1283,7 +1289,9 @@ namespace LEDShowCX.UserForms
 					Image imgOld = Image.FromFile("swftoimg.jpg");
 					imgOld.Save(StreamA, ImageFormat.Png);
 					imgOld.Dispose();
-					tempBmp = new Bitmap(Image.FromStream(StreamA));
+					Image frame = Image.FromStream(StreamA);
+					tempBmp = new Bitmap(frame);
+					frame.Dispose();
 				}
 				break;
 			case 3:
@@ -1344,6 +1352,12 @@ namespace LEDShowCX.UserForms
 					}
 					if (_iserror)
 					{
+						// The failed load left no animation, so nothing is left to lay out or play.
+						groupBox1.Enabled = false;
+						groupBox2.Enabled = false;
+						toolStripButton2.Enabled = false;
+						toolStripButton3.Enabled = false;
+						toolStripButton4.Enabled = false;
 						toolStripButton1.Enabled = true;
 						toolStripStatusLabel1.Text = myCulture.GetElemName("//Language/AnimationForm/Label6");
 						toolStripProgressBar1.Style = ProgressBarStyle.Blocks;
@@ -1360,11 +1374,19 @@ namespace LEDShowCX.UserForms
 						toolStripButton2.Enabled = true;
 						toolStripButton3.Enabled = true;
 						toolStripButton4.Enabled = true;
+						// Playback of the new file starts from its first frame.
+						_CartPlayFram = 0;
+						_CartRepeatNum = 0;
 						AfreshLoadObj(0);
 						toolStripStatusLabel1.Text = myCulture.GetElemName("//Language/AnimationForm/Label7");
 						toolStripProgressBar1.Style = ProgressBarStyle.Blocks;
 						toolStripProgressBar1.Visible = false;
 					}
+				}
+				else
+				{
+					// Cancelled: the animation loaded before stays, and so does dragging on it.
+					panel3.Enabled = groupBox1.Enabled;
 				}
 				toolStripButton1.Enabled = true;
 			}
