@@ -43,6 +43,8 @@ namespace LEDShowCX
             // stays inside the client area.
             GraphicsPath path = UserAPI.CreateRoundedRectanglePath(new Rectangle(2, 2, this.Width - 3, this.Height - 3), 8);
             e.Graphics.DrawPath(pen, path);
+            path.Dispose();
+            pen.Dispose();
             // The base paint runs after the outline is drawn, so Paint handlers draw on top of it.
             base.OnPaint(e);
         }

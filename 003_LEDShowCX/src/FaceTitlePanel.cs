@@ -83,6 +83,10 @@ namespace LEDShowCX
 		{
 			// The brush is rebuilt from _FaceBackColor on every refresh; OnPaint fills with
 			// whatever brush is stored here, so colour changes only appear after Refresh.
+			if (_FaceBrush != null)
+			{
+				_FaceBrush.Dispose();
+			}
 			_FaceBrush = new SolidBrush(_FaceBackColor);
 			
 			base.Refresh();
@@ -113,7 +117,10 @@ namespace LEDShowCX
 					_Size = e.Graphics.MeasureString(_TitleStr,this.Font);
 					// The left offset is fixed at 5 and the text is centred vertically, e.g.
 					// Height 30 and text height 14 give y = 8.
-					e.Graphics.DrawString(this._TitleStr,this.Font,new SolidBrush(this.ForeColor),new PointF(5,(this.Height - _Size.Height) / 2));
+					using (Brush fore = new SolidBrush(this.ForeColor))
+					{
+						e.Graphics.DrawString(this._TitleStr,this.Font,fore,new PointF(5,(this.Height - _Size.Height) / 2));
+					}
 					break;
 				case TitlePanelDirection.Vertical:
 					///绘制标题栏
@@ -122,7 +129,11 @@ namespace LEDShowCX
 					_Size = e.Graphics.MeasureString(_TitleStr,this.Font,new Point(0,0),_StringFormat);
 					// The text is centred on both axes using its vertical measured size, e.g.
 					// Width 24 and text width 12 give x = 6.
-					e.Graphics.DrawString(this._TitleStr,this.Font,new SolidBrush(this.ForeColor),new PointF((this.Width - _Size.Width)/2 ,(this.Height - _Size.Height) / 2),_StringFormat);
+					using (Brush fore = new SolidBrush(this.ForeColor))
+					{
+						e.Graphics.DrawString(this._TitleStr,this.Font,fore,new PointF((this.Width - _Size.Width)/2 ,(this.Height - _Size.Height) / 2),_StringFormat);
+					}
+					_StringFormat.Dispose();
 					break;
 			}
 			
@@ -163,6 +174,10 @@ namespace LEDShowCX
                 if (components != null)
                 {
                     components.Dispose();
+                }
+                if (_FaceBrush != null)
+                {
+                    _FaceBrush.Dispose();
                 }
             }
             base.Dispose(disposing);

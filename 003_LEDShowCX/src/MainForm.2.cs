@@ -40,12 +40,13 @@ namespace LEDShowCX
                     Brush bush = new SolidBrush(Color.FromArgb(0, 100, 0));
                     Font font = new System.Drawing.Font(fontz, 14, System.Drawing.FontStyle.Regular, GraphicsUnit.Pixel);
                     Brush bFore = new SolidBrush(Color.Red);
-                    // This draws on a second Graphics over the same bitmap. The outer g is only
-                    // disposed in the else branch, so on this path it is never disposed.
+                    // This draws on a second Graphics over the same bitmap; the outer g is
+                    // disposed here too.
                     Graphics gItem = Graphics.FromImage(picBitmap);
                     gItem.FillRectangle(bush, new Rectangle(new Point(0, 0), picBitmap.Size));
                     gItem.DrawString(pbe.Name, font, bFore, 2, 2);
                     gItem.Dispose();
+                    g.Dispose();
                 }
                 else
                 {
@@ -210,6 +211,7 @@ namespace LEDShowCX
                     gItem.FillRectangle(bush, new Rectangle(new Point(0, 0), picBitmap.Size));
                     gItem.DrawString(pbe.Name, font, bFore, 2, 2);
                     gItem.Dispose();
+                    g.Dispose();
                 }
                 else
                 {

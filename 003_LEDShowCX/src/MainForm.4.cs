@@ -60,6 +60,9 @@ namespace LEDShowCX
                     graph.FillRectangle(fontback, new Rectangle(new Point(0, 0), bmp.Size));
                     graph.DrawString(pbe.Name, fontdraw, fontbrush, 2, 2);
                     graph.Dispose();
+                    fontback.Dispose();
+                    fontdraw.Dispose();
+                    fontbrush.Dispose();
                 }
 
             }

@@ -289,7 +289,11 @@ namespace LEDShowCX
                     // The frame is re-encoded as PNG into memory, so the returned Bitmap holds
                     // only the selected frame rather than the whole multi-frame image.
                     mmage.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
-                    w_result = new Bitmap(System.Drawing.Image.FromStream(ms));
+                    // The file and the decoded frame are released, so the GIF is not left locked.
+                    mmage.Dispose();
+                    Image gifFrame = System.Drawing.Image.FromStream(ms);
+                    w_result = new Bitmap(gifFrame);
+                    gifFrame.Dispose();
                     break;
                 case 2://显示FLASH动画
                     SWFToImage.SWFToImageObjectClass w_object = new SWFToImage.SWFToImageObjectClass();
@@ -308,7 +312,9 @@ namespace LEDShowCX
                     // img is disposed before the next call so the file lock on "swftoimg.jpg" is
                     // released and the file can be overwritten.
                     img.Dispose();
-                    w_result = new Bitmap(System.Drawing.Image.FromStream(ms));
+                    Image swfFrame = System.Drawing.Image.FromStream(ms);
+                    w_result = new Bitmap(swfFrame);
+                    swfFrame.Dispose();
                     break;
                 case 3://显示视频动画
                     AviFile w_avi = new AviFile(w_para.FileName);

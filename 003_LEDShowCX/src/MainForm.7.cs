@@ -491,10 +491,9 @@ namespace LEDShowCX
             }
 
             System.Net.IPAddress tempscr = new System.Net.IPAddress(ConstPara.CurIP);
-            // The target's network part is taken with the screen's own mask (CurMask), but the
-            // local network part uses the local subnet mask; the query goes out only if both
-            // results are equal.
-            System.Net.IPAddress localsubnetmask = new System.Net.IPAddress(ConstPara.CurMask);
+            // The target's and the local network parts are both taken with the local subnet
+            // mask; the query goes out only if both results are equal.
+            System.Net.IPAddress localsubnetmask = ConstPara.LocalSubnet;
             long t1 = tempscr.Address & localsubnetmask.Address;
             long t2 = ConstPara.LocalIP.Address & ConstPara.LocalSubnet.Address;
 

@@ -139,7 +139,7 @@ namespace LEDShowCX
                     // Reads the length as bytes 0 and 1, low byte first. The fields read below end
                     // at byte 51, and shorter replies are ignored, leaving the stored address
                     // unchanged.
-                    if ((receiveBytes[0] + receiveBytes[1] * 256) >= 40)
+                    if ((receiveBytes[0] + receiveBytes[1] * 256) >= 52)
                     {
                         // Address data starts at offset 34. The read order is IP at 34 to 37, mask
                         // at 38 to 41, gateway at 42 to 45, and MAC at 46 to 51.

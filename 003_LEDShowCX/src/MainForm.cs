@@ -535,6 +535,9 @@ namespace LEDShowCX
 					graphics.FillRectangle(brush, new System.Drawing.Rectangle(new System.Drawing.Point(0, 0), result.Size));
 					graphics.DrawString(pbe.Name, font, brush2, 2f, 2f);
 					graphics.Dispose();
+					brush.Dispose();
+					brush2.Dispose();
+					font.Dispose();
 				}
 				else
 				{
@@ -724,6 +727,9 @@ namespace LEDShowCX
 					graphics.FillRectangle(brush, new System.Drawing.Rectangle(new System.Drawing.Point(0, 0), result.Size));
 					graphics.DrawString(pbe.Name, font, brush2, 2f, 2f);
 					graphics.Dispose();
+					brush.Dispose();
+					brush2.Dispose();
+					font.Dispose();
 				}
 				else
 				{

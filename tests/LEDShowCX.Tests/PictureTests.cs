@@ -115,10 +115,30 @@ namespace LEDShowCX.Tests
                 System.Windows.Forms.Application.DoEvents();
             Assert.NotEqual(0, (int)field("_CartPlayFram"));
             press("toolStripButton3_Click");
+            // The file loaded again plays from its first frame.
+            answer = MainFormHost.AnswerFileDialog(Path.Combine(MainFormHost.StartPath, "delays.gif"));
+            press("toolStripButton1_Click");
+            answer.Stop();
+            Assert.Equal(0, (int)field("_CartPlayFram"));
             press("toolStripButton4_Click");
             Assert.Equal(new ushort[] { 20, 50, 80 }, elem.StopTime.ToArray());
             Assert.Equal(3, ((BaseEntity.Animation)elem.Data).Allnum);
             Assert.Equal(Color.Red.ToArgb(), elem.SourBitmap[0].GetPixel(4, 2).ToArgb());
+
+            // The dialog opened again on it: a file that does not load leaves nothing to lay out or play.
+            dialog = new AnimationForm();
+            dialog.LoadLanguage();
+            dialog.ReDrawForm();
+            dialog.Show();
+            string broken = Path.Combine(Path.GetTempPath(), "ledshow-broken.gif");
+            File.WriteAllText(broken, "not a picture");
+            answer = MainFormHost.AnswerFileDialog(broken);
+            press("toolStripButton1_Click");
+            answer.Stop();
+            Assert.False(((System.Windows.Forms.Control)field("groupBox1")).Enabled);
+            Assert.False(((System.Windows.Forms.ToolStripButton)field("toolStripButton2")).Enabled);
+            dialog.Close();
+            File.Delete(broken);
         }
     }
 }

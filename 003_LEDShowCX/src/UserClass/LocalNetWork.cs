@@ -74,6 +74,7 @@ namespace LEDShowCX.UserClass
                     {
                         string componentId = rk.GetValue("PnpInstanceID", "").ToString();
                         int mediaSubType = Convert.ToInt32(rk.GetValue("MediaSubType", 0));
+                        rk.Close();
                         // An adapter is kept if its PnP instance ID starts with "PCI" or its
                         // MediaSubType is 2.
                         if ((componentId.Length > 3 && componentId.Substring(0, 3) == "PCI") || (mediaSubType != 1 && mediaSubType == 2))
@@ -208,6 +209,10 @@ namespace LEDShowCX.UserClass
         {
             bool lret = false;
             string availableIP = CheckExistIP();
+            if (availableIP == null)
+            {
+                return (lret);
+            }
             IPAddress tmpIP = IPAddress.Parse(availableIP);
             if (tmpIP.Address == 0 || tmpIP.Address == 0xFFFFFFFF)
             {

@@ -207,7 +207,9 @@ namespace LEDShowCX.UserClass
                     // later.
                     _GifIntptr.SelectActiveFrame(_GifFrameDim, pnum);
                     _GifIntptr.Save(ms, ImageFormat.Png);
-                    dbmp = new Bitmap(Bitmap.FromStream(ms));
+                    Image gifFrame = Bitmap.FromStream(ms);
+                    dbmp = new Bitmap(gifFrame);
+                    gifFrame.Dispose();
                     break;
                 case 2:
                     _SwfIntptr.Execute_Begin();
@@ -221,7 +223,9 @@ namespace LEDShowCX.UserClass
                     Image tmpimg = Image.FromFile("swftoimg.jpg");
                     tmpimg.Save(ms, ImageFormat.Png);
                     tmpimg.Dispose();
-                    dbmp = new Bitmap(Bitmap.FromStream(ms));
+                    Image swfFrame = Bitmap.FromStream(ms);
+                    dbmp = new Bitmap(swfFrame);
+                    swfFrame.Dispose();
                     break;
                 case 3:
                     dbmp = _AviIntptr.GetFrame(pnum);
@@ -1089,6 +1093,8 @@ namespace LEDShowCX.UserClass
                 Graphics bigGraphics = System.Drawing.Graphics.FromImage(bigImg);
                 bigGraphics.Clear(Color.Black);
 
+                // The background is decoded once, for every frame, and released after.
+                System.Drawing.Image backImage = System.Drawing.Image.FromStream(ms);
                 if (!fsizeistrue) //如果是兼容模式，则需要从大背景图检索我们需要的帧
                 {
                     for (int h = 0; h < allnum; h++)
@@ -1096,13 +1102,14 @@ namespace LEDShowCX.UserClass
                         // In fallback mode each spindenum x elemheight frame of the tall source
                         // image is scaled into one be.Width x be.Height slot. In the exact-size
                         // mode the image is drawn unscaled at the origin.
-                        bigGraphics.DrawImage(System.Drawing.Image.FromStream(ms), new Rectangle(0, h * be.Height, (int)be.Width, (int)be.Height), new Rectangle(0, h * elemheight, spindenum, elemheight), GraphicsUnit.Pixel);
+                        bigGraphics.DrawImage(backImage, new Rectangle(0, h * be.Height, (int)be.Width, (int)be.Height), new Rectangle(0, h * elemheight, spindenum, elemheight), GraphicsUnit.Pixel);
                     }
                 }
                 else
                 {
-                    bigGraphics.DrawImage(System.Drawing.Image.FromStream(ms), new Point(0, 0));
+                    bigGraphics.DrawImage(backImage, new Point(0, 0));
                 }
+                backImage.Dispose();
 
                 bigGraphics.Dispose();
                 // Brightness is applied to the background too, so text and background share one
@@ -1270,17 +1277,19 @@ namespace LEDShowCX.UserClass
                 Graphics bigGraphics = System.Drawing.Graphics.FromImage(bigImg);
                 bigGraphics.Clear(Color.Black);
 
+                System.Drawing.Image backImage = System.Drawing.Image.FromStream(ms);
                 if (!fsizeistrue) //如果是兼容模式，则需要从大背景图检索我们需要的帧
                 {
                     for (int h = 0; h < allnum; h++)
                     {
-                        bigGraphics.DrawImage(System.Drawing.Image.FromStream(ms), new Rectangle(0, h * be.Height, (int)be.Width, (int)be.Height), new Rectangle(0, h * elemheight, spindenum, elemheight), GraphicsUnit.Pixel);
+                        bigGraphics.DrawImage(backImage, new Rectangle(0, h * be.Height, (int)be.Width, (int)be.Height), new Rectangle(0, h * elemheight, spindenum, elemheight), GraphicsUnit.Pixel);
                     }
                 }
                 else
                 {
-                    bigGraphics.DrawImage(System.Drawing.Image.FromStream(ms), new Point(0, 0));
+                    bigGraphics.DrawImage(backImage, new Point(0, 0));
                 }
+                backImage.Dispose();
 
                 bigGraphics.Dispose();
                 be.BackImage = ContrastBitmap(bigImg, be.Contrast);
@@ -1546,17 +1555,19 @@ namespace LEDShowCX.UserClass
                 Graphics bigGraphics = System.Drawing.Graphics.FromImage(bigImg);
                 bigGraphics.Clear(Color.Black);
 
+                System.Drawing.Image backImage = System.Drawing.Image.FromStream(ms);
                 if (!fsizeistrue) //如果是兼容模式，则需要从大背景图检索我们需要的帧
                 {
                     for (int h = 0; h < allnum; h++)
                     {
-                        bigGraphics.DrawImage(System.Drawing.Image.FromStream(ms), new Rectangle(0, h * be.Height, (int)be.Width, (int)be.Height), new Rectangle(0, h * elemheight, spindenum, elemheight), GraphicsUnit.Pixel);
+                        bigGraphics.DrawImage(backImage, new Rectangle(0, h * be.Height, (int)be.Width, (int)be.Height), new Rectangle(0, h * elemheight, spindenum, elemheight), GraphicsUnit.Pixel);
                     }
                 }
                 else
                 {
-                    bigGraphics.DrawImage(System.Drawing.Image.FromStream(ms), new Point(0, 0));
+                    bigGraphics.DrawImage(backImage, new Point(0, 0));
                 }
+                backImage.Dispose();
 
                 bigGraphics.Dispose();
                 be.BackImage = ContrastBitmap(bigImg, be.Contrast);
@@ -1786,6 +1797,7 @@ namespace LEDShowCX.UserClass
                         break;
                 }
                 bigGraphics.Dispose();
+                apicBitmap.Dispose();
 
                 wn += 1;
 

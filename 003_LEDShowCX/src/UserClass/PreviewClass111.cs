@@ -464,7 +464,9 @@ namespace LEDShowCX.UserClass
                     // The frame is re-encoded as PNG and loaded again, so the result is a separate
                     // bitmap rather than a view of the multi-frame GIF.
                     _GifIntptr.Save(mss, ImageFormat.Png);
-                    resultbmp = new Bitmap(Image.FromStream(mss));
+                    Image gifFrame = Image.FromStream(mss);
+                    resultbmp = new Bitmap(gifFrame);
+                    gifFrame.Dispose();
                     break;
                 //SWF针动画
                 case 2:
@@ -479,7 +481,9 @@ namespace LEDShowCX.UserClass
                     // releases the file lock before the next frame is saved.
                     Image tmpimg = Image.FromFile("swftoimg.jpg");
                     tmpimg.Save(mss, ImageFormat.Png); tmpimg.Dispose();
-                    resultbmp = new Bitmap(Image.FromStream(mss));
+                    Image swfFrame = Image.FromStream(mss);
+                    resultbmp = new Bitmap(swfFrame);
+                    swfFrame.Dispose();
                     break;
                 //AVI动画
                 case 3:
@@ -995,7 +999,7 @@ namespace LEDShowCX.UserClass
                 BaseEntity pdent = (BaseEntity)(_curprog.GetElem(i));
                 if (pdent != null)
                 {
-                    Bitmap resultbmp = new Bitmap(1, 1); Bitmap curbackbmp = null;
+                    Bitmap resultbmp = null; Bitmap curbackbmp = null;
                     switch (pdent.EntityType)
                     {
                         case (int)(BaseProgram.SubUnit.Play): break;
@@ -1037,6 +1041,7 @@ namespace LEDShowCX.UserClass
                     if (curbackbmp != null)
                     {
                         hg.DrawImage(curbackbmp, new Point((int)pdent.X, (int)pdent.Y));
+                        curbackbmp.Dispose();
                     }
                     hg.DrawImage(resultbmp, new Point((int)pdent.X, (int)pdent.Y));
                     resultbmp.Dispose();

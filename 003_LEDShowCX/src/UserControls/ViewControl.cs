@@ -177,6 +177,12 @@ namespace LEDShowCX.UserControls
             int x = (this.Width - width) / 2;
             int y = (this.Height - height) / 2;
             this._borderRect = new Rectangle(x, y, width, height);
+            if (this._showSelbmp != null)
+                this._showSelbmp.Dispose();
+            if (this._showAllbmp != null)
+                this._showAllbmp.Dispose();
+            if (this._background != null)
+                this._background.Dispose();
             this._showSelbmp = new Bitmap(pwidth, pheight);
             this._showAllbmp = new Bitmap(pwidth, pheight);
             this._background = new Bitmap(width, height);
@@ -235,6 +241,7 @@ namespace LEDShowCX.UserControls
             // 64-pixel-wide region is framed from column 0 to 63.
             graphics.DrawRectangle(pen, destRect.X, destRect.Y, destRect.Width - 1, destRect.Height - 1);
             graphics.Dispose();
+            pen.Dispose();
             if (this._zoomNum != 1)
             {
                 bitmap.Dispose();
