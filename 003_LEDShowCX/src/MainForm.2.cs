@@ -178,6 +178,7 @@ namespace LEDShowCX
                             break;
                     }
                     g.Dispose();
+                    picFile.Dispose();
                 }
             }
             return picBitmap;
@@ -321,6 +322,7 @@ namespace LEDShowCX
                             break;
                     }
                     g.Dispose();
+                    picFile.Dispose();
                 }
             }
             return picBitmap;

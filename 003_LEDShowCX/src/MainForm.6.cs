@@ -666,6 +666,7 @@ namespace LEDShowCX
                                     break;
                             }
                             w_gp.Dispose();
+                            w_bp.Dispose();
                             w_elem.SourBitmap.Clear();
                             w_elem.SourBitmap.Add(w_bt);
                             break;

@@ -1454,6 +1454,7 @@ namespace LEDShowCX.UserClass
             }
 
             tGraphics.Dispose();
+            tBitmap.Dispose();
 
             FileStream fs = new FileStream(be.SourBitmapName, FileMode.Create);
 

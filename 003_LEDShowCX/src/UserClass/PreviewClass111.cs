@@ -447,6 +447,7 @@ namespace LEDShowCX.UserClass
                 default: break;
             }
             tmpgrp.Dispose();
+            srcbmp.Dispose();
             pbe.SourBitmap.Clear();
             pbe.SourBitmap.Add(bmpsour);
         }

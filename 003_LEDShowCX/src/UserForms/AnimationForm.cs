@@ -287,7 +287,8 @@ namespace LEDShowCX.UserForms
 			{
 				_OldPicBuf.Dispose();
 			}
-			// RefreshCartFrame rebuilds the whole chain for the current playback frame: source, then rotated, then scaled, then LED, then view.
+			// RefreshCartFrame rebuilds the whole chain for the current playback frame: source,
+			// then rotated, then scaled, then LED, then view.
 			Bitmap SoureFrameBmp = GetSoureFrameBmp(_CartPlayFram);
 			if (SoureFrameBmp == null)
 			{
