@@ -115,8 +115,10 @@ namespace LEDShowCX.Tests
                 System.Windows.Forms.Application.DoEvents();
             Assert.NotEqual(0, (int)field("_CartPlayFram"));
             press("toolStripButton3_Click");
-            // The file loaded again plays from its first frame.
-            answer = MainFormHost.AnswerFileDialog(Path.Combine(MainFormHost.StartPath, "delays.gif"));
+            // The file loaded again, from another folder, plays from its first frame.
+            string moved = Path.Combine(Path.GetTempPath(), "ledshow-moved.gif");
+            File.Copy(Path.Combine(MainFormHost.StartPath, "delays.gif"), moved, true);
+            answer = MainFormHost.AnswerFileDialog(moved);
             press("toolStripButton1_Click");
             answer.Stop();
             Assert.Equal(0, (int)field("_CartPlayFram"));
@@ -125,11 +127,17 @@ namespace LEDShowCX.Tests
             Assert.Equal(3, ((BaseEntity.Animation)elem.Data).Allnum);
             Assert.Equal(Color.Red.ToArgb(), elem.SourBitmap[0].GetPixel(4, 2).ToArgb());
 
-            // The dialog opened again on it: a file that does not load leaves nothing to lay out or play.
+            // The dialog opened again on it once its file is gone plays the stored frame; a file that does not load leaves nothing to lay out or play.
+            File.Delete(moved);
             dialog = new AnimationForm();
             dialog.LoadLanguage();
             dialog.ReDrawForm();
             dialog.Show();
+            press("toolStripButton2_Click");
+            played.Restart();
+            while (played.ElapsedMilliseconds < 300)
+                System.Windows.Forms.Application.DoEvents();
+            press("toolStripButton3_Click");
             string broken = Path.Combine(Path.GetTempPath(), "ledshow-broken.gif");
             File.WriteAllText(broken, "not a picture");
             answer = MainFormHost.AnswerFileDialog(broken);
