@@ -8,10 +8,11 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 
 
-namespace  RichTextEdit
+namespace RichTextEdit
 {
 	/// <summary>
-	/// RtfStrokePag 的摘要描述。
+	/// Lays rich text out into page bitmaps as RtfPaging does, drawing each glyph as a path
+	/// outlined with U_StrokPen.
 	/// </summary>
 	public class RtfStrokePag
 	{		
@@ -28,9 +29,8 @@ namespace  RichTextEdit
 			TempRicha.CreateControl();
 			TempRichb.CreateControl();
 			pf.cbSize = Marshal.SizeOf(pf);
-			// 0x180 is PFM_SPACEAFTER | PFM_LINESPACING, so the query fills dySpaceAfter,
-			// dyLineSpacing and bLineSpacingRule.
-			pf.dwMask = pf.dwMask | 0x180;
+			// The query fills dySpaceAfter, dyLineSpacing and bLineSpacingRule.
+			pf.dwMask = pf.dwMask | PFM_SPACEAFTER | PFM_LINESPACING;
 
 			U_StrokPen = new Pen(Color.White, 2);
 
@@ -52,7 +52,7 @@ namespace  RichTextEdit
 			}
 			if (LineStr != null)
 			{
-				LineStr = null; ;
+				LineStr = null;
 			}
 			PageTPot.Clear();
 		}
@@ -733,7 +733,7 @@ namespace  RichTextEdit
 							gp.AddString(TempRicha.SelectedText, 
 								TempRicha.SelectionFont.FontFamily, (int)TempRicha.SelectionFont.Style, 
 								TempRicha.SelectionFont.SizeInPoints * 1.374F,
-								new Point(TPot[i].X + (int)ox,Jusrt + (int)th), 
+								new Point(TPot[i].X + (int)ox,Jusrt + th), 
 								strFormat);
 							
 							if (!U_EmptyText)
@@ -940,7 +940,7 @@ namespace  RichTextEdit
 								gp.AddString(TempRicha.SelectedText, 
 									TempRicha.SelectionFont.FontFamily, (int)TempRicha.SelectionFont.Style, 
 									TempRicha.SelectionFont.SizeInPoints * 1.374F,
-									new Point(TPot[i].X + (int)ox,Jusrt + (int)th), 
+									new Point(TPot[i].X + (int)ox,Jusrt + th), 
 									strFormat);
 							
 								if (!U_EmptyText)
