@@ -1033,7 +1033,7 @@ namespace PelvoMex
                         {
                             _rdata[i].Objruneff |= 0x1 << 9;
                         }
-                        _rdata[i].Objstop = (ushort)(pprogram.Data[i].Eff.s_stop);
+                        _rdata[i].Objstop = pprogram.Data[i].Eff.s_stop;
                     }
 
                     if (pprogram.Data[i].EntityType == 8)
@@ -1053,7 +1053,7 @@ namespace PelvoMex
                         {
                             _rdata[i].Objruneff |= 0x1 << 9;
                         }
-                        _rdata[i].Objstop = (ushort)(pprogram.Data[i].Eff.s_stop);
+                        _rdata[i].Objstop = pprogram.Data[i].Eff.s_stop;
                     }
 
                     if (pprogram.Data[i].EntityType == 9)
@@ -1093,7 +1093,7 @@ namespace PelvoMex
                         {
                             _rdata[i].Objruneff |= 0x1 << 9;
                         }
-                        _rdata[i].Objstop = (ushort)(pprogram.Data[i].Eff.s_stop);
+                        _rdata[i].Objstop = pprogram.Data[i].Eff.s_stop;
                     }
                 }
             }
