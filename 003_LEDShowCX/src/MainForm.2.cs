@@ -53,10 +53,10 @@ namespace LEDShowCX
                     Bitmap bmpTemp;
                     // The picture is turned on a copy, so pp.Data keeps its stored orientation.
                     Bitmap picFile = new Bitmap(pp.Data);
-                    // Roteangle codes: 1, 2 and 3 turn the picture by 90, 180 and 270 degrees, 4
+                    // RotateAngle codes: 1, 2 and 3 turn the picture by 90, 180 and 270 degrees, 4
                     // mirrors it horizontally, and 5 turns it by 180 and mirrors it. Any other
                     // value leaves it as it is.
-                    switch (pp.Roteangle)
+                    switch (pp.RotateAngle)
                     {
                         case 1:
                             // Turning by 90 or 270 swaps Width and Height, which all the layout
@@ -218,7 +218,7 @@ namespace LEDShowCX
                 {
                     Bitmap bmpTemp;
                     Bitmap picFile = new Bitmap(pp.Data[0]);
-                    switch (pp.Roteangle)
+                    switch (pp.RotateAngle)
                     {
                         case 1:
                             // The copy is turned, so the stored first frame keeps its

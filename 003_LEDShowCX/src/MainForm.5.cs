@@ -126,7 +126,7 @@ namespace LEDShowCX
                     // value. Picture animations and pasted items keep theirs.
                     if (pelem == null)
                     {
-                        LEDShowCX.UserClass.ConstPara.SubEntity.AdditinEff = (BaseEntity.ADDITIONEFF)0;
+                        LEDShowCX.UserClass.ConstPara.SubEntity.AdditionEff = (BaseEntity.ADDITIONEFF)0;
                     }
                     break;
                 case (byte)BaseEntity.ENTITYTYPE.PICTEFF:

@@ -574,7 +574,7 @@ namespace LEDShowCX
                             // orientation for the next build.
                             Bitmap w_bp = new Bitmap(w_pic.Data);
 
-                            switch (w_pic.Roteangle)
+                            switch (w_pic.RotateAngle)
                             {
                                 case 1://顺时针旋转90度
                                     w_bp.RotateFlip(RotateFlipType.Rotate90FlipNone);
@@ -690,7 +690,7 @@ namespace LEDShowCX
                                 Bitmap w_tbt = GetSoureFrameBmp(w_ani, n);
                                 // The rotation and layout rules are the same as for the picture
                                 // area, applied to each frame on its own.
-                                switch (w_ani.Roteangle)
+                                switch (w_ani.RotateAngle)
                                 {
                                     case 1://顺时针旋转90度
                                         w_tbt.RotateFlip(RotateFlipType.Rotate90FlipNone);

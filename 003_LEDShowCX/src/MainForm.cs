@@ -515,7 +515,7 @@ namespace LEDShowCX
 				PelvoMex.BaseEntity.Text text = (PelvoMex.BaseEntity.Text)pbe.Data;
 				RichTextEdit.RtfPaging rtfPaging = new RichTextEdit.RtfPaging();
 				rtfPaging.Scattered = text.Scattered;
-				rtfPaging.VertOff = text.Offect;
+				rtfPaging.VertOff = text.Offset;
                 rtfPaging.LoadRtfPar(text.RTF, (int)pbe.Width, (int)pbe.Height, ConstPara.EditText002);
 				// An empty element is previewed as its name in red on dark green, in the font
 				// named by the language file, so it stays visible and identifiable on the board
@@ -549,7 +549,7 @@ namespace LEDShowCX
 						RichTextEdit.RtfStrokePag rtfStrokePag = new RichTextEdit.RtfStrokePag();
 						rtfStrokePag.StrokPen = new System.Drawing.Pen(text.BorderColor, (float)text.BorderWidth);
 						rtfStrokePag.Scattered = text.Scattered;
-						rtfStrokePag.VertOff = text.Offect;
+						rtfStrokePag.VertOff = text.Offset;
                         rtfStrokePag.LoadRtfPar(text.RTF, (int)pbe.Width, (int)pbe.Height, ConstPara.EditText002);
 						result = rtfStrokePag.GetFirstPage();
 					}
@@ -712,7 +712,7 @@ namespace LEDShowCX
 				result = new Bitmap(pbe.Width, pbe.Height);
 				PelvoMex.BaseEntity.Text text = (PelvoMex.BaseEntity.Text)pbe.Data;
 				RichTextEdit.RtfPaging rtfPaging = new RichTextEdit.RtfPaging();
-				rtfPaging.VertOff = text.Offect;
+				rtfPaging.VertOff = text.Offset;
                 rtfPaging.LoadRtfPar(text.RTF, (int)pbe.Width, (int)pbe.Height, ConstPara.EditText004);
 				if (rtfPaging.ElemEmpty)
 				{
@@ -736,7 +736,7 @@ namespace LEDShowCX
 					if (text.IsBorder)
 					{
 						RichTextEdit.RtfStrokePag rtfStrokePag = new RichTextEdit.RtfStrokePag();
-						rtfStrokePag.VertOff = text.Offect;
+						rtfStrokePag.VertOff = text.Offset;
 						rtfStrokePag.StrokPen = new System.Drawing.Pen(text.BorderColor, (float)text.BorderWidth);
 						rtfStrokePag.LoadRtfPar(text.RTF, (int)pbe.Width, (int)pbe.Height, ConstPara.EditText004);
 						result = rtfStrokePag.GetFirstPage();

@@ -317,7 +317,7 @@ namespace PelvoMex
         /// <summary>
         /// Overaly，convr，transparent，Hollow
         /// </summary>
-        public ADDITIONEFF AdditinEff
+        public ADDITIONEFF AdditionEff
         {
             get { return this._dAdditinEff; }
             set { this._dAdditinEff = value; }
@@ -3554,7 +3554,7 @@ namespace PelvoMex
                 get { return _scattered; }
                 set { _scattered = value; }
             }
-            public int Offect
+            public int Offset
             {
                 get { return _offect; }
                 set { _offect = value; }
@@ -3609,7 +3609,7 @@ namespace PelvoMex
                 get { return _iszoom; }
                 set { _iszoom = value; }
             }
-            public int Roteangle
+            public int RotateAngle
             {
                 get { return _roteangle; }
                 set { _roteangle = value; }
@@ -3705,12 +3705,12 @@ namespace PelvoMex
                 set { _iszoom = value; }
             }
             private int _palyspeed = 10;	//动画播放速度
-            public int PalySpeed
+            public int PlaySpeed
             {
                 get { return _palyspeed; }
                 set { _palyspeed = value; }
             }
-            public int Roteangle
+            public int RotateAngle
             {
                 get { return _roteangle; }
                 set { _roteangle = value; }

@@ -70,8 +70,8 @@ namespace PelvoMex
         {
             // A null screen, or one with zero or negative Pronum, is rejected with the
             // BaseGenerate error code before anything is built.
-            if (pscrdata == null) throw new Exception(ErroeCode.BaseGenerate.ToString());
-            if (pscrdata.Pronum <= 0) throw new Exception(ErroeCode.BaseGenerate.ToString());
+            if (pscrdata == null) throw new Exception(ErrorCode.BaseGenerate.ToString());
+            if (pscrdata.Pronum <= 0) throw new Exception(ErrorCode.BaseGenerate.ToString());
             _headerbytes = null;
             _programbytes = null;
             ushort objnum = 0;
@@ -166,7 +166,7 @@ namespace PelvoMex
         {
             // GetScrConfigBytes must run first. It builds _headerbytes and fixes Progaddr, and
             // this method writes the program offsets back into that same array.
-            if (_headerbytes == null) throw new Exception(ErroeCode.BaseGenerate.ToString());
+            if (_headerbytes == null) throw new Exception(ErrorCode.BaseGenerate.ToString());
             int poraddr=0;
             // tempaddr walks the header's offset table 4 bytes per program that is actually
             // emitted. Null or empty programs take no slot, so the entries stay packed from the
@@ -212,7 +212,7 @@ namespace PelvoMex
         {
             // Only a negative index is checked. An index past the end raises
             // IndexOutOfRangeException, and an index of an empty program fails on the null entry.
-            if (pno < 0) throw new Exception(ErroeCode.BaseGenerate.ToString());
+            if (pno < 0) throw new Exception(ErrorCode.BaseGenerate.ToString());
             return _programdata[pno].GetProgramData();
         }
 
@@ -225,7 +225,7 @@ namespace PelvoMex
         public virtual int SavePorgramNum(int pno ,string pfilename)
         {
             int templen = 0;
-            if (pno < 0) throw new Exception(ErroeCode.BaseGenerate.ToString());
+            if (pno < 0) throw new Exception(ErrorCode.BaseGenerate.ToString());
             // PorLength is only valid after SaveProgramData (or GetProgramData) has run, so the
             // length is read after the save.
             _programdata[pno].SaveProgramData(pfilename);
@@ -498,10 +498,10 @@ namespace PelvoMex
             /// <param name="pscr">显示屏结构</param>
             public ScreenHeader(BaseScreen pscr)
             {
-                if (pscr == null) throw new Exception(ErroeCode.ScreenHeader.ToString());
+                if (pscr == null) throw new Exception(ErrorCode.ScreenHeader.ToString());
                 // The card version must have at least 8 characters, because exactly 8 are copied
                 // into the header.
-                if (pscr.GetCardStruct.s_version.Length < 8) throw new Exception(ErroeCode.ScreenHeader.ToString());
+                if (pscr.GetCardStruct.s_version.Length < 8) throw new Exception(ErrorCode.ScreenHeader.ToString());
                 // Any failure while reading the screen, including a division by a zero scan mode
                 // below, is reported as the ScreenHeader error code. The original exception is not
                 // kept.
@@ -580,7 +580,7 @@ namespace PelvoMex
                 }
                 catch
                 {
-                    throw new Exception(ErroeCode.ScreenHeader.ToString());
+                    throw new Exception(ErrorCode.ScreenHeader.ToString());
                 }
             }
 
@@ -861,8 +861,8 @@ namespace PelvoMex
             /// <param name="pcolorsort">颜色顺序</param>
             public ProgramData(BaseProgram pprogram , int[] pcolorsort, byte pdatapol)
             {
-                if (pprogram.Data == null) throw new Exception(ErroeCode.ProgramData.ToString());
-                if (pprogram.ElemNum <= 0) throw new Exception(ErroeCode.ProgramData.ToString());
+                if (pprogram.Data == null) throw new Exception(ErrorCode.ProgramData.ToString());
+                if (pprogram.ElemNum <= 0) throw new Exception(ErrorCode.ProgramData.ToString());
                 int elemcount =pprogram.Data.Count ;
                 _isNull = false;
                 _playweek = 0xFFFF;
@@ -969,7 +969,7 @@ namespace PelvoMex
                     _rdata[i].Rectright = (ushort)(pprogram.Data[i].X + pprogram.Data[i].Width - 1);
                     _rdata[i].Rectbottom = (ushort)(pprogram.Data[i].Y + pprogram.Data[i].Height - 1);
                     _rdata[i].Objoff = _offectaddr;
-                    _rdata[i].Objruneff = (ushort)(pprogram.Data[i].Eff.s_value | (ushort)pprogram.Data[i].AdditinEff);
+                    _rdata[i].Objruneff = (ushort)(pprogram.Data[i].Eff.s_value | (ushort)pprogram.Data[i].AdditionEff);
                     _rdata[i].Objeffnum = 0;
                     _rdata[i].Objtmpnum = 0;
                     _rdata[i].Objrunsp = pprogram.Data[i].Eff.s_speed;
@@ -1043,7 +1043,7 @@ namespace PelvoMex
                         _sdata[i].AdditionParas = tempclock.ConvertToBytes();
                         _offectaddr += (uint)_sdata[i].GetClockLength();
                         // For type 8 the run effect is reset to the plain effect value, so
-                        // AdditinEff from above is dropped before bits 8 and 9 are applied.
+                        // AdditionEff from above is dropped before bits 8 and 9 are applied.
                         _rdata[i].Objruneff = pprogram.Data[i].Eff.s_value;
                         if (IsNoneOther)
                         {
@@ -1147,9 +1147,9 @@ namespace PelvoMex
             {
                 // The record count, record array and source array must all be present; a disposed
                 // program throws here.
-                if(_recordnum<=0) throw new Exception(ErroeCode.ProgramData.ToString());
-                if (_rdata == null) throw new Exception(ErroeCode.ProgramData.ToString());
-                if (_sdata == null) throw new Exception(ErroeCode.ProgramData.ToString());
+                if(_recordnum<=0) throw new Exception(ErrorCode.ProgramData.ToString());
+                if (_rdata == null) throw new Exception(ErrorCode.ProgramData.ToString());
+                if (_sdata == null) throw new Exception(ErrorCode.ProgramData.ToString());
                 byte[] tempbyte = null;
                 List<byte> temlist = new List<byte>();
                 temlist.Clear(); ;
@@ -1253,9 +1253,9 @@ namespace PelvoMex
             /// <param name="pfilename">保存路径及文件名</param>
             public virtual void SaveProgramData(string pfilename)
             {
-                if(_recordnum<=0) throw new Exception(ErroeCode.ProgramData.ToString());
-                if (_rdata == null) throw new Exception(ErroeCode.ProgramData.ToString());
-                if (_sdata == null) throw new Exception(ErroeCode.ProgramData.ToString());
+                if(_recordnum<=0) throw new Exception(ErrorCode.ProgramData.ToString());
+                if (_rdata == null) throw new Exception(ErrorCode.ProgramData.ToString());
+                if (_sdata == null) throw new Exception(ErrorCode.ProgramData.ToString());
                 // Builds the same layout as GetProgramData, but streams the source files to disk
                 // instead of holding them in memory.
                 List<byte> tembyte = new List<byte>() ;
@@ -1734,7 +1734,7 @@ namespace PelvoMex
                     }
                     catch
                     {
-                        throw new Exception(ErroeCode.RecordData.ToString());
+                        throw new Exception(ErrorCode.RecordData.ToString());
                     }
 
                 }
@@ -1826,7 +1826,7 @@ namespace PelvoMex
                     }
                     catch
                     {
-                        throw new Exception(ErroeCode.RecordData.ToString());
+                        throw new Exception(ErrorCode.RecordData.ToString());
 
                     }
                     return tempbyte;
@@ -2019,7 +2019,7 @@ namespace PelvoMex
                     }
                     catch
                     {
-                        throw new Exception(ErroeCode.SourceData.ToString());
+                        throw new Exception(ErrorCode.SourceData.ToString());
                     }
                 }
                 public void Dispose()

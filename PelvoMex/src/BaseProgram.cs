@@ -285,7 +285,7 @@ namespace PelvoMex
             {
                 if (_DataNum + 1 > LEDProject.MaxNum)
                 {
-                    throw new Exception(ErroeCode.BaseProgram.ToString());
+                    throw new Exception(ErrorCode.BaseProgram.ToString());
                 }
                 pen.Index = GetElemIndex();
                 _Data.Add(pen);
@@ -294,7 +294,7 @@ namespace PelvoMex
             }
             catch
             {
-                throw new Exception(ErroeCode.BaseProgram.ToString());
+                throw new Exception(ErrorCode.BaseProgram.ToString());
             }
         }
         /// <summary>
@@ -311,7 +311,7 @@ namespace PelvoMex
             }
             catch
             {
-                throw new Exception(ErroeCode.BaseProgram.ToString());
+                throw new Exception(ErrorCode.BaseProgram.ToString());
             }
         }
         /// <summary>
@@ -322,7 +322,7 @@ namespace PelvoMex
         {
             if (pindex < 0)
             {
-                throw new Exception(ErroeCode.BaseProgram.ToString());
+                throw new Exception(ErrorCode.BaseProgram.ToString());
             }
             try
             {
@@ -340,7 +340,7 @@ namespace PelvoMex
             }
             catch
             {
-                throw new Exception(ErroeCode.BaseProgram.ToString());
+                throw new Exception(ErrorCode.BaseProgram.ToString());
             }
         }
         /// <summary>
@@ -363,11 +363,11 @@ namespace PelvoMex
         {
             if (pindex < 0)
             {
-                throw new Exception(ErroeCode.BaseProgram.ToString());
+                throw new Exception(ErrorCode.BaseProgram.ToString());
             }
             if (pindex >= _DataNum)
             {
-                throw new Exception(ErroeCode.BaseProgram.ToString());
+                throw new Exception(ErrorCode.BaseProgram.ToString());
             }
             return _Data[pindex];
         }
@@ -385,7 +385,7 @@ namespace PelvoMex
             }
             catch
             {
-                throw new Exception(ErroeCode.BaseProgram.ToString());
+                throw new Exception(ErrorCode.BaseProgram.ToString());
             }
 
             for (int z = 0; z < _DataNum; z++)
@@ -418,15 +418,15 @@ namespace PelvoMex
         {
             if (pnum < 0)
             {
-                throw new Exception(ErroeCode.BaseProgram.ToString());
+                throw new Exception(ErrorCode.BaseProgram.ToString());
             }
             if (pwid <= 0)
             {
-                throw new Exception(ErroeCode.BaseProgram.ToString());
+                throw new Exception(ErrorCode.BaseProgram.ToString());
             }
             if (phei <= 0)
             {
-                throw new Exception(ErroeCode.BaseProgram.ToString());
+                throw new Exception(ErrorCode.BaseProgram.ToString());
             }
             Bitmap fbmp = null;
             return fbmp;

@@ -111,7 +111,7 @@ namespace PelvoMex
     /// Error code enumeration
     /// Error code = 0x1FFFFFFF & (Module ErrorCode + Local Error)
     /// </summary>
-    public enum ErroeCode
+    public enum ErrorCode
     {
         /// <summary>
         /// Module bases sit in the high bits so a local error can be added below them, for example

@@ -514,13 +514,13 @@ namespace PelvoMex
                 catch
                 {
                     // On failure the half-made server socket is closed and the state is marked
-                    // closed before rethrowing as ErroeCode.BaseSocket.
+                    // closed before rethrowing as ErrorCode.BaseSocket.
                     if (_server != null)
                     {
                         _server.Close(); 
                     }
                     _isserverclose = true;
-                    throw new Exception(ErroeCode.BaseSocket.ToString());
+                    throw new Exception(ErrorCode.BaseSocket.ToString());
                 }
             }
             /// <summary>
@@ -556,7 +556,7 @@ namespace PelvoMex
             {
                 if (_isclienclose)
                 {
-                    throw new Exception(ErroeCode.BaseSocket.ToString());
+                    throw new Exception(ErrorCode.BaseSocket.ToString());
                 }
                 _client.Send(pdata, pdata.Length);
             }
@@ -589,7 +589,7 @@ namespace PelvoMex
                 }
                 catch
                 {
-                    throw new Exception(ErroeCode.BaseSocket.ToString());
+                    throw new Exception(ErrorCode.BaseSocket.ToString());
                 }
                 finally
                 {

@@ -139,11 +139,11 @@ namespace PelvoMex
         {
             if (pindex < 0)
             {
-                throw new Exception(ErroeCode.LEDProject.ToString());
+                throw new Exception(ErrorCode.LEDProject.ToString());
             }
             if (pindex >= _scrnum)
             {
-                throw new Exception(ErroeCode.LEDProject.ToString());
+                throw new Exception(ErrorCode.LEDProject.ToString());
             }
             return _scrlist[pindex];
         }
@@ -157,7 +157,7 @@ namespace PelvoMex
             {
                 if (_scrnum + 1 > MaxNum)
                 {
-                    throw new Exception(ErroeCode.LEDProject.ToString());
+                    throw new Exception(ErrorCode.LEDProject.ToString());
                 }
                 pscr._Index = GetScrIndex();
                 _scrlist.Add(pscr);
@@ -165,7 +165,7 @@ namespace PelvoMex
             }
             catch
             {
-                throw new Exception(ErroeCode.LEDProject.ToString());
+                throw new Exception(ErrorCode.LEDProject.ToString());
             }
         }
         /// <summary>
@@ -191,7 +191,7 @@ namespace PelvoMex
             }
             catch
             {
-                throw new Exception(ErroeCode.LEDProject.ToString());
+                throw new Exception(ErrorCode.LEDProject.ToString());
             }
         }
         /// <summary>
@@ -207,7 +207,7 @@ namespace PelvoMex
             }
             catch
             {
-                throw new Exception(ErroeCode.LEDProject.ToString());
+                throw new Exception(ErrorCode.LEDProject.ToString());
             }
         }
         /// <summary>
@@ -232,7 +232,7 @@ namespace PelvoMex
             }
             catch
             {
-                throw new Exception(ErroeCode.LEDProject.ToString());
+                throw new Exception(ErrorCode.LEDProject.ToString());
             }
             return fscreen;
         }
@@ -269,7 +269,7 @@ namespace PelvoMex
             }
             catch
             {
-                throw new Exception(ErroeCode.LEDProject.ToString());
+                throw new Exception(ErrorCode.LEDProject.ToString());
             }
         }
         /// <summary>
@@ -300,7 +300,7 @@ namespace PelvoMex
             }
             catch
             {
-                throw new Exception(ErroeCode.LEDProject.ToString());
+                throw new Exception(ErrorCode.LEDProject.ToString());
             }
         }
         /// <summary>
@@ -449,7 +449,7 @@ namespace PelvoMex
             {
                 if (_pronum + 1 > MaxNum)
                 {
-                    throw new Exception(ErroeCode.ScreenData.ToString());
+                    throw new Exception(ErrorCode.ScreenData.ToString());
                 }
                 try
                 {
@@ -460,7 +460,7 @@ namespace PelvoMex
                 }
                 catch
                 {
-                    throw new Exception(ErroeCode.ScreenData.ToString());
+                    throw new Exception(ErrorCode.ScreenData.ToString());
                 }
             }
             /// <summary>
@@ -492,11 +492,11 @@ namespace PelvoMex
             {
                 if (pindex < 0)
                 {
-                    throw new Exception(ErroeCode.ScreenData.ToString());
+                    throw new Exception(ErrorCode.ScreenData.ToString());
                 }
                 if (pindex >= _pronum)
                 {
-                    throw new Exception(ErroeCode.ScreenData.ToString());
+                    throw new Exception(ErrorCode.ScreenData.ToString());
                 }
                 return _prolist[pindex];
             }
@@ -509,7 +509,7 @@ namespace PelvoMex
                 }
                 catch
                 {
-                    throw new Exception(ErroeCode.ScreenData.ToString());
+                    throw new Exception(ErrorCode.ScreenData.ToString());
                 }
                 for (int z = 0; z < _pronum; z++)
                 {

@@ -81,7 +81,7 @@ namespace LEDShowCX.Tests
             Set(panel, "PictPanel/Layout", 3);
             Set(panel, "PictPanel/Rotate", 2);
             Assert.Equal(3, ((BaseEntity.Picture)ConstPara.SubEntity.Data).ImageLayout);
-            Assert.Equal(2, ((BaseEntity.Picture)ConstPara.SubEntity.Data).Roteangle);
+            Assert.Equal(2, ((BaseEntity.Picture)ConstPara.SubEntity.Data).RotateAngle);
         }
 
         [Fact]
@@ -89,7 +89,7 @@ namespace LEDShowCX.Tests
         {
             var panel = Panel<VideoControl>(12);
             Set(panel, "VideoPanel/PlaySpeed", 40);
-            Assert.Equal(40, ((BaseEntity.Animation)ConstPara.SubEntity.Data).PalySpeed);
+            Assert.Equal(40, ((BaseEntity.Animation)ConstPara.SubEntity.Data).PlaySpeed);
         }
 
         [Fact]

@@ -69,7 +69,7 @@ namespace LEDShowCX.Tests
             var wide = new Bitmap(10, 4);
             using (Graphics g = Graphics.FromImage(wide)) g.Clear(Color.Red);
             picture.Data = wide;
-            picture.Roteangle = 1;
+            picture.RotateAngle = 1;
             Bitmap once = draw(0), twice = draw(0);
             Assert.Equal(red, once.GetPixel(2, 8).ToArgb());
             Assert.Equal(red, twice.GetPixel(2, 8).ToArgb());
@@ -84,7 +84,7 @@ namespace LEDShowCX.Tests
             animation.Data.Add(new Bitmap(wide));
             animation.Width = 10;
             animation.Height = 4;
-            animation.Roteangle = 1;
+            animation.RotateAngle = 1;
             MainFormHost.Call("InitVideo", video);
             Assert.Equal(new Size(10, 4), animation.Data[0].Size);
         }

@@ -57,7 +57,7 @@ namespace LEDShowCX.Tests
             back.Y = 32;
             back.Width = 16;
             back.Height = 8;
-            back.AdditinEff = BaseEntity.ADDITIONEFF.TRANSPARENT;
+            back.AdditionEff = BaseEntity.ADDITIONEFF.TRANSPARENT;
             back.Back = new EffeXmlStruct { s_name = "E_10_99" };
             var strip = new Bitmap(16, 24);
             using (Graphics g = Graphics.FromImage(strip))

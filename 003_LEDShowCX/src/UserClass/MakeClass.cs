@@ -60,7 +60,7 @@ namespace LEDShowCX.UserClass
                 // blank ew x eh bitmap.
                 RtfPaging rpage = new RtfPaging();
                 rpage.Scattered = bet.Scattered;
-                rpage.VertOff = bet.Offect;
+                rpage.VertOff = bet.Offset;
                 rpage.LoadRtfPar(bet.RTF, ew, eh, ConstPara.EditText002);
 
                 if (!rpage.ElemEmpty)
@@ -82,7 +82,7 @@ namespace LEDShowCX.UserClass
                     {
                         RtfStrokePag strokepag = new RtfStrokePag();
                         strokepag.Scattered = bet.Scattered;
-                        strokepag.VertOff = bet.Offect;
+                        strokepag.VertOff = bet.Offset;
                         strokepag.StrokPen = new Pen(bet.BorderColor, (float)bet.BorderWidth);
                         strokepag.LoadRtfPar(bet.RTF, ew, eh, snum);
                         strokepag.GetAllPage(ref bmp, ref ar, ref somestr);  //获取带边框的控间位图
@@ -143,7 +143,7 @@ namespace LEDShowCX.UserClass
 
                 RtfPaging rpage = new RtfPaging();
                 rpage.Scattered = bet.Scattered;
-                rpage.VertOff = bet.Offect;
+                rpage.VertOff = bet.Offset;
                 rpage.LoadRtfPar(bet.RTF, ew, eh, ConstPara.EditText002);
 
                 if (!rpage.ElemEmpty)
@@ -166,7 +166,7 @@ namespace LEDShowCX.UserClass
                         RtfStrokePag strokepag  = new RtfStrokePag();
                         strokepag.StrokPen      = new Pen(bet.BorderColor, (float)bet.BorderWidth);
                         strokepag.Scattered     = bet.Scattered;
-                        strokepag.VertOff       = bet.Offect;
+                        strokepag.VertOff       = bet.Offset;
                         strokepag.LoadRtfPar(bet.RTF, ew, eh, snum);
                         strokepag.GetAllPage(ref bmp, ref ar, ref somestr);  //获取带边框的控间位图
                     }
@@ -1363,7 +1363,7 @@ namespace LEDShowCX.UserClass
             Bitmap tBitmap = new Bitmap(pe.Data);
 
             // The copy is turned, so the stored picture keeps its orientation after export.
-            switch (pe.Roteangle) //先根据旋转值来旋转原图
+            switch (pe.RotateAngle) //先根据旋转值来旋转原图
             {
                 case 1:
                     tBitmap.RotateFlip(RotateFlipType.Rotate90FlipNone); break;
@@ -1719,7 +1719,7 @@ namespace LEDShowCX.UserClass
 
                 Bitmap apicBitmap = GetSoureFrameBmp(ate, h);
 
-                switch (ate.Roteangle) //先根据旋转值来旋转原图
+                switch (ate.RotateAngle) //先根据旋转值来旋转原图
                 {
                     case 1:
                         apicBitmap.RotateFlip(RotateFlipType.Rotate90FlipNone); break;

@@ -169,7 +169,7 @@ namespace LEDShowCX.UserClass
             BaseEntity.Text typ = (BaseEntity.Text)(pbe.Data);
             RichTextEdit.RtfPaging aa = new RtfPaging();
             aa.Scattered = typ.Scattered;
-            aa.VertOff = typ.Offect;
+            aa.VertOff = typ.Offset;
 
             //生成第一次分页图片
             aa.LoadRtfPar(typ.RTF, (int)pbe.Width, (int)pbe.Height,ConstPara.EditText002);
@@ -200,7 +200,7 @@ namespace LEDShowCX.UserClass
             BaseEntity.Text typ = (BaseEntity.Text)(pbe.Data);
             RtfStrokePag bbb = new RtfStrokePag();
             bbb.Scattered = typ.Scattered;
-            bbb.VertOff = typ.Offect;
+            bbb.VertOff = typ.Offset;
             bbb.StrokPen = new Pen(typ.BorderColor, typ.BorderWidth);
 
             //生成第一次分页图片
@@ -258,7 +258,7 @@ namespace LEDShowCX.UserClass
             BaseEntity.Text typ = (BaseEntity.Text)(pbe.Data);
             RichTextEdit.RtfPaging aa = new RtfPaging();
             aa.Scattered = typ.Scattered;
-            aa.VertOff = typ.Offect;
+            aa.VertOff = typ.Offset;
 
             //生成第一次分页图片
             aa.LoadRtfPar(typ.RTF, (int)pbe.Width, (int)pbe.Height, ConstPara.EditText002);
@@ -293,7 +293,7 @@ namespace LEDShowCX.UserClass
             BaseEntity.Text typ = (BaseEntity.Text)(pbe.Data);
             RichTextEdit.RtfStrokePag aa = new RtfStrokePag();
             aa.Scattered = typ.Scattered;
-            aa.VertOff = typ.Offect;
+            aa.VertOff = typ.Offset;
             aa.StrokPen = new Pen(typ.BorderColor, typ.BorderWidth);
 
             //生成第一次分页图片
@@ -362,7 +362,7 @@ namespace LEDShowCX.UserClass
             //矩形平铺可能会用到
             //重新获取scrbmp
             //先进行旋转
-            switch (pic.Roteangle)
+            switch (pic.RotateAngle)
             {
                 //顺时针
                 case 1: srcbmp.RotateFlip(RotateFlipType.Rotate90FlipNone); break;
@@ -532,7 +532,7 @@ namespace LEDShowCX.UserClass
                 Bitmap srcbmp = GetSoureFrameBmp(nm, i);
                 //重新获取scrbmp
                 //先进行旋转
-                switch (nm.Roteangle)
+                switch (nm.RotateAngle)
                 {
                     //顺时针
                     case 1: srcbmp.RotateFlip(RotateFlipType.Rotate90FlipNone); break;
@@ -802,7 +802,7 @@ namespace LEDShowCX.UserClass
 
             //重新获取scrbmp
             //先进行旋转
-            switch (itt.Roteangle)
+            switch (itt.RotateAngle)
             {
                 //顺时针
                 case 1: srcbmp.RotateFlip(RotateFlipType.Rotate90FlipNone); break;
@@ -1034,7 +1034,7 @@ namespace LEDShowCX.UserClass
                         continue;
                     }
                     //加上透明的
-                    if (pdent.AdditinEff == BaseEntity.ADDITIONEFF.TRANSPARENT)
+                    if (pdent.AdditionEff == BaseEntity.ADDITIONEFF.TRANSPARENT)
                     {
                         resultbmp.MakeTransparent(Color.Black);
                     }

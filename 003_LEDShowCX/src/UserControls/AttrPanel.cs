@@ -282,8 +282,8 @@ namespace LEDShowCX.UserControls
                 ListRow("//Language/ElemPanel/Border", () => Named(ConstPara.BorderList), () => ConstPara.SubEntity.Border, v => ConstPara.SubEntity.Border = v);
                 ListRow("//Language/ElemPanel/Background", Backgrounds, () => ConstPara.SubEntity.Back, v => ConstPara.SubEntity.Back = v);
                 ColorRow("//Language/ElemPanel/BackColor", () => ConstPara.SubEntity.BackGroundColor, v => ConstPara.SubEntity.BackGroundColor = v);
-                CheckRow("//Language/ElemPanel/Transparent", () => ConstPara.SubEntity.AdditinEff == BaseEntity.ADDITIONEFF.TRANSPARENT,
-                    v => ConstPara.SubEntity.AdditinEff = v ? BaseEntity.ADDITIONEFF.TRANSPARENT : BaseEntity.ADDITIONEFF.CONVR);
+                CheckRow("//Language/ElemPanel/Transparent", () => ConstPara.SubEntity.AdditionEff == BaseEntity.ADDITIONEFF.TRANSPARENT,
+                    v => ConstPara.SubEntity.AdditionEff = v ? BaseEntity.ADDITIONEFF.TRANSPARENT : BaseEntity.ADDITIONEFF.CONVR);
             }
         }
     }

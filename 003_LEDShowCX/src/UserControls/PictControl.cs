@@ -16,7 +16,7 @@ namespace LEDShowCX.UserControls
             ElementRows(true);
             ChoiceRow("//Language/PictPanel/Layout", Layouts, () => Picture().ImageLayout, v => Picture().ImageLayout = v);
             CheckRow("//Language/PictPanel/Zoom", () => Picture().IsZoom, v => Picture().IsZoom = v);
-            ChoiceRow("//Language/PictPanel/Rotate", Rotations, () => Picture().Roteangle, v => Picture().Roteangle = v);
+            ChoiceRow("//Language/PictPanel/Rotate", Rotations, () => Picture().RotateAngle, v => Picture().RotateAngle = v);
             NumberRow("//Language/PictPanel/StartX", -4096, 4096, () => Picture().StartPoint.X, v => Picture().StartPoint = new System.Drawing.Point(v, Picture().StartPoint.Y));
             NumberRow("//Language/PictPanel/StartY", -4096, 4096, () => Picture().StartPoint.Y, v => Picture().StartPoint = new System.Drawing.Point(Picture().StartPoint.X, v));
         }
@@ -35,7 +35,7 @@ namespace LEDShowCX.UserControls
         }
 
         /// <summary>
-        /// The Roteangle codes 0-5: turns by 0, 90, 180 and 270 degrees, then the two mirrorings.
+        /// The RotateAngle codes 0-5: turns by 0, 90, 180 and 270 degrees, then the two mirrorings.
         /// </summary>
         internal static string[] Rotations()
         {

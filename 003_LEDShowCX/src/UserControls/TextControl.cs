@@ -18,7 +18,7 @@ namespace LEDShowCX.UserControls
             NumberRow("//Language/TextPanel/BorderWidth", 1, 10, () => Text().BorderWidth, v => Text().BorderWidth = v);
             ColorRow("//Language/TextPanel/BorderColor", () => Text().BorderColor, v => Text().BorderColor = v);
             CheckRow("//Language/TextPanel/Scattered", () => Text().Scattered, v => Text().Scattered = v);
-            NumberRow("//Language/TextPanel/Offset", -100, 100, () => Text().Offect, v => Text().Offect = v);
+            NumberRow("//Language/TextPanel/Offset", -100, 100, () => Text().Offset, v => Text().Offset = v);
         }
 
         private static new BaseEntity.Text Text()

@@ -16,8 +16,8 @@ namespace LEDShowCX.UserControls
             ElementRows(true);
             ChoiceRow("//Language/VideoPanel/Layout", PictControl.Layouts, () => Animation().ImageLayout, v => Animation().ImageLayout = v);
             CheckRow("//Language/VideoPanel/Zoom", () => Animation().IsZoom, v => Animation().IsZoom = v);
-            NumberRow("//Language/VideoPanel/PlaySpeed", 1, 1000, () => Animation().PalySpeed, v => Animation().PalySpeed = v);
-            ChoiceRow("//Language/VideoPanel/Rotate", PictControl.Rotations, () => Animation().Roteangle, v => Animation().Roteangle = v);
+            NumberRow("//Language/VideoPanel/PlaySpeed", 1, 1000, () => Animation().PlaySpeed, v => Animation().PlaySpeed = v);
+            ChoiceRow("//Language/VideoPanel/Rotate", PictControl.Rotations, () => Animation().RotateAngle, v => Animation().RotateAngle = v);
         }
 
         private static BaseEntity.Animation Animation()

@@ -207,8 +207,8 @@ namespace LEDShowCX.UserForms
 			_Animation = (Animation)ConstPara.SubEntity.Data;
 			comboBox3.SelectedIndex = _Animation.ImageLayout;
 			checkBox1.Checked = _Animation.IsZoom;
-			comboBox1.SelectedIndex = _Animation.Roteangle;
-			numericUpDown1.Value = (decimal)_Animation.PalySpeed;
+			comboBox1.SelectedIndex = _Animation.RotateAngle;
+			numericUpDown1.Value = (decimal)_Animation.PlaySpeed;
 			numericUpDown2.Value = (decimal)ConstPara.SubEntity.Contrast;
 			trackBar1.Value = (int)ConstPara.SubEntity.Contrast;
 			_CartFrDelay = ConstPara.SubEntity.StopTime.ToArray();
@@ -244,7 +244,7 @@ namespace LEDShowCX.UserForms
 			_PicLedRec = new Rectangle(0, 0, _PicSelRecSize.Width, _PicSelRecSize.Height);
 			_PicSelCutRect = new Rectangle(_PicCutRecPot, _PicSelRecSize);
 			_PicZoomCutRect = new Rectangle(0, 0, _Animation.Width, _Animation.Height);
-			_PicRoteType = _Animation.Roteangle;
+			_PicRoteType = _Animation.RotateAngle;
 			// LoadObjByPicObj needs _PicView, the buffers and the rectangles set above before it
 			// runs.
 			LoadObjByPicObj();
@@ -597,7 +597,7 @@ namespace LEDShowCX.UserForms
 
 		private void LoadRoteSel()
 		{
-			switch (_Animation.Roteangle)
+			switch (_Animation.RotateAngle)
 			{
 			case 1:
 				comboBox1.SelectedIndex = 1;
@@ -1553,8 +1553,8 @@ namespace LEDShowCX.UserForms
 		{
 			if (_isAuro)
 			{
-				_Animation.Roteangle = comboBox1.SelectedIndex;
-				_PicRoteType = _Animation.Roteangle;
+				_Animation.RotateAngle = comboBox1.SelectedIndex;
+				_PicRoteType = _Animation.RotateAngle;
 				AfreshLoadObj(1);
 			}
 		}
@@ -1563,7 +1563,7 @@ namespace LEDShowCX.UserForms
 		{
 			if (_isAuro)
 			{
-				_Animation.PalySpeed = (int)numericUpDown1.Value;
+				_Animation.PlaySpeed = (int)numericUpDown1.Value;
 			}
 		}
 

@@ -85,7 +85,7 @@ namespace LEDShowCX.UserForms
             this.Text = UserClass.ConstPara.SubEntity.Name;
             BaseEntity.Text baseTxt = (BaseEntity.Text)UserClass.ConstPara.SubEntity.Data;
             this.editRText1.ScatEnable = true;
-            this.editRText1.VertOff = baseTxt.Offect;
+            this.editRText1.VertOff = baseTxt.Offset;
             this.editRText1.Scattered = baseTxt.Scattered;
             // ElemType is reset to 3 on every redraw, so a flag set for an earlier Single entity
             // does not leak into the next one.
@@ -127,7 +127,7 @@ namespace LEDShowCX.UserForms
             else
             {
                 bt.RTF = this.editRText1.ElemRtf;
-                bt.Offect = this.editRText1.VertOff;
+                bt.Offset = this.editRText1.VertOff;
                 bt.Scattered = this.editRText1.Scattered;
             }
             // The text object is assigned back to the entity after editing so the entity always

@@ -99,7 +99,7 @@ namespace LEDShowCX.UserForms
             }
             _loading = true;
             layoutBox.SelectedIndex = Math.Max(0, Math.Min(_picture.ImageLayout, layoutBox.Items.Count - 1));
-            rotateBox.SelectedIndex = Math.Max(0, Math.Min(_picture.Roteangle, rotateBox.Items.Count - 1));
+            rotateBox.SelectedIndex = Math.Max(0, Math.Min(_picture.RotateAngle, rotateBox.Items.Count - 1));
             zoomBox.Checked = _picture.IsZoom;
             startX.Value = _picture.StartPoint.X;
             startY.Value = _picture.StartPoint.Y;
@@ -207,7 +207,7 @@ namespace LEDShowCX.UserForms
             _picture.Height = _source.Height;
             _picture.ImageLayout = layoutBox.SelectedIndex;
             _picture.IsZoom = zoomBox.Checked;
-            _picture.Roteangle = rotateBox.SelectedIndex;
+            _picture.RotateAngle = rotateBox.SelectedIndex;
             _picture.StartPoint = new Point((int)startX.Value, (int)startY.Value);
             ConstPara.SubEntity.Data = _picture;
             ConstPara.SubEntity.SourBitmapName = _picture.FileName;
