@@ -7,7 +7,7 @@ namespace LEDShowCX
     {
         SLine = BaseEntity.ENTITYTYPE.SINGLETEXT,
         MLine = BaseEntity.ENTITYTYPE.MULTITEXT,
-        Table = BaseEntity.ENTITYTYPE.TABELTEXT,
+        Table = BaseEntity.ENTITYTYPE.TABLETEXT,
         Picture = BaseEntity.ENTITYTYPE.IMAGE,
         Cartoon = BaseEntity.ENTITYTYPE.TEXTEFF,
         Flash = BaseEntity.ENTITYTYPE.PICTEFF,

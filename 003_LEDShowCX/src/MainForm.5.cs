@@ -114,7 +114,7 @@ namespace LEDShowCX
                 case (byte)BaseEntity.ENTITYTYPE.MULTITEXT:
                     headstr = xmlInfo.GetElemName("//Language/Disarray/ScreenElem/MText") + "-";
                     break;
-                case (byte)BaseEntity.ENTITYTYPE.TABELTEXT:
+                case (byte)BaseEntity.ENTITYTYPE.TABLETEXT:
                     headstr = xmlInfo.GetElemName("//Language/Disarray/ScreenElem/Table") + "-";
                     break;
                 case (byte)BaseEntity.ENTITYTYPE.IMAGE:
@@ -398,7 +398,7 @@ namespace LEDShowCX
                     {
                         case (ushort)BaseEntity.ENTITYTYPE.SINGLETEXT:
                         case (ushort)BaseEntity.ENTITYTYPE.MULTITEXT:
-                        case (ushort)BaseEntity.ENTITYTYPE.TABELTEXT:
+                        case (ushort)BaseEntity.ENTITYTYPE.TABLETEXT:
                             if (this.pictControl1.Visible)
                             {
                                 this.pictControl1.Visible=false;

@@ -3774,7 +3774,7 @@ namespace PelvoMex
         {
             SINGLETEXT = 1,
             MULTITEXT = 2,
-            TABELTEXT = 3,
+            TABLETEXT = 3,
             IMAGE = 4,
             TEXTEFF = 5,
             PICTEFF = 6,

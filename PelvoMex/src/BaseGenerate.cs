@@ -12,7 +12,7 @@ namespace PelvoMex
     {
         internal byte[] _headerbytes;
         internal byte[] _programbytes;
-        private int _praddroffect;
+        private int _praddroffset;
         private bool IsDisposed = false;
 
         /// <summary>
@@ -39,15 +39,15 @@ namespace PelvoMex
         /// <summary>
         /// 节目的空白地址
         /// </summary>
-        public int ProgramAddrOffect
+        public int ProgramAddrOffset
         {
-            get { return _praddroffect; }
+            get { return _praddroffset; }
         }
 
         /// <summary>
         /// 节目总数
         /// </summary>
-        public int PorgramNumber
+        public int ProgramNumber
         {
             get { return _programdata.Length; }
         }
@@ -82,7 +82,7 @@ namespace PelvoMex
             _programdata = new ProgramData[protnum];
 
             // Programs with no elements are left null in _programdata. GetProgramBytes skips them,
-            // and GetProgramNum and SavePorgramNum fail on them.
+            // and GetProgramNum and SaveProgramNum fail on them.
             for (int i = 0; i < protnum; i++)
             {
                 if (pscrdata._prolist[i].ElemNum > 0)
@@ -105,7 +105,7 @@ namespace PelvoMex
         }
 
         /// <summary>
-        /// Disposes every non-null program and clears the array. After this, PorgramNumber and
+        /// Disposes every non-null program and clears the array. After this, ProgramNumber and
         /// every method that uses _programdata fail.
         /// </summary>
         protected void Dispose(bool pdisposing)
@@ -153,7 +153,7 @@ namespace PelvoMex
         {
 
             _headerbytes = _scrconfig.GetHeaderData();
-            _praddroffect = _scrconfig.Progaddr;
+            _praddroffset = _scrconfig.Progaddr;
            
             return _headerbytes;
         }
@@ -191,7 +191,7 @@ namespace PelvoMex
                         _headerbytes[tempaddr++] = (byte)(poraddr >> 8);
                         _headerbytes[tempaddr++] = (byte)(poraddr >> 16);
                         _headerbytes[tempaddr++] = (byte)(poraddr >> 24);
-                        // The table has room for 64 entries (PargramLength); each emitted program
+                        // The table has room for 64 entries (ProgramLength); each emitted program
                         // uses one.
                         poraddr += _programdata[j].PorLength;
                     }
@@ -222,7 +222,7 @@ namespace PelvoMex
         /// <param name="pno">节目序号</param>
         /// <param name="pfilename">保存文件名</param>
         /// <returns>节目的长度</returns>
-        public virtual int SavePorgramNum(int pno ,string pfilename)
+        public virtual int SaveProgramNum(int pno ,string pfilename)
         {
             int templen = 0;
             if (pno < 0) throw new Exception(ErrorCode.BaseGenerate.ToString());
@@ -280,7 +280,7 @@ namespace PelvoMex
             internal LightData _light;
             internal UInt32[] _runoff; 
             internal readonly int BaseGenerateLength = 38;
-            internal readonly int PargramLength = 64;
+            internal readonly int ProgramLength = 64;
             internal int _progaddr;
 
 
@@ -576,7 +576,7 @@ namespace PelvoMex
                         _light = new LightData((byte)pscr.Light,pscr.GetUnitStruct.s_light);
                     }
                     // The offset table always has 64 slots, whatever the number of programs.
-                    _runoff = new UInt32[PargramLength];
+                    _runoff = new UInt32[ProgramLength];
                 }
                 catch
                 {
@@ -593,7 +593,7 @@ namespace PelvoMex
                 // plus 30 bytes of fields), LevelNum*6 bytes of brightness table, and a 64-entry
                 // table of 4-byte program offsets. With the default 5 levels that is 38 + 30 + 256
                 // = 324 bytes.
-                tempbyte = new byte[BaseGenerateLength + templightbyte.Length + PargramLength * 4];
+                tempbyte = new byte[BaseGenerateLength + templightbyte.Length + ProgramLength * 4];
 
                 // Exactly 8 characters are written; the constructor rejects versions shorter than
                 // 8. Each char is cut to its low byte.
@@ -641,7 +641,7 @@ namespace PelvoMex
                 _progaddr = tempindx;
                 // The offset table is zero-filled here. Entries are only filled in by
                 // GetProgramBytes, so this header is incomplete until that runs.
-                for(int i=0;i<PargramLength;i++)
+                for(int i=0;i<ProgramLength;i++)
                 {
                     tempbyte[tempindx++] = 0;
                     tempbyte[tempindx++] = 0;

@@ -122,7 +122,7 @@ namespace PelvoMex
                 /// Raised on the receive thread, not the caller's thread, with the sender's
                 /// endpoint as the sender argument.
                 /// </summary>
-                public event OnReceivedDataHandler OnRecivedData;                 // 收到数据时产生的事件
+                public event OnReceivedDataHandler OnReceivedData;                 // 收到数据时产生的事件
                 public delegate void OnStateChangedHandler(object sender, ServerStateChangeEventArgs e);
                 public event OnStateChangedHandler OnStateChanged;
                 private Thread _ThreadReceive;
@@ -190,10 +190,10 @@ namespace PelvoMex
                             _Data = _UDPClient.Receive(ref _Server);
                         }
 
-                        if (OnRecivedData != null)
+                        if (OnReceivedData != null)
                         {
                             //调用收到数据时产生事件
-                            OnRecivedData(_Server, new DataReceivedEventArgs(_Data));
+                            OnReceivedData(_Server, new DataReceivedEventArgs(_Data));
                         }
                         //线程进程100ms延时，主要用来等待数据接收结束，时间不能修改。
                         Thread.Sleep(100);
@@ -310,7 +310,7 @@ namespace PelvoMex
 
             public delegate void OnReceivedDataHandler(object sender, DataReceivedEventArgs e);
 
-            public event OnReceivedDataHandler OnRecivedData;
+            public event OnReceivedDataHandler OnReceivedData;
 
             public LEDBaseSocket()
             {
@@ -320,8 +320,8 @@ namespace PelvoMex
                 _serverport = 10101;
                 this._udpserver.ClientPort = this._serverport;
                 // Data received by the inner server is passed on through this object's
-                // OnRecivedData event.
-                this._udpserver.OnRecivedData += new LEDCommunication.LEDBaseSocket.UDP_Server.OnReceivedDataHandler(this.Udpserver_OnRecivedData);
+                // OnReceivedData event.
+                this._udpserver.OnReceivedData += new LEDCommunication.LEDBaseSocket.UDP_Server.OnReceivedDataHandler(this.Udpserver_OnReceivedData);
                 _clientport = 10101;
                 _clientip = new System.Net.IPAddress(0xffffffff);
                 _udpclient.ClientAddress = _clientip;
@@ -399,11 +399,11 @@ namespace PelvoMex
             /// <summary>
             /// Runs on the receive thread. Subscribers must marshal to the UI thread themselves.
             /// </summary>
-            protected virtual void Udpserver_OnRecivedData(object sender, DataReceivedEventArgs e)
+            protected virtual void Udpserver_OnReceivedData(object sender, DataReceivedEventArgs e)
             {
-                if (this.OnRecivedData != null)
+                if (this.OnReceivedData != null)
                 {
-                    this.OnRecivedData(sender, e);
+                    this.OnReceivedData(sender, e);
                 }
             }
             ~LEDBaseSocket()
@@ -487,10 +487,10 @@ namespace PelvoMex
             }
             private int _clientport;
 
-            private bool _isclienclose = true;
+            private bool _isclientclose = true;
             public bool IsCloseClient
             {
-                get { return _isclienclose; }
+                get { return _isclientclose; }
             }
             private bool _isserverclose;
             public bool IsCloseServer
@@ -542,19 +542,19 @@ namespace PelvoMex
      
                
                 _client.Connect(new IPEndPoint(_clientIP, _clientport));
-                _isclienclose = false;
+                _isclientclose = false;
             }
             public void CloseClient()
             {
                 _client.Close();
-                _isclienclose = true;
+                _isclientclose = true;
             }
             /// <summary>
             /// Throws once CloseClient has run. It needs OpenClient first.
             /// </summary>
             public void SendClientData(byte[] pdata)
             {
-                if (_isclienclose)
+                if (_isclientclose)
                 {
                     throw new Exception(ErrorCode.BaseSocket.ToString());
                 }
@@ -583,7 +583,7 @@ namespace PelvoMex
                     }
                     // Marked open before Connect, so the finally block closes the socket even when
                     // Connect or Send throws.
-                    _isclienclose = false;
+                    _isclientclose = false;
                     _client.Connect(new IPEndPoint(_clientIP, _clientport));
                     _client.Send(pdata, pdata.Length);
                 }
@@ -593,13 +593,13 @@ namespace PelvoMex
                 }
                 finally
                 {
-                    if (!_isclienclose)
+                    if (!_isclientclose)
                     {
                         _client.Close();
                     }
                     // Always left closed after this call, so SendClientData needs a new OpenClient
                     // afterwards.
-                    _isclienclose = true;
+                    _isclientclose = true;
                 }
             }
             /// <summary>

@@ -355,7 +355,7 @@ namespace PelvoMex
             public delegate void OnReceivedDataHandler(Object sender, DataReceivedEventArgs e);
             public delegate void OnStateChangedHandler(Object sender, ServerStateChangeEventArgs e);
 
-            public event OnReceivedDataHandler OnRecivedData;
+            public event OnReceivedDataHandler OnReceivedData;
             public event OnStateChangedHandler OnStateChanged;
 
             #endregion
@@ -396,9 +396,9 @@ namespace PelvoMex
                     }
                     // Handlers run on the receive thread, not on the thread that called Start, and
                     // get the sender endpoint as sender.
-                    if (OnRecivedData != null)
+                    if (OnReceivedData != null)
                     {
-                        OnRecivedData(_Server, new DataReceivedEventArgs(data));
+                        OnReceivedData(_Server, new DataReceivedEventArgs(data));
                     }
                     // The 100 ms pause runs before the next receive thread is started, so
                     // datagrams are picked up at most about ten times a second.

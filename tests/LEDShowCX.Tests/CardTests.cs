@@ -80,7 +80,7 @@ namespace LEDShowCX.Tests
             int port = FreePort();
             var server = new LEDCommunication.LEDBaseSocket.UDP_Server { ClientPort = port };
             var got = new System.Collections.Concurrent.ConcurrentQueue<byte>();
-            server.OnRecivedData += (sender, e) =>
+            server.OnReceivedData += (sender, e) =>
             {
                 got.Enqueue(e.Data[0]);
                 if (e.Data[0] == 1) throw new InvalidOperationException("handler fails");
@@ -98,7 +98,7 @@ namespace LEDShowCX.Tests
 
             var other = new TELVENOBaseSocket.UDP_Server { ClientPort = FreePort() };
             int events = 0;
-            other.OnRecivedData += (sender, e) => Interlocked.Increment(ref events);
+            other.OnReceivedData += (sender, e) => Interlocked.Increment(ref events);
             other.Start();
             Thread.Sleep(200);
             other.Stop();
