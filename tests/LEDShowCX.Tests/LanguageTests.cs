@@ -26,7 +26,7 @@ namespace LEDShowCX.Tests
         public void EveryKeyTheCodeReadsIsInEveryLanguageFile()
         {
             var keys = new SortedSet<string>();
-            foreach (string dir in new[] { "003_LEDShowCX/src", "RichTextEdit/src" })
+            foreach (string dir in new[] { "LEDShowCX/src", "RichTextEdit/src" })
                 foreach (string file in Directory.GetFiles(Path.Combine(Root, dir), "*.cs", SearchOption.AllDirectories))
                     foreach (Match m in Regex.Matches(File.ReadAllText(file), "\"(/+Language/+[A-Za-z0-9/]+)\"(?!\\s*\\+)"))
                         keys.Add(m.Groups[1].Value);
