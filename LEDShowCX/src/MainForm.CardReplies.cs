@@ -48,7 +48,7 @@ namespace LEDShowCX
         /// so para 0xB7 reaches case 0x37. A reply whose status byte is not 0x00 leaves its flag
         /// unchanged, so the waiting side sees no acknowledgement.
         /// </summary>
-        private void BscoketResolve(byte para)
+        private void BsocketResolve(byte para)
         {
             int tindex = 0;
             switch ((int)para - 0x80)
@@ -259,7 +259,7 @@ namespace LEDShowCX
         /// Matches para directly against the codes 0xa0 to 0xa4, with no 0x80 offset. Any other
         /// value is ignored.
         /// </summary>
-        private void BsclketResolveUp(byte para)
+        private void BsocketResolveUp(byte para)
         {
             int tindex = 0;
             byte temppara = para;

@@ -4,23 +4,21 @@ using System.Xml.XPath;
 using System.IO.Ports;
 using System.Windows.Forms;
 using System.Management;
-using LEDShowCX.EntMan;
 using LEDShowCX.UserClass;
 using PelvoMex;
-using LEDShowCX.Helper;
 using EidtTextLibrary;
 
 namespace LEDShowCX
 {
     public partial class MainForm : Form
     {
-		#region 初始化电子钟25
+		#region 初始化电子钟
         /// <summary>
-        /// 初始化电子钟06
+        /// 初始化电子钟
         /// </summary>
         /// <param name="pbe"></param>
         /// <returns></returns>
-        private Bitmap InitDigital001(BaseEntity pbe)
+        private Bitmap InitDigitalLayout(BaseEntity pbe)
         {
             // Returns a clock image of pbe.Width by pbe.Height, drawn with the current time. As
             // side effects it also fills digPara's sizes, glyph strips and Location.
@@ -48,7 +46,7 @@ namespace LEDShowCX
                 int[] destLen = new int[4] { 0, 0, 0, 0 };
                 Point pot = new Point();
 
-                #region 尺寸23
+                #region 尺寸
 
                 Point[] potArray = new Point[23];
                 // timeSize comes from the font. In this method, [0] is the row height used for

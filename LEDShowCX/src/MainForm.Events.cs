@@ -7,12 +7,6 @@ using System.IO;
 using System.Net.Sockets;
 using System.Management;
 using PelvoMex;
-using PelvoMex.LedSer;
-using PelvoMex.Control.Display;
-using PelvoMex.Control.EditPanel;
-using PelvoMex.Control.EditText;
-using PelvoMex.Control.EditRuler;
-using PelvoMex.ElemProgram;
 using static PelvoMex.LEDCommunication;
 using LEDShowCX.UserClass;
 using LEDShowCX.UserForms;
@@ -720,13 +714,13 @@ namespace LEDShowCX
             if ((pdata[2] & 0xA0) == 0xA0)                                                              // 判断上行信息
             {
                 receiveBytes = pdata;
-                BsclketResolveUp(receiveBytes[2]);
+                BsocketResolveUp(receiveBytes[2]);
             }
 
             if ((pdata[2] & 0x80) == 0x80)  
             {
                 receiveBytes = pdata;
-                this.BscoketResolve(receiveBytes[2]);
+                this.BsocketResolve(receiveBytes[2]);
             }
         }
     }   

@@ -15,7 +15,7 @@ namespace LEDShowCX.Tests
         private static void Reply(params byte[] reply)
         {
             MainForm.receiveBytes = reply;
-            MainFormHost.Call("BscoketResolve", reply[2]);
+            MainFormHost.Call("BsocketResolve", reply[2]);
         }
 
         [Fact]

@@ -11,7 +11,6 @@ using System.Collections;
 
 
 using PelvoMex;
-using EditTextControl;
 using EidtTextLibrary;
 using RichTextEdit;
 using System.Runtime.InteropServices.ComTypes;
