@@ -51,7 +51,7 @@ namespace LEDShowCX
         private void BsocketResolve(byte para)
         {
             int tindex = 0;
-            switch ((int)para - 0x80)
+            switch (para - 0x80)
             {
                 case 0x37:
                     if (receiveBytes[3] == 0x00)

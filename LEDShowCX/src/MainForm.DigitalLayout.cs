@@ -31,7 +31,7 @@ namespace LEDShowCX
                 Brush clrWeek = new SolidBrush(digPara.WeekColor);
                 Brush clrTime = new SolidBrush(digPara.TimeColor);
 
-                Bitmap destbmp = new Bitmap((int)pbe.Width, (int)pbe.Height);
+                Bitmap destbmp = new Bitmap(pbe.Width, pbe.Height);
                 Graphics g = Graphics.FromImage(destbmp);
                 // Single-bit, grid-fitted text avoids anti-aliased edge pixels, so every pixel is
                 // either fully on or off, as an LED panel needs. The glyph strips use the same

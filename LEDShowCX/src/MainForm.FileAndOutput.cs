@@ -652,15 +652,15 @@ namespace LEDShowCX
                                     // Fit keeps the aspect ratio by using the smaller of the two
                                     // scale factors. For a 128x32 area and a 64x64 image, rx is 2
                                     // and ry is 0.5, so the image is drawn 32x32 at x 48.
-                                    float w_rx = ((float)w_elem.Width / (float)w_bp.Width);
-                                    float w_ry = ((float)w_elem.Height / (float)w_bp.Height);
+                                    float w_rx = (w_elem.Width / (float)w_bp.Width);
+                                    float w_ry = (w_elem.Height / (float)w_bp.Height);
                                     if (w_rx > w_ry)
                                     {
-                                        w_rect = new RectangleF((float)(w_elem.Width - (float)w_bp.Width * w_ry) / (float)2, (float)0, (float)w_bp.Width * (float)w_ry, (float)w_bp.Height * (float)w_ry);
+                                        w_rect = new RectangleF((float)(w_elem.Width - w_bp.Width * w_ry) / 2, 0, w_bp.Width * (float)w_ry, w_bp.Height * (float)w_ry);
                                     }
                                     else
                                     {
-                                        w_rect = new RectangleF((float)0, (float)(w_elem.Height - (float)w_bp.Height * w_rx) / (float)2, (float)w_bp.Width * (float)w_rx, (float)w_bp.Height * (float)w_rx);
+                                        w_rect = new RectangleF(0, (float)(w_elem.Height - w_bp.Height * w_rx) / 2, w_bp.Width * (float)w_rx, w_bp.Height * (float)w_rx);
                                     }
                                     w_gp.DrawImage(w_bp, w_rect, new Rectangle(0, 0, w_bp.Width, w_bp.Height), GraphicsUnit.Pixel);
                                     break;
@@ -753,15 +753,15 @@ namespace LEDShowCX
                                         break;
                                     case 4://适应
                                         RectangleF w_rect = new Rectangle();
-                                        float w_rx = ((float)w_elem.Width / (float)w_tbt.Width);
-                                        float w_ry = ((float)w_elem.Height / (float)w_tbt.Height);
+                                        float w_rx = (w_elem.Width / (float)w_tbt.Width);
+                                        float w_ry = (w_elem.Height / (float)w_tbt.Height);
                                         if (w_rx > w_ry)
                                         {
-                                            w_rect = new RectangleF((float)(w_elem.Width - (float)w_tbt.Width * w_ry) / (float)2, (float)0, (float)w_tbt.Width * (float)w_ry, (float)w_tbt.Height * (float)w_ry);
+                                            w_rect = new RectangleF((float)(w_elem.Width - w_tbt.Width * w_ry) / 2, 0, w_tbt.Width * (float)w_ry, w_tbt.Height * (float)w_ry);
                                         }
                                         else
                                         {
-                                            w_rect = new RectangleF((float)0, (float)(w_elem.Height - (float)w_tbt.Height * w_rx) / (float)2, (float)w_tbt.Width * (float)w_rx, (float)w_tbt.Height * (float)w_rx);
+                                            w_rect = new RectangleF(0, (float)(w_elem.Height - w_tbt.Height * w_rx) / 2, w_tbt.Width * (float)w_rx, w_tbt.Height * (float)w_rx);
                                         }
                                         w_gc.DrawImage(w_tbt, w_rect, new Rectangle(0, 0, w_tbt.Width, w_tbt.Height), GraphicsUnit.Pixel);
                                         break;

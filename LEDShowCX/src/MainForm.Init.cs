@@ -27,7 +27,7 @@ namespace LEDShowCX
             if (pbe != null)
             {
                 BaseEntity.Clock clk = (BaseEntity.Clock)pbe.Data;
-                return ((clk).GetClockBitmap((int)pbe.Width, (int)pbe.Height));
+                return ((clk).GetClockBitmap(pbe.Width, pbe.Height));
             }
             return new Bitmap(1, 1);
         }
@@ -37,7 +37,7 @@ namespace LEDShowCX
             if (pbe != null)
             {
                 BaseEntity.Timer tmr = (BaseEntity.Timer)pbe.Data;
-                return ((tmr).GetTimerBitmap((int)pbe.Width, (int)pbe.Height));
+                return ((tmr).GetTimerBitmap(pbe.Width, pbe.Height));
             }
             return new Bitmap(1, 1);
         }
@@ -46,7 +46,7 @@ namespace LEDShowCX
             Bitmap bmp = null;
             if (pbe != null)
             {
-                bmp = new Bitmap((int)pbe.Width, (int)pbe.Height);
+                bmp = new Bitmap(pbe.Width, pbe.Height);
                 if (pbe.Data == null)
                 {
                     string strFoneName = "宋体";
@@ -387,8 +387,8 @@ namespace LEDShowCX
                 ConstPara.SubProgram = new BaseProgram();
                 ConstPara.CurScreen.Scr = ConstPara.SubScreen;
                 ConstPara.CurScreen.Index = 1;
-                ConstPara.CurScreen.AddProg((BaseProgram)ConstPara.SubProgram);
-                ConstPara.CurProject.AddScreen((LEDProject.ScreenData)ConstPara.CurScreen);
+                ConstPara.CurScreen.AddProg(ConstPara.SubProgram);
+                ConstPara.CurProject.AddScreen(ConstPara.CurScreen);
                 ConstPara.CurScreen.Scr.Pronum = 1;
                 ConstPara.CurScreen.Scr.Index = 1;
                 ConstPara.SubProgram.Name = ProgramHead + "-" + ConstPara.SubProgram.Index;
@@ -476,14 +476,14 @@ namespace LEDShowCX
             string ss = string.Empty;
             if (ConstPara.SubScreen == null)
             {
-                ConstPara.CurScreen = (LEDProject.ScreenData)ConstPara.CurProject.GetScreen(0);
+                ConstPara.CurScreen = ConstPara.CurProject.GetScreen(0);
             }
             ConstPara.SubScreen = ConstPara.CurScreen.Scr;
             ss = ConstPara.CurScreen.Scr.Index.ToString();
             treeView1.Nodes[ss].Expand();
             if (ConstPara.CurScreen.Pronum > 0)
             {
-                ConstPara.SubProgram = (BaseProgram)ConstPara.CurScreen.GetProg(0);
+                ConstPara.SubProgram = ConstPara.CurScreen.GetProg(0);
                 treeView1.SelectedNode = treeView1.Nodes[ss].Nodes[ConstPara.SubProgram.Index.ToString()];
             }
         }

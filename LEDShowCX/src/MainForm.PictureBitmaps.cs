@@ -87,8 +87,8 @@ namespace LEDShowCX
                             // at StartPoint, one to one. Any part of that window outside the
                             // picture stays black.
                             g.DrawImage(bmpTemp,
-                                new Rectangle(0, 0, (int)pbe.Width, (int)pbe.Height),
-                                new Rectangle(pp.StartPoint, new Size((int)pbe.Width, (int)pbe.Height)),
+                                new Rectangle(0, 0, pbe.Width, pbe.Height),
+                                new Rectangle(pp.StartPoint, new Size(pbe.Width, pbe.Height)),
                                 GraphicsUnit.Pixel);
                             break;
                         //平铺方式
@@ -154,7 +154,7 @@ namespace LEDShowCX
                             bmpTemp = picFile;
                             // Stretch maps the whole picture onto the whole area, whatever the
                             // aspect ratio.
-                            g.DrawImage(bmpTemp, new Rectangle(0, 0, (int)pbe.Width, (int)pbe.Height), new Rectangle(0, 0, bmpTemp.Width, bmpTemp.Height), GraphicsUnit.Pixel);
+                            g.DrawImage(bmpTemp, new Rectangle(0, 0, pbe.Width, pbe.Height), new Rectangle(0, 0, bmpTemp.Width, bmpTemp.Height), GraphicsUnit.Pixel);
                             break;
                         //按比例拉伸
                         case 4:
@@ -164,8 +164,8 @@ namespace LEDShowCX
                             // wins, so the picture is drawn 32x32 at x=(128-32)/2=48. The
                             // rectangle is the destination, despite its name.
                             RectangleF srcImageRect = new Rectangle();
-                            float flowSalesRate = (float)pbe.Width / (float)picFile.Width;
-                            float heightSalesRate = (float)pbe.Height / (float)picFile.Height;
+                            float flowSalesRate = pbe.Width / (float)picFile.Width;
+                            float heightSalesRate = pbe.Height / (float)picFile.Height;
                             if (flowSalesRate > heightSalesRate)
                             {
                                 srcImageRect = new RectangleF((pbe.Width - picFile.Width * heightSalesRate) / 2, 0, picFile.Width * heightSalesRate, picFile.Height * heightSalesRate);
@@ -245,7 +245,7 @@ namespace LEDShowCX
                             bmpTemp = picFile;
                             g.DrawImage(bmpTemp,
                                 new Rectangle(0, 0, pbe.Width, pbe.Height),
-                                new Rectangle(pp.StartPoint, new Size((int)pbe.Width, (int)pbe.Height)),
+                                new Rectangle(pp.StartPoint, new Size(pbe.Width, pbe.Height)),
                                 GraphicsUnit.Pixel);
                             break;
                         //平铺方式
@@ -277,8 +277,8 @@ namespace LEDShowCX
                                 startX = (bmpTemp.Width - pbe.Width) / 2;
                                 startY = (bmpTemp.Height - pbe.Height) / 2;
                                 g.DrawImage(bmpTemp,
-                                   new Rectangle(0, 0, (int)pbe.Width, (int)pbe.Height),
-                                   new Rectangle(startX, startY, (int)pbe.Width, (int)pbe.Height),
+                                   new Rectangle(0, 0, pbe.Width, pbe.Height),
+                                   new Rectangle(startX, startY, pbe.Width, pbe.Height),
                                    GraphicsUnit.Pixel);
                             }
                             else if (pbe.Width >= bmpTemp.Width && pbe.Height < bmpTemp.Height)
@@ -286,8 +286,8 @@ namespace LEDShowCX
                                 startX = (pbe.Width - bmpTemp.Width) / 2;
                                 startY = (bmpTemp.Height - pbe.Height) / 2;
                                 g.DrawImage(bmpTemp,
-                                   new Rectangle(startX, 0, bmpTemp.Width, (int)pbe.Height),
-                                   new Rectangle(0, startY, bmpTemp.Width, (int)pbe.Height),
+                                   new Rectangle(startX, 0, bmpTemp.Width, pbe.Height),
+                                   new Rectangle(0, startY, bmpTemp.Width, pbe.Height),
                                    GraphicsUnit.Pixel);
                             }
                             else if (pbe.Width < bmpTemp.Width && pbe.Height >= bmpTemp.Height)
@@ -295,21 +295,21 @@ namespace LEDShowCX
                                 startX = (bmpTemp.Width - pbe.Width) / 2;
                                 startY = (pbe.Height - bmpTemp.Height) / 2;
                                 g.DrawImage(bmpTemp,
-                                   new Rectangle(0, startY, (int)pbe.Width, bmpTemp.Height),
-                                   new Rectangle(startX, 0, (int)pbe.Width, bmpTemp.Height),
+                                   new Rectangle(0, startY, pbe.Width, bmpTemp.Height),
+                                   new Rectangle(startX, 0, pbe.Width, bmpTemp.Height),
                                    GraphicsUnit.Pixel);
                             }
                             break;
                         //拉伸
                         case 3:
                             bmpTemp = picFile;
-                            g.DrawImage(bmpTemp, new Rectangle(0, 0, (int)pbe.Width, (int)pbe.Height), new Rectangle(0, 0, bmpTemp.Width, bmpTemp.Height), GraphicsUnit.Pixel);
+                            g.DrawImage(bmpTemp, new Rectangle(0, 0, pbe.Width, pbe.Height), new Rectangle(0, 0, bmpTemp.Width, bmpTemp.Height), GraphicsUnit.Pixel);
                             break;
                         //按比例拉伸
                         case 4:
                             RectangleF srcImageRect = new Rectangle();
-                            float flowSalesRate = (float)pbe.Width / (float)picFile.Width;
-                            float heightSalesRate = (float)pbe.Height / (float)picFile.Height;
+                            float flowSalesRate = pbe.Width / (float)picFile.Width;
+                            float heightSalesRate = pbe.Height / (float)picFile.Height;
                             if (flowSalesRate > heightSalesRate)
                             {
                                 srcImageRect = new RectangleF((pbe.Width - picFile.Width * heightSalesRate) / 2, 0, picFile.Width * heightSalesRate, picFile.Height * heightSalesRate);
@@ -335,7 +335,7 @@ namespace LEDShowCX
                 BaseEntity.Diaitall pp = (BaseEntity.Diaitall)pbe.Data;
                 // The clock bitmap is built by the entity's own data at the area size; no rotation
                 // or layout is applied here.
-                return pp.GetdiaitallBitmap((int)pbe.Width, (int)pbe.Height);
+                return pp.GetdiaitallBitmap(pbe.Width, pbe.Height);
             }
             else
             {

@@ -103,7 +103,7 @@ namespace LEDShowCX
             // A pasted entity keeps its existing type, so only a newly created one takes ptype.
             if (pelem == null)
             {
-                LEDShowCX.UserClass.ConstPara.SubEntity.EntityType=(ushort)ptype;
+                LEDShowCX.UserClass.ConstPara.SubEntity.EntityType= ptype;
             }
 
             switch (ptype)
@@ -126,7 +126,7 @@ namespace LEDShowCX
                     // value. Picture animations and pasted items keep theirs.
                     if (pelem == null)
                     {
-                        LEDShowCX.UserClass.ConstPara.SubEntity.AdditionEff = (BaseEntity.ADDITIONEFF)0;
+                        LEDShowCX.UserClass.ConstPara.SubEntity.AdditionEff = 0;
                     }
                     break;
                 case (byte)BaseEntity.ENTITYTYPE.PICTEFF:
@@ -174,7 +174,7 @@ namespace LEDShowCX
                         {
                             LEDShowCX.UserClass.ConstPara.SubEntity.Eff = timer;
                         }
-                        BaseEntity.Timer sttimer = (BaseEntity.Timer)(object)LEDShowCX.UserClass.ConstPara.SubEntity.Data;
+                        BaseEntity.Timer sttimer = (BaseEntity.Timer)UserClass.ConstPara.SubEntity.Data;
 
                         headstr = xmlInfo.GetElemName("//Language/Disarray/ScreenElem/Timer") + "-";
                         sttimer.DayStr = xmlInfo.GetElemName("//Language/TimerPanel/Label3");

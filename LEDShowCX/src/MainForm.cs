@@ -516,7 +516,7 @@ namespace LEDShowCX
 				RichTextEdit.RtfPaging rtfPaging = new RichTextEdit.RtfPaging();
 				rtfPaging.Scattered = text.Scattered;
 				rtfPaging.VertOff = text.Offset;
-                rtfPaging.LoadRtfPar(text.RTF, (int)pbe.Width, (int)pbe.Height, ConstPara.EditText002);
+                rtfPaging.LoadRtfPar(text.RTF, pbe.Width, pbe.Height, ConstPara.EditText002);
 				// An empty element is previewed as its name in red on dark green, in the font
 				// named by the language file, so it stays visible and identifiable on the board
 				// preview.
@@ -547,10 +547,10 @@ namespace LEDShowCX
 					if (text.IsBorder)
 					{
 						RichTextEdit.RtfStrokePag rtfStrokePag = new RichTextEdit.RtfStrokePag();
-						rtfStrokePag.StrokPen = new System.Drawing.Pen(text.BorderColor, (float)text.BorderWidth);
+						rtfStrokePag.StrokPen = new System.Drawing.Pen(text.BorderColor, text.BorderWidth);
 						rtfStrokePag.Scattered = text.Scattered;
 						rtfStrokePag.VertOff = text.Offset;
-                        rtfStrokePag.LoadRtfPar(text.RTF, (int)pbe.Width, (int)pbe.Height, ConstPara.EditText002);
+                        rtfStrokePag.LoadRtfPar(text.RTF, pbe.Width, pbe.Height, ConstPara.EditText002);
 						result = rtfStrokePag.GetFirstPage();
 					}
 					else
@@ -575,7 +575,7 @@ namespace LEDShowCX
 				PelvoMex.BaseEntity.Text text = (PelvoMex.BaseEntity.Text)pbe.Data;
 				RichTextEdit.RtfPaging rtfPaging = new RichTextEdit.RtfPaging();
 				rtfPaging.Scattered = text.Scattered;
-				rtfPaging.LoadRtfPar(text.RTF, (int)pbe.Width, (int)pbe.Height, ConstPara.EditText002);
+				rtfPaging.LoadRtfPar(text.RTF, pbe.Width, pbe.Height, ConstPara.EditText002);
 				// An empty element returns the blank element-sized bitmap created above, with no
 				// placeholder drawn.
 				if (!rtfPaging.ElemEmpty)
@@ -598,15 +598,15 @@ namespace LEDShowCX
 					{
 						RichTextEdit.RtfStrokePag rtfStrokePag = new RichTextEdit.RtfStrokePag();
 						rtfStrokePag.Scattered = text.Scattered;
-						rtfStrokePag.StrokPen = new System.Drawing.Pen(text.BorderColor, (float)text.BorderWidth);
-						rtfStrokePag.LoadRtfPar(text.RTF, (int)pbe.Width, (int)pbe.Height, prcf);
+						rtfStrokePag.StrokPen = new System.Drawing.Pen(text.BorderColor, text.BorderWidth);
+						rtfStrokePag.LoadRtfPar(text.RTF, pbe.Width, pbe.Height, prcf);
 						// GetAllPage receives result by ref and may replace it, so its dimensions
 						// can differ from the element's size after this call.
 						rtfStrokePag.GetAllPage(ref result, ref arrayList, ref array);
 					}
 					else
 					{
-						rtfPaging.LoadRtfPar(text.RTF, (int)pbe.Width, (int)pbe.Height, prcf);
+						rtfPaging.LoadRtfPar(text.RTF, pbe.Width, pbe.Height, prcf);
 						rtfPaging.GetAllPage(ref result, ref arrayList, ref array);
 					}
 					// When s_value is 2, SourceWidth and SourceHeight keep the size of the full
@@ -620,12 +620,12 @@ namespace LEDShowCX
 						// Wraps the single long strip into rows of one element width each,
 						// rounding up. Example: a 300 px wide strip in a 128x16 element gives
 						// 300/128 = 2 with remainder 44, so 3 rows and a 128x48 bitmap.
-						int num = result.Width / (int)pbe.Width;
-						if (result.Width % (int)pbe.Width != 0)
+						int num = result.Width / pbe.Width;
+						if (result.Width % pbe.Width != 0)
 						{
 							num++;
 						}
-						Bitmap bitmap = new Bitmap((int)pbe.Width, num * (int)pbe.Height);
+						Bitmap bitmap = new Bitmap(pbe.Width, num * pbe.Height);
 						System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(bitmap);
 						
 						graphics.Clear(System.Drawing.Color.Black);
@@ -634,7 +634,7 @@ namespace LEDShowCX
 						// part stays black from the Clear above.
 						for (int i = 0; i < num; i++)
 						{
-							graphics.DrawImage(result, new System.Drawing.Rectangle(0, i * (int)pbe.Height, (int)pbe.Width, (int)pbe.Height), new System.Drawing.Rectangle(i * (int)pbe.Width, 0, (int)pbe.Width, (int)pbe.Height), System.Drawing.GraphicsUnit.Pixel);
+							graphics.DrawImage(result, new System.Drawing.Rectangle(0, i * pbe.Height, pbe.Width, pbe.Height), new System.Drawing.Rectangle(i * pbe.Width, 0, pbe.Width, pbe.Height), System.Drawing.GraphicsUnit.Pixel);
 						}
 						graphics.Dispose();
 						// The strip is disposed here because only the wrapped bitmap is returned.
@@ -657,7 +657,7 @@ namespace LEDShowCX
 				PelvoMex.BaseEntity.Text text = (PelvoMex.BaseEntity.Text)pbe.Data;
 				RichTextEdit.RtfPaging rtfPaging = new RichTextEdit.RtfPaging();
 				rtfPaging.Scattered = text.Scattered;
-				rtfPaging.LoadRtfPar(text.RTF, (int)pbe.Width, (int)pbe.Height, ConstPara.EditText002);
+				rtfPaging.LoadRtfPar(text.RTF, pbe.Width, pbe.Height, ConstPara.EditText002);
 				if (!rtfPaging.ElemEmpty)
 				{
 					uint prcf = 0u;
@@ -677,14 +677,14 @@ namespace LEDShowCX
 					if (text.IsBorder)
 					{
 						RichTextEdit.RtfStrokePag rtfStrokePag = new RichTextEdit.RtfStrokePag();
-						rtfStrokePag.StrokPen = new System.Drawing.Pen(text.BorderColor, (float)text.BorderWidth);
+						rtfStrokePag.StrokPen = new System.Drawing.Pen(text.BorderColor, text.BorderWidth);
 						rtfStrokePag.Scattered = text.Scattered;
-						rtfStrokePag.LoadRtfPar(text.RTF, (int)pbe.Width, (int)pbe.Height, prcf);
+						rtfStrokePag.LoadRtfPar(text.RTF, pbe.Width, pbe.Height, prcf);
 						rtfStrokePag.GetAllPage(ref result, ref arrayList, ref array);
 					}
 					else
 					{
-						rtfPaging.LoadRtfPar(text.RTF, (int)pbe.Width, (int)pbe.Height, prcf);
+						rtfPaging.LoadRtfPar(text.RTF, pbe.Width, pbe.Height, prcf);
 						rtfPaging.GetAllPage(ref result, ref arrayList, ref array);
 					}
 					// Only when s_value is 3 is the rendered size stored as the source size.
@@ -713,7 +713,7 @@ namespace LEDShowCX
 				PelvoMex.BaseEntity.Text text = (PelvoMex.BaseEntity.Text)pbe.Data;
 				RichTextEdit.RtfPaging rtfPaging = new RichTextEdit.RtfPaging();
 				rtfPaging.VertOff = text.Offset;
-                rtfPaging.LoadRtfPar(text.RTF, (int)pbe.Width, (int)pbe.Height, ConstPara.EditText004);
+                rtfPaging.LoadRtfPar(text.RTF, pbe.Width, pbe.Height, ConstPara.EditText004);
 				if (rtfPaging.ElemEmpty)
 				{
 					string familyName = "宋体";
@@ -737,8 +737,8 @@ namespace LEDShowCX
 					{
 						RichTextEdit.RtfStrokePag rtfStrokePag = new RichTextEdit.RtfStrokePag();
 						rtfStrokePag.VertOff = text.Offset;
-						rtfStrokePag.StrokPen = new System.Drawing.Pen(text.BorderColor, (float)text.BorderWidth);
-						rtfStrokePag.LoadRtfPar(text.RTF, (int)pbe.Width, (int)pbe.Height, ConstPara.EditText004);
+						rtfStrokePag.StrokPen = new System.Drawing.Pen(text.BorderColor, text.BorderWidth);
+						rtfStrokePag.LoadRtfPar(text.RTF, pbe.Width, pbe.Height, ConstPara.EditText004);
 						result = rtfStrokePag.GetFirstPage();
 					}
 					else

@@ -50,8 +50,8 @@ namespace LEDShowCX.UserClass
 
             if (null != pbe)
             {
-                int ew = (int)pbe.Width;
-                int eh = (int)pbe.Height;
+                int ew = pbe.Width;
+                int eh = pbe.Height;
                 bmp = new Bitmap(ew, eh); //初始化一个空的bmp
 
                 BaseEntity.Text bet = (BaseEntity.Text)pbe.Data;
@@ -83,7 +83,7 @@ namespace LEDShowCX.UserClass
                         RtfStrokePag strokepag = new RtfStrokePag();
                         strokepag.Scattered = bet.Scattered;
                         strokepag.VertOff = bet.Offset;
-                        strokepag.StrokPen = new Pen(bet.BorderColor, (float)bet.BorderWidth);
+                        strokepag.StrokPen = new Pen(bet.BorderColor, bet.BorderWidth);
                         strokepag.LoadRtfPar(bet.RTF, ew, eh, snum);
                         strokepag.GetAllPage(ref bmp, ref ar, ref somestr);  //获取带边框的控间位图
                     }
@@ -135,8 +135,8 @@ namespace LEDShowCX.UserClass
 
             if (null != pbe)
             {
-                int ew = (int)pbe.Width;
-                int eh = (int)pbe.Height;
+                int ew = pbe.Width;
+                int eh = pbe.Height;
                 bmp = new Bitmap(ew, eh); //初始化一个空的bmp
 
                 BaseEntity.Text bet = (BaseEntity.Text)pbe.Data;
@@ -164,7 +164,7 @@ namespace LEDShowCX.UserClass
                     if (bet.IsBorder)
                     {
                         RtfStrokePag strokepag  = new RtfStrokePag();
-                        strokepag.StrokPen      = new Pen(bet.BorderColor, (float)bet.BorderWidth);
+                        strokepag.StrokPen      = new Pen(bet.BorderColor, bet.BorderWidth);
                         strokepag.Scattered     = bet.Scattered;
                         strokepag.VertOff       = bet.Offset;
                         strokepag.LoadRtfPar(bet.RTF, ew, eh, snum);
@@ -1037,7 +1037,7 @@ namespace LEDShowCX.UserClass
                 // ends after the text data as "no background".
                 if (be.BackGroundColor != Color.Black) //只有在背景颜色不是黑色的情况下才生成数据，否则显示控制卡会自动清除
                 {
-                    Bitmap backbmp= new Bitmap((int)be.Width, (int)be.Height);
+                    Bitmap backbmp= new Bitmap(be.Width, be.Height);
                     Graphics backgraphics = System.Drawing.Graphics.FromImage(backbmp);
                     backgraphics.Clear(be.BackGroundColor);
                     backgraphics.Dispose();
@@ -1089,7 +1089,7 @@ namespace LEDShowCX.UserClass
                 somelen = (int)(fs2.Length - somelen);
                 MemoryStream ms = new MemoryStream(br.ReadBytes(somelen));
 
-                Bitmap bigImg = new Bitmap((int)be.Width, be.Height * allnum);
+                Bitmap bigImg = new Bitmap(be.Width, be.Height * allnum);
                 Graphics bigGraphics = System.Drawing.Graphics.FromImage(bigImg);
                 bigGraphics.Clear(Color.Black);
 
@@ -1102,7 +1102,7 @@ namespace LEDShowCX.UserClass
                         // In fallback mode each spindenum x elemheight frame of the tall source
                         // image is scaled into one be.Width x be.Height slot. In the exact-size
                         // mode the image is drawn unscaled at the origin.
-                        bigGraphics.DrawImage(backImage, new Rectangle(0, h * be.Height, (int)be.Width, (int)be.Height), new Rectangle(0, h * elemheight, spindenum, elemheight), GraphicsUnit.Pixel);
+                        bigGraphics.DrawImage(backImage, new Rectangle(0, h * be.Height, be.Width, be.Height), new Rectangle(0, h * elemheight, spindenum, elemheight), GraphicsUnit.Pixel);
                     }
                 }
                 else
@@ -1228,7 +1228,7 @@ namespace LEDShowCX.UserClass
             {
                 if (be.BackGroundColor != Color.Black) //只有在背景颜色不是黑色的情况下才生成数据，否则显示控制卡会自动清除
                 {
-                    Bitmap backbmp = new Bitmap((int)be.Width, (int)be.Height);
+                    Bitmap backbmp = new Bitmap(be.Width, be.Height);
                     Graphics backgraphics = System.Drawing.Graphics.FromImage(backbmp);
                     backgraphics.Clear(be.BackGroundColor);
                     backgraphics.Dispose();
@@ -1273,7 +1273,7 @@ namespace LEDShowCX.UserClass
                 somelen = (int)(fs2.Length - somelen);
                 MemoryStream ms = new MemoryStream(br.ReadBytes(somelen));
 
-                Bitmap bigImg = new Bitmap((int)be.Width, be.Height * allnum);
+                Bitmap bigImg = new Bitmap(be.Width, be.Height * allnum);
                 Graphics bigGraphics = System.Drawing.Graphics.FromImage(bigImg);
                 bigGraphics.Clear(Color.Black);
 
@@ -1282,7 +1282,7 @@ namespace LEDShowCX.UserClass
                 {
                     for (int h = 0; h < allnum; h++)
                     {
-                        bigGraphics.DrawImage(backImage, new Rectangle(0, h * be.Height, (int)be.Width, (int)be.Height), new Rectangle(0, h * elemheight, spindenum, elemheight), GraphicsUnit.Pixel);
+                        bigGraphics.DrawImage(backImage, new Rectangle(0, h * be.Height, be.Width, be.Height), new Rectangle(0, h * elemheight, spindenum, elemheight), GraphicsUnit.Pixel);
                     }
                 }
                 else
@@ -1356,7 +1356,7 @@ namespace LEDShowCX.UserClass
             BaseEntity.Picture pe = (BaseEntity.Picture)be.Data;
             if (pe.Data == null) return; //没有数据，则直接返回
 
-            Bitmap newbmp = new Bitmap((int)be.Width, (int)be.Height);
+            Bitmap newbmp = new Bitmap(be.Width, be.Height);
             Graphics tGraphics = System.Drawing.Graphics.FromImage(newbmp);
             tGraphics.Clear(Color.Black); //先清空
 
@@ -1383,7 +1383,7 @@ namespace LEDShowCX.UserClass
                 case 0://截屏
                     // Crop mode copies the element-sized area starting at StartPoint. Parts
                     // outside the source stay black.
-                    tGraphics.DrawImage(tBitmap, new Rectangle(0, 0, (int)be.Width, (int)be.Height), new Rectangle(pe.StartPoint, new Size((int)be.Width, (int)be.Height)), GraphicsUnit.Pixel);
+                    tGraphics.DrawImage(tBitmap, new Rectangle(0, 0, be.Width, be.Height), new Rectangle(pe.StartPoint, new Size(be.Width, be.Height)), GraphicsUnit.Pixel);
                     break;
                 case 1://平铺
                     TextureBrush brsh = new TextureBrush(tBitmap);
@@ -1432,15 +1432,15 @@ namespace LEDShowCX.UserClass
                     }
                     break;
                 case 3:  //伸展原图到输出界面
-                    tGraphics.DrawImage(tBitmap, new Rectangle(0, 0, (int)be.Width, (int)be.Height), new Rectangle(0, 0, tBitmap.Width, tBitmap.Height), GraphicsUnit.Pixel);
+                    tGraphics.DrawImage(tBitmap, new Rectangle(0, 0, be.Width, be.Height), new Rectangle(0, 0, tBitmap.Width, tBitmap.Height), GraphicsUnit.Pixel);
                     break;
                 case 4:  //方等比伸展
                     RectangleF tret = new Rectangle();
                     // Uniform fit uses the smaller ratio and centres along the other axis. For
                     // example, 256x64 into 128x64 gives hs 0.5 and vs 1, so the picture is 128x32
                     // at y = 16.
-                    float hs = (float)be.Width / (float)tBitmap.Width; //水平比例偏移量
-                    float vs = (float)be.Height / (float)tBitmap.Height;//垂直比例偏移量
+                    float hs = be.Width / (float)tBitmap.Width; //水平比例偏移量
+                    float vs = be.Height / (float)tBitmap.Height;//垂直比例偏移量
                     if (hs > vs)
                     {
                         tret = new RectangleF((be.Width - tBitmap.Width * vs) / 2, 0, tBitmap.Width * vs, tBitmap.Height * vs);
@@ -1510,7 +1510,7 @@ namespace LEDShowCX.UserClass
             {
                 if (be.BackGroundColor != Color.Black) //只有在背景颜色不是黑色的情况下才生成数据，否则显示控制卡会自动清除
                 {
-                    Bitmap backbmp = new Bitmap((int)be.Width, (int)be.Height);
+                    Bitmap backbmp = new Bitmap(be.Width, be.Height);
                     Graphics backgraphics = System.Drawing.Graphics.FromImage(backbmp);
                     backgraphics.Clear(be.BackGroundColor);
                     backgraphics.Dispose();
@@ -1552,7 +1552,7 @@ namespace LEDShowCX.UserClass
                 somelen = (int)(fs2.Length - somelen);
                 MemoryStream ms = new MemoryStream(br.ReadBytes(somelen));
 
-                Bitmap bigImg = new Bitmap((int)be.Width, be.Height * allnum);
+                Bitmap bigImg = new Bitmap(be.Width, be.Height * allnum);
                 Graphics bigGraphics = System.Drawing.Graphics.FromImage(bigImg);
                 bigGraphics.Clear(Color.Black);
 
@@ -1561,7 +1561,7 @@ namespace LEDShowCX.UserClass
                 {
                     for (int h = 0; h < allnum; h++)
                     {
-                        bigGraphics.DrawImage(backImage, new Rectangle(0, h * be.Height, (int)be.Width, (int)be.Height), new Rectangle(0, h * elemheight, spindenum, elemheight), GraphicsUnit.Pixel);
+                        bigGraphics.DrawImage(backImage, new Rectangle(0, h * be.Height, be.Width, be.Height), new Rectangle(0, h * elemheight, spindenum, elemheight), GraphicsUnit.Pixel);
                     }
                 }
                 else
@@ -1713,7 +1713,7 @@ namespace LEDShowCX.UserClass
             {
                 Application.DoEvents();
 
-                Bitmap bigImg = new Bitmap((int)be.Width, (int)be.Height);//生成新的连续空间,以便程序能在此区域内生成动画并进行编码
+                Bitmap bigImg = new Bitmap(be.Width, be.Height);//生成新的连续空间,以便程序能在此区域内生成动画并进行编码
                 Graphics bigGraphics = System.Drawing.Graphics.FromImage(bigImg);
                 bigGraphics.Clear(Color.Black);//在开始产生素材时清空素材数据
 
@@ -1737,7 +1737,7 @@ namespace LEDShowCX.UserClass
                 switch (ate.ImageLayout)
                 {
                     case 0://截屏
-                        bigGraphics.DrawImage(apicBitmap, new Rectangle(0, 0, (int)be.Width, (int)be.Height), new Rectangle(ate.StartPoint, new Size((int)be.Width, (int)be.Height)), GraphicsUnit.Pixel);
+                        bigGraphics.DrawImage(apicBitmap, new Rectangle(0, 0, be.Width, be.Height), new Rectangle(ate.StartPoint, new Size(be.Width, be.Height)), GraphicsUnit.Pixel);
                         break;
                     case 1://平铺
                         TextureBrush brsh = new TextureBrush(apicBitmap);
@@ -1780,12 +1780,12 @@ namespace LEDShowCX.UserClass
                         }
                         break;
                     case 3://伸展原图到输出界面
-                        bigGraphics.DrawImage(apicBitmap, new Rectangle(0, 0, (int)be.Width, (int)be.Height), new Rectangle(0, 0, apicBitmap.Width, apicBitmap.Height), GraphicsUnit.Pixel);
+                        bigGraphics.DrawImage(apicBitmap, new Rectangle(0, 0, be.Width, be.Height), new Rectangle(0, 0, apicBitmap.Width, apicBitmap.Height), GraphicsUnit.Pixel);
                         break;
                     case 4://方等比伸展
                         RectangleF itret = new Rectangle();
-                        float hs = (float)be.Width / (float)apicBitmap.Width; //水平比例偏移量
-                        float vs = (float)be.Height / (float)apicBitmap.Height;//垂直比例偏移量
+                        float hs = be.Width / (float)apicBitmap.Width; //水平比例偏移量
+                        float vs = be.Height / (float)apicBitmap.Height;//垂直比例偏移量
                         if (hs > vs)
                         {
                             itret = new RectangleF((be.Width - apicBitmap.Width * vs) / 2, 0, apicBitmap.Width * vs, apicBitmap.Height * vs);
@@ -1892,13 +1892,13 @@ namespace LEDShowCX.UserClass
         {
             BaseEntity.Diaitall bclk = (BaseEntity.Diaitall)be.Data;
             bclk.Destbmp.Clear();
-            bclk.Destbmp.Add(bclk.GetDateNumBitmap((int)be.Width, (int)be.Height));
-            bclk.Destbmp.Add(bclk.GetWeekNumBitmap((int)be.Width, (int)be.Height));
-            bclk.Destbmp.Add(bclk.GetTimeNumBitmap((int)be.Width, (int)be.Height));
+            bclk.Destbmp.Add(bclk.GetDateNumBitmap(be.Width, be.Height));
+            bclk.Destbmp.Add(bclk.GetWeekNumBitmap(be.Width, be.Height));
+            bclk.Destbmp.Add(bclk.GetTimeNumBitmap(be.Width, be.Height));
 
             FileStream fs = new FileStream(be.SourBitmapName, FileMode.Create);
 
-            Bitmap tmpbmp = ContrastBitmap(bclk.GetdiaitallBitmap((int)be.Width, (int)be.Height), be.Contrast);
+            Bitmap tmpbmp = ContrastBitmap(bclk.GetdiaitallBitmap(be.Width, be.Height), be.Contrast);
             fs.WriteByte((byte)(tmpbmp.Width)); //文本宽度
             fs.WriteByte((byte)(tmpbmp.Width >> 8));
             fs.WriteByte((byte)(tmpbmp.Height)); //文本长度
@@ -1949,13 +1949,13 @@ namespace LEDShowCX.UserClass
             bclk.Destbmp.Clear();
             bclk.Destbmp.Add(bclk.GetNumBitmap());
             bclk.Destbmp.Add(bclk.GetWeekBitmap());
-            bclk.Destbmp.Add(bclk.GetHPinBitmap((int)be.Width, (int)be.Height));
-            bclk.Destbmp.Add(bclk.GetMPinBitmap((int)be.Width, (int)be.Height));
-            bclk.Destbmp.Add(bclk.GetSPinBitmap((int)be.Width, (int)be.Height));
+            bclk.Destbmp.Add(bclk.GetHPinBitmap(be.Width, be.Height));
+            bclk.Destbmp.Add(bclk.GetMPinBitmap(be.Width, be.Height));
+            bclk.Destbmp.Add(bclk.GetSPinBitmap(be.Width, be.Height));
 
             FileStream fs = new FileStream(be.SourBitmapName, FileMode.Create);
             
-            Bitmap tmpbmp = ContrastBitmap(bclk.GetHflag((int)be.Width,(int)be.Height), be.Contrast);
+            Bitmap tmpbmp = ContrastBitmap(bclk.GetHflag(be.Width, be.Height), be.Contrast);
             fs.WriteByte((byte)(tmpbmp.Width)); //文本宽度
             fs.WriteByte((byte)(tmpbmp.Width >> 8));
             fs.WriteByte((byte)(tmpbmp.Height)); //文本长度
@@ -2006,7 +2006,7 @@ namespace LEDShowCX.UserClass
 
             FileStream fs = new FileStream(be.SourBitmapName, FileMode.Create);
             
-            Bitmap tmpbmp = ContrastBitmap(bclk.GetTextBitmap((int)be.Width, (int)be.Height), be.Contrast);
+            Bitmap tmpbmp = ContrastBitmap(bclk.GetTextBitmap(be.Width, be.Height), be.Contrast);
             fs.WriteByte((byte)(tmpbmp.Width)); //文本宽度
             fs.WriteByte((byte)(tmpbmp.Width >> 8));
             fs.WriteByte((byte)(tmpbmp.Height)); //文本长度
@@ -2071,7 +2071,7 @@ namespace LEDShowCX.UserClass
 
             for (int gs = 0; gs < allpro; gs++)
             {
-                BaseProgram pro = (BaseProgram)ConstPara.CurScreen.GetProg(gs);
+                BaseProgram pro = ConstPara.CurScreen.GetProg(gs);
 
                 if (pro != null)
                 {
@@ -2087,7 +2087,7 @@ namespace LEDShowCX.UserClass
 
                         for (int by = 0; by < someelenum; by++)
                         {
-                            BaseEntity be = (BaseEntity)pro.GetElem(by);
+                            BaseEntity be = pro.GetElem(by);
                             if (be != null)
                             {
                                 be.SourBitmapName = ConstPara.AppProjPath + gs.ToString() + by.ToString() + ".bin";

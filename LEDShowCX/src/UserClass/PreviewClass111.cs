@@ -78,7 +78,7 @@ namespace LEDShowCX.UserClass
                 // Any background color other than black gets a solid one-stop image of the
                 // element's size. A black background with no effect leaves BackImage null and
                 // BackStop empty.
-                Bitmap backbmp = new Bitmap((int)pbe.Width, (int)pbe.Height);
+                Bitmap backbmp = new Bitmap(pbe.Width, pbe.Height);
                 Graphics g = Graphics.FromImage(backbmp);
                 g.Clear(pbe.BackGroundColor);
                 g.Dispose();
@@ -132,7 +132,7 @@ namespace LEDShowCX.UserClass
             Image backimg = Image.FromStream(backms);
             // The background becomes a vertical strip with one element-sized frame per stop.
             // BackFrameBitmap selects a frame by offsetting curnum * Height.
-            Bitmap backbmp111 = new Bitmap((int)pbe.Width, (int)pbe.Height * tmpst);
+            Bitmap backbmp111 = new Bitmap(pbe.Width, pbe.Height * tmpst);
             Graphics backgr111 = Graphics.FromImage(backbmp111);
 
             backgr111.Clear(Color.Black);
@@ -142,7 +142,7 @@ namespace LEDShowCX.UserClass
                 {
                     // Frame js of the 256x64 source starts at js * tmphe and is stretched into
                     // slot js of the strip.
-                    backgr111.DrawImage(backimg, new Rectangle(0, js * pbe.Height, (int)pbe.Width, (int)pbe.Height), new Rectangle(0, js * tmphe, tmpwi, tmphe), GraphicsUnit.Pixel);
+                    backgr111.DrawImage(backimg, new Rectangle(0, js * pbe.Height, pbe.Width, pbe.Height), new Rectangle(0, js * tmphe, tmpwi, tmphe), GraphicsUnit.Pixel);
                 }
             }
             else
@@ -171,7 +171,7 @@ namespace LEDShowCX.UserClass
             aa.VertOff = typ.Offset;
 
             //生成第一次分页图片
-            aa.LoadRtfPar(typ.RTF, (int)pbe.Width, (int)pbe.Height,ConstPara.EditText002);
+            aa.LoadRtfPar(typ.RTF, pbe.Width, pbe.Height, ConstPara.EditText002);
             if (aa.ElemEmpty)
             {
                 return Destbmp;
@@ -179,13 +179,13 @@ namespace LEDShowCX.UserClass
             // Effect 2 pages with EditText001. Every other effect pages with EditText002.
             if (pbe.Eff.s_value == 2)
             {
-                aa.LoadRtfPar(typ.RTF, (int)pbe.Width, (int)pbe.Height,ConstPara.EditText001);
+                aa.LoadRtfPar(typ.RTF, pbe.Width, pbe.Height, ConstPara.EditText001);
                 aa.GetAllPage(ref Destbmp, ref paglist, ref lastpag);
             }
             ///端对端显示
             else
             {
-                aa.LoadRtfPar(typ.RTF, (int)pbe.Width, (int)pbe.Height, ConstPara.EditText002);
+                aa.LoadRtfPar(typ.RTF, pbe.Width, pbe.Height, ConstPara.EditText002);
                 aa.GetAllPage(ref Destbmp, ref paglist, ref lastpag);
             }
 
@@ -203,20 +203,20 @@ namespace LEDShowCX.UserClass
             bbb.StrokPen = new Pen(typ.BorderColor, typ.BorderWidth);
 
             //生成第一次分页图片
-            bbb.LoadRtfPar(typ.RTF, (int)pbe.Width, (int)pbe.Height, ConstPara.EditText003);
+            bbb.LoadRtfPar(typ.RTF, pbe.Width, pbe.Height, ConstPara.EditText003);
             if (bbb.ElemEmpty)
             {
                 return Destbmp;
             }
             if (pbe.Eff.s_value == 2)
             {
-                bbb.LoadRtfPar(typ.RTF, (int)pbe.Width, (int)pbe.Height, ConstPara.EditText001);
+                bbb.LoadRtfPar(typ.RTF, pbe.Width, pbe.Height, ConstPara.EditText001);
                 bbb.GetAllPage(ref Destbmp, ref paglist, ref lastpag);
             }
             ///端对端显示
             else
             {
-                bbb.LoadRtfPar(typ.RTF, (int)pbe.Width, (int)pbe.Height, ConstPara.EditText002);
+                bbb.LoadRtfPar(typ.RTF, pbe.Width, pbe.Height, ConstPara.EditText002);
                 bbb.GetAllPage(ref Destbmp, ref paglist, ref lastpag);
             }
 
@@ -260,14 +260,14 @@ namespace LEDShowCX.UserClass
             aa.VertOff = typ.Offset;
 
             //生成第一次分页图片
-            aa.LoadRtfPar(typ.RTF, (int)pbe.Width, (int)pbe.Height, ConstPara.EditText002);
+            aa.LoadRtfPar(typ.RTF, pbe.Width, pbe.Height, ConstPara.EditText002);
             if (aa.ElemEmpty)
             {
                 return Destbmp;
             }
             if (pbe.Eff.s_value == 3)
             {
-                aa.LoadRtfPar(typ.RTF, (int)pbe.Width, (int)pbe.Height, ConstPara.EditText003);
+                aa.LoadRtfPar(typ.RTF, pbe.Width, pbe.Height, ConstPara.EditText003);
                 aa.GetAllPage(ref Destbmp, ref paglist, ref lastpag);
                 // The ushort casts wrap for a bitmap wider or taller than 65535 pixels.
                 pbe.SourceWidth = (ushort)(Destbmp.Width);
@@ -276,7 +276,7 @@ namespace LEDShowCX.UserClass
                   //端对端显示
             else
             {
-                aa.LoadRtfPar(typ.RTF, (int)pbe.Width, (int)pbe.Height, ConstPara.EditText004);
+                aa.LoadRtfPar(typ.RTF, pbe.Width, pbe.Height, ConstPara.EditText004);
                 aa.GetAllPage(ref Destbmp, ref paglist, ref lastpag);
             }
 
@@ -296,14 +296,14 @@ namespace LEDShowCX.UserClass
             aa.StrokPen = new Pen(typ.BorderColor, typ.BorderWidth);
 
             //生成第一次分页图片
-            aa.LoadRtfPar(typ.RTF, (int)pbe.Width, (int)pbe.Height, ConstPara.EditText002);
+            aa.LoadRtfPar(typ.RTF, pbe.Width, pbe.Height, ConstPara.EditText002);
             if (aa.ElemEmpty)
             {
                 return Destbmp;
             }
             if (pbe.Eff.s_value == 3)
             {
-                aa.LoadRtfPar(typ.RTF, (int)pbe.Width, (int)pbe.Height, ConstPara.EditText003);
+                aa.LoadRtfPar(typ.RTF, pbe.Width, pbe.Height, ConstPara.EditText003);
                 aa.GetAllPage(ref Destbmp, ref paglist, ref lastpag);
                 pbe.SourceWidth = (ushort)(Destbmp.Width);
                 pbe.SourceHeight = (ushort)(Destbmp.Height);
@@ -311,7 +311,7 @@ namespace LEDShowCX.UserClass
                  //端对端显示
             else
             {
-                aa.LoadRtfPar(typ.RTF, (int)pbe.Width, (int)pbe.Height, ConstPara.EditText004);
+                aa.LoadRtfPar(typ.RTF, pbe.Width, pbe.Height, ConstPara.EditText004);
                 aa.GetAllPage(ref Destbmp, ref paglist, ref lastpag);
             }
             return Destbmp;
@@ -432,7 +432,7 @@ namespace LEDShowCX.UserClass
                     // element gives ratios of 0.64 and 0.64, so it draws at 128x64 at (0, 0).
                     RectangleF newrect = new Rectangle();
                     float rator = 0; float rator1 = 0;
-                    rator = (float)pbe.Width / (float)srcbmp.Width; rator1 = (float)pbe.Height / (float)srcbmp.Height;
+                    rator = pbe.Width / (float)srcbmp.Width; rator1 = pbe.Height / (float)srcbmp.Height;
                     if (rator > rator1)
                     {
                         newrect = new RectangleF((pbe.Width - srcbmp.Width * rator1) / 2, 0, srcbmp.Width * rator1, srcbmp.Height * rator1);
@@ -593,7 +593,7 @@ namespace LEDShowCX.UserClass
                     case (int)ProgEnum.PicLayoutType.等比填充:
                         RectangleF newrect = new Rectangle();
                         float rator = 0; float rator1 = 0;
-                        rator = (float)pbe.Width / (float)srcbmp.Width; rator1 = (float)pbe.Height / (float)srcbmp.Height;
+                        rator = pbe.Width / (float)srcbmp.Width; rator1 = pbe.Height / (float)srcbmp.Height;
                         if (rator > rator1)
                         {
                             newrect = new RectangleF((pbe.Width - srcbmp.Width * rator1) / 2, 0, srcbmp.Width * rator1, srcbmp.Height * rator1);
@@ -863,7 +863,7 @@ namespace LEDShowCX.UserClass
                 case (int)ProgEnum.PicLayoutType.等比填充:
                     RectangleF newrect = new Rectangle();
                     float rator = 0; float rator1 = 0;
-                    rator = (float)pden.Width / (float)srcbmp.Width; rator1 = (float)pden.Height / (float)srcbmp.Height;
+                    rator = pden.Width / (float)srcbmp.Width; rator1 = pden.Height / (float)srcbmp.Height;
                     if (rator > rator1)
                     {
                         newrect = new RectangleF((pden.Width - srcbmp.Width * rator1) / 2, 0, srcbmp.Width * rator1, srcbmp.Height * rator1);
@@ -967,7 +967,7 @@ namespace LEDShowCX.UserClass
             int numele = ConstPara.SubProgram.ElemNum;
             for (int i = 0; i < numele; i++)
             {
-                BaseEntity itt = (BaseEntity)_curprog.GetElem(i);
+                BaseEntity itt = _curprog.GetElem(i);
                 if (itt != null)
                 {
                     switch (itt.EntityType)
@@ -996,7 +996,7 @@ namespace LEDShowCX.UserClass
             int numele = _curprog.ElemNum;
             for (int i = 0; i < numele; i++)
             {
-                BaseEntity pdent = (BaseEntity)(_curprog.GetElem(i));
+                BaseEntity pdent = _curprog.GetElem(i);
                 if (pdent != null)
                 {
                     Bitmap resultbmp = null; Bitmap curbackbmp = null;
@@ -1040,10 +1040,10 @@ namespace LEDShowCX.UserClass
                     //按照原程序，对文字叠加背量图片
                     if (curbackbmp != null)
                     {
-                        hg.DrawImage(curbackbmp, new Point((int)pdent.X, (int)pdent.Y));
+                        hg.DrawImage(curbackbmp, new Point(pdent.X, pdent.Y));
                         curbackbmp.Dispose();
                     }
-                    hg.DrawImage(resultbmp, new Point((int)pdent.X, (int)pdent.Y));
+                    hg.DrawImage(resultbmp, new Point(pdent.X, pdent.Y));
                     resultbmp.Dispose();
                 }
             }

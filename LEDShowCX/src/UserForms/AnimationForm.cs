@@ -208,9 +208,9 @@ namespace LEDShowCX.UserForms
 			comboBox3.SelectedIndex = _Animation.ImageLayout;
 			checkBox1.Checked = _Animation.IsZoom;
 			comboBox1.SelectedIndex = _Animation.RotateAngle;
-			numericUpDown1.Value = (decimal)_Animation.PlaySpeed;
-			numericUpDown2.Value = (decimal)ConstPara.SubEntity.Contrast;
-			trackBar1.Value = (int)ConstPara.SubEntity.Contrast;
+			numericUpDown1.Value = _Animation.PlaySpeed;
+			numericUpDown2.Value = ConstPara.SubEntity.Contrast;
+			trackBar1.Value = ConstPara.SubEntity.Contrast;
 			_CartFrDelay = ConstPara.SubEntity.StopTime.ToArray();
 			_AllFrmNum = _Animation.Allnum;
 			// When the file no longer exists, no source is opened. The stored first frame still
@@ -238,7 +238,7 @@ namespace LEDShowCX.UserForms
 			_PicViewPanel = panel2;
 			_ViewPicBuf = new Bitmap(_PicView.Width, _PicView.Height);
 			_PicViewRec = new RectangleF(0f, 0f, _PicView.Width, _PicView.Height);
-			_PicSelRecSize = new Size((int)ConstPara.SubEntity.Width, (int)ConstPara.SubEntity.Height);
+			_PicSelRecSize = new Size(ConstPara.SubEntity.Width, ConstPara.SubEntity.Height);
 			_PicCutRecPot = _Animation.StartPoint;
 			_PicAtuoZoom = _Animation.IsZoom;
 			_PicLedRec = new Rectangle(0, 0, _PicSelRecSize.Width, _PicSelRecSize.Height);
@@ -314,7 +314,7 @@ namespace LEDShowCX.UserForms
 			}
 			else
 			{
-				_TurnPicBuf = new Bitmap(Convert.ToInt32((double)_RotPicBuf.Width * _PicZoomCoe), Convert.ToInt32((double)_RotPicBuf.Height * _PicZoomCoe));
+				_TurnPicBuf = new Bitmap(Convert.ToInt32(_RotPicBuf.Width * _PicZoomCoe), Convert.ToInt32(_RotPicBuf.Height * _PicZoomCoe));
 			}
 			Graphics turnGraphics = Graphics.FromImage(_TurnPicBuf);
 			turnGraphics.DrawImage(_RotPicBuf, new Rectangle(0, 0, _RotPicBuf.Width, _RotPicBuf.Height), new Rectangle(0, 0, _TurnPicBuf.Width, _TurnPicBuf.Height), GraphicsUnit.Pixel);
@@ -386,15 +386,15 @@ namespace LEDShowCX.UserForms
 		{
 			int outAreaW = Math.Min(30, (_PicView.Width - _PicSelRecSize.Width) / 2);
 			int outAreaH = Math.Min(30, (_PicView.Height - _PicSelRecSize.Height) / 2);
-			double newZoomCoe = (double)(_PicSelRecSize.Width + outAreaW);
-			double newZoomCoeH = (double)(_PicSelRecSize.Height + outAreaH);
-			if (newZoomCoe > (double)_PicView.Width)
+			double newZoomCoe = _PicSelRecSize.Width + outAreaW;
+			double newZoomCoeH = _PicSelRecSize.Height + outAreaH;
+			if (newZoomCoe > _PicView.Width)
 			{
-				newZoomCoe = (double)_PicView.Width / newZoomCoe;
+				newZoomCoe = _PicView.Width / newZoomCoe;
 			}
-			if (newZoomCoeH > (double)_PicView.Height)
+			if (newZoomCoeH > _PicView.Height)
 			{
-				newZoomCoeH = (double)_PicView.Height / newZoomCoeH;
+				newZoomCoeH = _PicView.Height / newZoomCoeH;
 			}
 			// The scale is 1.0 only when neither axis needed shrinking. Otherwise the smaller
 			// per-axis ratio is used, so the whole LED area stays inside the view.
@@ -405,7 +405,7 @@ namespace LEDShowCX.UserForms
 				{
 					// In auto-zoom mode the selection box is centred in the view at the new scale,
 					// and the LED and load buffers are resized to match.
-					_PicSelRec = new RectangleF(Convert.ToSingle(((double)_PicView.Width - (double)_PicSelRecSize.Width * newZoomCoe) / 2.0), Convert.ToSingle(((double)_PicView.Height - (double)_PicSelRecSize.Height * newZoomCoe) / 2.0), (float)((double)_PicSelRecSize.Width * newZoomCoe), (float)((double)_PicSelRecSize.Height * newZoomCoe));
+					_PicSelRec = new RectangleF(Convert.ToSingle((_PicView.Width - _PicSelRecSize.Width * newZoomCoe) / 2.0), Convert.ToSingle((_PicView.Height - _PicSelRecSize.Height * newZoomCoe) / 2.0), (float)(_PicSelRecSize.Width * newZoomCoe), (float)(_PicSelRecSize.Height * newZoomCoe));
 					_PicLedRec.Size = new Size(Convert.ToInt32(_PicSelRec.Width), Convert.ToInt32(_PicSelRec.Height));
 					if (_LoadPicBuf != null)
 					{
@@ -479,14 +479,14 @@ namespace LEDShowCX.UserForms
 					{
 						_TurnPicBuf.Dispose();
 					}
-					_TurnPicBuf = new Bitmap(Convert.ToInt32((double)_RotPicBuf.Width * newZoomCoe), Convert.ToInt32((double)_RotPicBuf.Height * newZoomCoe));
+					_TurnPicBuf = new Bitmap(Convert.ToInt32(_RotPicBuf.Width * newZoomCoe), Convert.ToInt32(_RotPicBuf.Height * newZoomCoe));
 					Graphics turnGraphics = Graphics.FromImage(_TurnPicBuf);
 					turnGraphics.DrawImage(_RotPicBuf, new Rectangle(0, 0, _RotPicBuf.Width, _RotPicBuf.Height), new Rectangle(0, 0, _TurnPicBuf.Width, _TurnPicBuf.Height), GraphicsUnit.Pixel);
 					turnGraphics.Dispose();
 					// When the scale changes in manual mode, the selection and cut positions are
 					// rescaled from the old scale to the new one. For example, X = 40 at 0.5
 					// becomes 40/0.5*0.8 = 64 at 0.8.
-					_PicSelRec = new RectangleF(Convert.ToSingle((double)_PicSelRec.X / _PicZoomCoe * newZoomCoe), Convert.ToSingle((double)_PicSelRec.Y / _PicZoomCoe * newZoomCoe), (float)((double)_PicSelRecSize.Width * newZoomCoe), (float)((double)_PicSelRecSize.Height * newZoomCoe));
+					_PicSelRec = new RectangleF(Convert.ToSingle((double)_PicSelRec.X / _PicZoomCoe * newZoomCoe), Convert.ToSingle((double)_PicSelRec.Y / _PicZoomCoe * newZoomCoe), (float)(_PicSelRecSize.Width * newZoomCoe), (float)(_PicSelRecSize.Height * newZoomCoe));
 					_PicCutRec = new RectangleF(Convert.ToSingle((double)_PicCutRec.X / _PicZoomCoe * newZoomCoe), Convert.ToSingle((double)_PicCutRec.Y / _PicZoomCoe * newZoomCoe), _PicView.Width, _PicView.Height);
 					_PicSelCutRect.Size = new Size(Convert.ToInt32(_PicSelRec.Width), Convert.ToInt32(_PicSelRec.Height));
 					_PicLedRec.Size = _PicSelCutRect.Size;
@@ -499,15 +499,15 @@ namespace LEDShowCX.UserForms
 					Size viewNewSize3 = _PicView.Size;
 					// In manual mode the view may extend past the image by one selection width, so
 					// the selection can be dragged partly off the image edge.
-					if ((float)viewNewSize3.Width > (float)_TurnPicBuf.Width + _PicSelRec.Width)
+					if (viewNewSize3.Width > _TurnPicBuf.Width + _PicSelRec.Width)
 					{
-						viewNewSize3.Width = Convert.ToInt32((float)_TurnPicBuf.Width + _PicSelRec.Width);
+						viewNewSize3.Width = Convert.ToInt32(_TurnPicBuf.Width + _PicSelRec.Width);
 						Size clientSize5 = _PicViewPanel.ClientSize;
 						viewLocal3.X = Convert.ToInt32((clientSize5.Width - viewNewSize3.Width) / 2);
 					}
-					if ((float)viewNewSize3.Height > (float)_TurnPicBuf.Height + _PicSelRec.Height)
+					if (viewNewSize3.Height > _TurnPicBuf.Height + _PicSelRec.Height)
 					{
-						viewNewSize3.Height = Convert.ToInt32((float)_TurnPicBuf.Height + _PicSelRec.Height);
+						viewNewSize3.Height = Convert.ToInt32(_TurnPicBuf.Height + _PicSelRec.Height);
 						Size clientSize6 = _PicViewPanel.ClientSize;
 						viewLocal3.Y = Convert.ToInt32((clientSize6.Height - viewNewSize3.Height) / 2);
 					}
@@ -527,15 +527,15 @@ namespace LEDShowCX.UserForms
 				{
 					Point viewLocal4 = _PicView.Location;
 					Size viewNewSize4 = _PicView.Size;
-					if ((float)viewNewSize4.Width > (float)_TurnPicBuf.Width + _PicSelRec.Width)
+					if (viewNewSize4.Width > _TurnPicBuf.Width + _PicSelRec.Width)
 					{
-						viewNewSize4.Width = Convert.ToInt32((float)_TurnPicBuf.Width + _PicSelRec.Width);
+						viewNewSize4.Width = Convert.ToInt32(_TurnPicBuf.Width + _PicSelRec.Width);
 						Size clientSize7 = _PicViewPanel.ClientSize;
 						viewLocal4.X = Convert.ToInt32((clientSize7.Width - viewNewSize4.Width) / 2);
 					}
-					if ((float)viewNewSize4.Height > (float)_TurnPicBuf.Height + _PicSelRec.Height)
+					if (viewNewSize4.Height > _TurnPicBuf.Height + _PicSelRec.Height)
 					{
-						viewNewSize4.Height = Convert.ToInt32((float)_TurnPicBuf.Height + _PicSelRec.Height);
+						viewNewSize4.Height = Convert.ToInt32(_TurnPicBuf.Height + _PicSelRec.Height);
 						viewLocal4.Y = Convert.ToInt32((_PicViewPanel.ClientSize.Height - viewNewSize4.Height) / 2);
 					}
 					_PicViewPanel.SuspendLayout();
@@ -554,12 +554,12 @@ namespace LEDShowCX.UserForms
 				// These lines pull the selection back inside the view when it sticks out past the
 				// right or bottom edge. The cut rectangle moves the opposite way, so the image
 				// area under the selection stays the same.
-				float outBig = Math.Max(_PicSelRec.Right - (float)_PicView.Width, 0f);
-				float outBigY = Math.Max(_PicSelRec.Bottom - (float)_PicView.Height, 0f);
+				float outBig = Math.Max(_PicSelRec.Right - _PicView.Width, 0f);
+				float outBigY = Math.Max(_PicSelRec.Bottom - _PicView.Height, 0f);
 				if (outBig > 0f || outBigY > 0f)
 				{
-					outBig = Math.Max(_PicSelRec.Right - (float)_PicView.Width, 0f);
-					outBigY = Math.Max(_PicSelRec.Bottom - (float)_PicView.Height, 0f);
+					outBig = Math.Max(_PicSelRec.Right - _PicView.Width, 0f);
+					outBigY = Math.Max(_PicSelRec.Bottom - _PicView.Height, 0f);
 					_PicSelRec.Offset(0f - outBig, 0f - outBigY);
 					_PicCutRec.Offset(outBig, outBigY);
 				}
@@ -567,8 +567,8 @@ namespace LEDShowCX.UserForms
 				{
 					// If the view runs past the end of the image, the cut is moved back and the
 					// selection forward by the same amount.
-					outBig = Math.Max((float)_PicView.Width - ((float)_TurnPicBuf.Width - _PicCutRec.Left + _PicSelRec.Width), 0f);
-					outBigY = Math.Max((float)_PicView.Height - ((float)_TurnPicBuf.Height - _PicCutRec.Top + _PicSelRec.Height), 0f);
+					outBig = Math.Max(_PicView.Width - (_TurnPicBuf.Width - _PicCutRec.Left + _PicSelRec.Width), 0f);
+					outBigY = Math.Max(_PicView.Height - (_TurnPicBuf.Height - _PicCutRec.Top + _PicSelRec.Height), 0f);
 					if (outBig > 0f || outBigY > 0f)
 					{
 						_PicCutRec.Offset(0f - outBig, 0f - outBigY);
@@ -683,15 +683,15 @@ namespace LEDShowCX.UserForms
 				// The smaller of the two ratios is used so the whole image fits. For example, with
 				// a 100x50 LED area and a 200x50 image, xzoom = 0.5 and yzoom = 1, so the image is
 				// drawn at 100x25 starting at y = 12.5.
-				float xzoom = (float)_PicLedRec.Width / (float)_PicZoomCutRect.Width;
-				float yzoom = (float)_PicLedRec.Height / (float)_PicZoomCutRect.Height;
+				float xzoom = _PicLedRec.Width / (float)_PicZoomCutRect.Width;
+				float yzoom = _PicLedRec.Height / (float)_PicZoomCutRect.Height;
 				if (xzoom > yzoom)
 				{
-					stretch_rect = new RectangleF(((float)_PicLedRec.Width - (float)_PicZoomCutRect.Width * yzoom) / 2f, 0f, (float)_PicZoomCutRect.Width * yzoom, (float)_PicZoomCutRect.Height * yzoom);
+					stretch_rect = new RectangleF((_PicLedRec.Width - _PicZoomCutRect.Width * yzoom) / 2f, 0f, _PicZoomCutRect.Width * yzoom, _PicZoomCutRect.Height * yzoom);
 				}
 				else
 				{
-					stretch_rect = new RectangleF(0f, ((float)_PicLedRec.Height - (float)_PicZoomCutRect.Height * xzoom) / 2f, (float)_PicZoomCutRect.Width * xzoom, (float)_PicZoomCutRect.Height * xzoom);
+					stretch_rect = new RectangleF(0f, (_PicLedRec.Height - _PicZoomCutRect.Height * xzoom) / 2f, _PicZoomCutRect.Width * xzoom, _PicZoomCutRect.Height * xzoom);
 				}
 				ledGraphics.DrawImage(_TurnPicBuf, stretch_rect, _PicZoomCutRect, GraphicsUnit.Pixel);
 				break;
@@ -789,17 +789,17 @@ namespace LEDShowCX.UserForms
 				case 2:
 				case 3:
 				{
-					double newWidth = (double)_PicSelRecSize.Width + (double)_TurnPicBuf.Width / _PicZoomCoe;
-					double newHeight = (double)_PicSelRecSize.Height + (double)_TurnPicBuf.Height / _PicZoomCoe;
-					if (newWidth < (double)_PicViewPanel.ClientSize.Width || newHeight < (double)_PicViewPanel.ClientSize.Height)
+					double newWidth = _PicSelRecSize.Width + _TurnPicBuf.Width / _PicZoomCoe;
+					double newHeight = _PicSelRecSize.Height + _TurnPicBuf.Height / _PicZoomCoe;
+					if (newWidth < _PicViewPanel.ClientSize.Width || newHeight < _PicViewPanel.ClientSize.Height)
 					{
 						newLocal = _PicView.Location;
 						newSize = _PicView.Size;
-						if (newWidth < (double)_PicViewPanel.ClientSize.Width)
+						if (newWidth < _PicViewPanel.ClientSize.Width)
 						{
 							newSize.Width = Convert.ToInt32(newWidth);
 							Size clientSize = _PicViewPanel.ClientSize;
-							newLocal.X = Convert.ToInt32(((double)clientSize.Width - newWidth) / 2.0);
+							newLocal.X = Convert.ToInt32((clientSize.Width - newWidth) / 2.0);
 						}
 						else
 						{
@@ -807,11 +807,11 @@ namespace LEDShowCX.UserForms
 							Size clientSize2 = _PicViewPanel.ClientSize;
 							newSize.Width = clientSize2.Width;
 						}
-						if (newHeight < (double)_PicViewPanel.ClientSize.Height)
+						if (newHeight < _PicViewPanel.ClientSize.Height)
 						{
 							newSize.Height = Convert.ToInt32(newHeight);
 							Size clientSize3 = _PicViewPanel.ClientSize;
-							newLocal.Y = Convert.ToInt32(((double)clientSize3.Height - newHeight) / 2.0);
+							newLocal.Y = Convert.ToInt32((clientSize3.Height - newHeight) / 2.0);
 						}
 						else
 						{
@@ -879,15 +879,15 @@ namespace LEDShowCX.UserForms
 		{
 			int outAreaW = Math.Min(30, (_PicView.Width - _PicSelRecSize.Width) / 2);
 			int outAreaH = Math.Min(30, (_PicView.Height - _PicSelRecSize.Height) / 2);
-			double newZoomCoe = (double)(_PicSelRecSize.Width + outAreaW);
-			double newZoomCoeH = (double)(_PicSelRecSize.Height + outAreaH);
-			if (newZoomCoe > (double)_PicView.Width)
+			double newZoomCoe = _PicSelRecSize.Width + outAreaW;
+			double newZoomCoeH = _PicSelRecSize.Height + outAreaH;
+			if (newZoomCoe > _PicView.Width)
 			{
-				newZoomCoe = (double)_PicView.Width / newZoomCoe;
+				newZoomCoe = _PicView.Width / newZoomCoe;
 			}
-			if (newZoomCoeH > (double)_PicView.Height)
+			if (newZoomCoeH > _PicView.Height)
 			{
-				newZoomCoeH = (double)_PicView.Height / newZoomCoeH;
+				newZoomCoeH = _PicView.Height / newZoomCoeH;
 			}
 			newZoomCoe = ((!(newZoomCoe < 1.0) && !(newZoomCoeH < 1.0)) ? 1.0 : Math.Min(newZoomCoe, newZoomCoeH));
 			switch (_Animation.ImageLayout)
@@ -901,7 +901,7 @@ namespace LEDShowCX.UserForms
 				{
 					_TurnPicBuf.Dispose();
 				}
-				_TurnPicBuf = new Bitmap(Convert.ToInt32((double)_RotPicBuf.Width * newZoomCoe), Convert.ToInt32((double)_RotPicBuf.Height * newZoomCoe));
+				_TurnPicBuf = new Bitmap(Convert.ToInt32(_RotPicBuf.Width * newZoomCoe), Convert.ToInt32(_RotPicBuf.Height * newZoomCoe));
 				Graphics turnGraphics = Graphics.FromImage(_TurnPicBuf);
 				turnGraphics.DrawImage(_RotPicBuf, new Rectangle(0, 0, _RotPicBuf.Width, _RotPicBuf.Height), new Rectangle(0, 0, _TurnPicBuf.Width, _TurnPicBuf.Height), GraphicsUnit.Pixel);
 				turnGraphics.Dispose();
@@ -923,7 +923,7 @@ namespace LEDShowCX.UserForms
 				Graphics turnGraphics2 = Graphics.FromImage(_TurnPicBuf);
 				turnGraphics2.DrawImage(_RotPicBuf, new Rectangle(0, 0, _RotPicBuf.Width, _RotPicBuf.Height), new Rectangle(0, 0, _TurnPicBuf.Width, _TurnPicBuf.Height), GraphicsUnit.Pixel);
 				turnGraphics2.Dispose();
-				_PicSelRec = new RectangleF(Convert.ToSingle(((double)_PicView.Width - (double)_PicSelRecSize.Width * newZoomCoe) / 2.0), Convert.ToSingle(((double)_PicView.Height - (double)_PicSelRecSize.Height * newZoomCoe) / 2.0), (float)((double)_PicSelRecSize.Width * newZoomCoe), (float)((double)_PicSelRecSize.Height * newZoomCoe));
+				_PicSelRec = new RectangleF(Convert.ToSingle((_PicView.Width - _PicSelRecSize.Width * newZoomCoe) / 2.0), Convert.ToSingle((_PicView.Height - _PicSelRecSize.Height * newZoomCoe) / 2.0), (float)(_PicSelRecSize.Width * newZoomCoe), (float)(_PicSelRecSize.Height * newZoomCoe));
 				_PicCutRec = new RectangleF(0f, 0f, _TurnPicBuf.Width, _TurnPicBuf.Height);
 				_PicLedRec.Size = new Size(Convert.ToInt32(_PicSelRec.Width), Convert.ToInt32(_PicSelRec.Height));
 				if (_LoadPicBuf != null)
@@ -945,40 +945,40 @@ namespace LEDShowCX.UserForms
 		/// </summary>
 		private void SetPicSelRecXY(double CoeA)
 		{
-			double rectRight = (double)(_PicCutRecPot.X + _PicSelRecSize.Width) * CoeA;
-			double rectTop = (double)(_PicCutRecPot.Y + _PicSelRecSize.Height) * CoeA;
-			if (rectRight > (double)_TurnPicBuf.Width)
+			double rectRight = (_PicCutRecPot.X + _PicSelRecSize.Width) * CoeA;
+			double rectTop = (_PicCutRecPot.Y + _PicSelRecSize.Height) * CoeA;
+			if (rectRight > _TurnPicBuf.Width)
 			{
-				_PicSelRec.X = Convert.ToSingle((double)_PicView.Width - (double)_PicSelRecSize.Width * CoeA) - 1f;
-				_PicCutRec.X = Convert.ToSingle(rectRight - (double)_PicView.Width) - 1f;
+				_PicSelRec.X = Convert.ToSingle(_PicView.Width - _PicSelRecSize.Width * CoeA) - 1f;
+				_PicCutRec.X = Convert.ToSingle(rectRight - _PicView.Width) - 1f;
 			}
 			else
 			{
 				_PicSelRec.X = 0f;
-				_PicCutRec.X = Convert.ToSingle((double)_PicCutRecPot.X * CoeA);
+				_PicCutRec.X = Convert.ToSingle(_PicCutRecPot.X * CoeA);
 			}
-			if (rectTop > (double)_TurnPicBuf.Height)
+			if (rectTop > _TurnPicBuf.Height)
 			{
-				_PicSelRec.Y = Convert.ToSingle((double)_PicView.Height - (double)_PicSelRecSize.Height * CoeA) - 1f;
-				_PicCutRec.Y = Convert.ToSingle(rectTop - (double)_PicView.Height) - 1f;
+				_PicSelRec.Y = Convert.ToSingle(_PicView.Height - _PicSelRecSize.Height * CoeA) - 1f;
+				_PicCutRec.Y = Convert.ToSingle(rectTop - _PicView.Height) - 1f;
 			}
 			else
 			{
 				_PicSelRec.Y = 0f;
-				_PicCutRec.Y = Convert.ToSingle((double)_PicCutRecPot.Y * CoeA);
+				_PicCutRec.Y = Convert.ToSingle(_PicCutRecPot.Y * CoeA);
 			}
-			_PicSelRec.Size = new SizeF(Convert.ToSingle((double)_PicSelRecSize.Width * CoeA), Convert.ToSingle((double)_PicSelRecSize.Height * CoeA));
+			_PicSelRec.Size = new SizeF(Convert.ToSingle(_PicSelRecSize.Width * CoeA), Convert.ToSingle(_PicSelRecSize.Height * CoeA));
 			_PicCutRec.Size = new SizeF(_PicView.Width, _PicView.Height);
 			// Centring keeps the sum of the cut and selection positions constant. Only that sum,
 			// the image point under the selection, is used by ChangePicCutRec.
-			float offX = ((float)_PicView.Width - _PicSelRec.Width) / 2f;
-			float offY = ((float)_PicView.Height - _PicSelRec.Height) / 2f;
+			float offX = (_PicView.Width - _PicSelRec.Width) / 2f;
+			float offY = (_PicView.Height - _PicSelRec.Height) / 2f;
 			offX -= _PicSelRec.Left;
 			offY -= _PicSelRec.Top;
 			_PicSelRec.Offset(offX, offY);
 			_PicCutRec.Offset(0f - offX, 0f - offY);
-			float outBig = Math.Max(_PicCutRec.Right - (float)_TurnPicBuf.Width - _PicSelRec.Width, 0f);
-			float outBigY = Math.Max(_PicCutRec.Bottom - (float)_TurnPicBuf.Height - _PicSelRec.Height, 0f);
+			float outBig = Math.Max(_PicCutRec.Right - _TurnPicBuf.Width - _PicSelRec.Width, 0f);
+			float outBigY = Math.Max(_PicCutRec.Bottom - _TurnPicBuf.Height - _PicSelRec.Height, 0f);
 			if (outBig > 0f || outBigY > 0f)
 			{
 				_PicSelRec.Offset(outBig, outBigY);
@@ -1009,7 +1009,7 @@ namespace LEDShowCX.UserForms
 		private void RefreshPicSelRet()
 		{
 			Point location = _PicSelCutRect.Location;
-			new Rectangle(Convert.ToInt32((double)location.X / _PicZoomCoe), Convert.ToInt32((double)_PicSelCutRect.Location.Y / _PicZoomCoe), Convert.ToInt32((double)_PicSelCutRect.Width / _PicZoomCoe), Convert.ToInt32((double)_PicSelCutRect.Height / _PicZoomCoe));
+			new Rectangle(Convert.ToInt32(location.X / _PicZoomCoe), Convert.ToInt32(_PicSelCutRect.Location.Y / _PicZoomCoe), Convert.ToInt32(_PicSelCutRect.Width / _PicZoomCoe), Convert.ToInt32(_PicSelCutRect.Height / _PicZoomCoe));
 		}
 
 		/// <summary>
@@ -1368,7 +1368,7 @@ namespace LEDShowCX.UserForms
 					{
 						// The speed box shows the first frame's delay times 10. For example, a
 						// delay of 10 shows as 100.
-						numericUpDown1.Value = (decimal)(_CartFrDelay[0] * 10);
+						numericUpDown1.Value = _CartFrDelay[0] * 10;
 						panel3.Enabled = true;
 						groupBox1.Enabled = true;
 						groupBox2.Enabled = true;
@@ -1425,7 +1425,7 @@ namespace LEDShowCX.UserForms
 					// The new delays replace the element's delays, one a frame.
 					ConstPara.SubEntity.StopTime.Clear();
 					ConstPara.SubEntity.StopTime.AddRange(_CartFrDelay);
-					Bitmap sourBitmap = new Bitmap((int)ConstPara.SubEntity.Width, (int)ConstPara.SubEntity.Height);
+					Bitmap sourBitmap = new Bitmap(ConstPara.SubEntity.Width, ConstPara.SubEntity.Height);
 					Graphics sourGraphics = Graphics.FromImage(sourBitmap);
 					sourGraphics.Clear(Color.Black);
 					// The loop runs once, for the first frame only. Each frame would be placed one
@@ -1497,15 +1497,15 @@ namespace LEDShowCX.UserForms
 						case 4:
 						{
 							RectangleF stretch_rect = default(Rectangle);
-							float xzoom = (float)_PicLedRec.Width / (float)_PicZoomCutRect.Width;
-							float yzoom = (float)_PicLedRec.Height / (float)_PicZoomCutRect.Height;
+							float xzoom = _PicLedRec.Width / (float)_PicZoomCutRect.Width;
+							float yzoom = _PicLedRec.Height / (float)_PicZoomCutRect.Height;
 							if (xzoom > yzoom)
 							{
-								stretch_rect = new RectangleF(((float)_PicLedRec.Width - (float)_PicZoomCutRect.Width * yzoom) / 2f, 0f, (float)_PicZoomCutRect.Width * yzoom, (float)_PicZoomCutRect.Height * yzoom);
+								stretch_rect = new RectangleF((_PicLedRec.Width - _PicZoomCutRect.Width * yzoom) / 2f, 0f, _PicZoomCutRect.Width * yzoom, _PicZoomCutRect.Height * yzoom);
 							}
 							else
 							{
-								stretch_rect = new RectangleF(0f, ((float)_PicLedRec.Height - (float)_PicZoomCutRect.Height * xzoom) / 2f, (float)_PicZoomCutRect.Width * xzoom, (float)_PicZoomCutRect.Height * xzoom);
+								stretch_rect = new RectangleF(0f, (_PicLedRec.Height - _PicZoomCutRect.Height * xzoom) / 2f, _PicZoomCutRect.Width * xzoom, _PicZoomCutRect.Height * xzoom);
 							}
 							movGraphics.DrawImage(_TurnPicBuf, stretch_rect, _PicZoomCutRect, GraphicsUnit.Pixel);
 							break;
@@ -1648,7 +1648,7 @@ namespace LEDShowCX.UserForms
 					{
 						outoArea = false;
 					}
-					if ((float)_PicView.Width <= newRec.Right || (float)_PicView.Height <= newRec.Bottom)
+					if (_PicView.Width <= newRec.Right || _PicView.Height <= newRec.Bottom)
 					{
 						outoArea = false;
 					}
@@ -1695,7 +1695,7 @@ namespace LEDShowCX.UserForms
 					// one selection size past any image edge.
 					RectangleF newCutRec = _PicCutRec;
 					newCutRec.Offset(-offsetx, -offsety);
-					if (newCutRec.Left > 0f - _PicSelRec.Width && newCutRec.Top > 0f - _PicSelRec.Height && newCutRec.Right < (float)_TurnPicBuf.Width + _PicSelRec.Width && newCutRec.Bottom < (float)_TurnPicBuf.Height + _PicSelRec.Height && !_PicCutRec.Equals(newCutRec))
+					if (newCutRec.Left > 0f - _PicSelRec.Width && newCutRec.Top > 0f - _PicSelRec.Height && newCutRec.Right < _TurnPicBuf.Width + _PicSelRec.Width && newCutRec.Bottom < _TurnPicBuf.Height + _PicSelRec.Height && !_PicCutRec.Equals(newCutRec))
 					{
 						_PicCutRec = newCutRec;
 						ChangePicCutRec();
@@ -1737,7 +1737,7 @@ namespace LEDShowCX.UserForms
 		{
 			RectangleF newCutRec = _PicCutRec;
 			newCutRec.Offset(_OffsetMoveXY);
-			if (newCutRec.Left > 0f - _PicSelRec.Width && newCutRec.Top > 0f - _PicSelRec.Height && newCutRec.Right < (float)_TurnPicBuf.Width + _PicSelRec.Width && newCutRec.Bottom < (float)_TurnPicBuf.Height + _PicSelRec.Height)
+			if (newCutRec.Left > 0f - _PicSelRec.Width && newCutRec.Top > 0f - _PicSelRec.Height && newCutRec.Right < _TurnPicBuf.Width + _PicSelRec.Width && newCutRec.Bottom < _TurnPicBuf.Height + _PicSelRec.Height)
 			{
 				if (!_PicCutRec.Equals(newCutRec))
 				{
@@ -1769,7 +1769,7 @@ namespace LEDShowCX.UserForms
 				// The frame delay counts ticks of the play timer: a delay of 5 shows the current
 				// frame for 5 ticks before moving on. A zero delay is raised to 1, so every frame
 				// is shown for at least one tick.
-				_CartRepeatNum = (int)Math.Max(_CartFrDelay[_CartPlayFram] / 1, 1);
+				_CartRepeatNum = Math.Max(_CartFrDelay[_CartPlayFram] / 1, 1);
 			}
 			// The frame advances on the tick where the countdown is at 1. The decrement below then
 			// brings it to 0, so the next tick reloads the countdown from the new frame's delay.

@@ -22,7 +22,7 @@ namespace LEDShowCX.UserForms
             levelBar.Minimum = 0;
             levelBar.Maximum = 5;
             levelBar.Width = 300;
-            levelBar.Value = Math.Min((int)ConstPara.SubScreen.Light, levelBar.Maximum);
+            levelBar.Value = Math.Min(ConstPara.SubScreen.Light, levelBar.Maximum);
             options.Controls.AddRange(new Control[] { levelLabel, levelBar });
         }
 

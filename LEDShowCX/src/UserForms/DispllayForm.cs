@@ -183,7 +183,7 @@ namespace LEDShowCX.UserForms
             // skipped; only the first bitmap is drawn, stretched to the item's bounds.
             if (pInfoEntity.SourBitmap.Count > 0 && pInfoEntity.SourBitmap[0] != null)
             {
-                viewControl1.uDrawImage(pInfoEntity.SourBitmap[0], new Rectangle((int)pInfoEntity.X, (int)pInfoEntity.Y, (int)pInfoEntity.Width, (int)pInfoEntity.Height), false);
+                viewControl1.uDrawImage(pInfoEntity.SourBitmap[0], new Rectangle(pInfoEntity.X, pInfoEntity.Y, pInfoEntity.Width, pInfoEntity.Height), false);
             }
         }
         //显示方案预览
@@ -226,7 +226,7 @@ namespace LEDShowCX.UserForms
             if (ConstPara.SubEntity != null)
             {
                 DrawElem(ConstPara.SubEntity);
-                viewControl1.uDrawSelBorder(new Rectangle((int)ConstPara.SubEntity.X, (int)ConstPara.SubEntity.Y, (int)ConstPara.SubEntity.Width, (int)ConstPara.SubEntity.Height));
+                viewControl1.uDrawSelBorder(new Rectangle(ConstPara.SubEntity.X, ConstPara.SubEntity.Y, ConstPara.SubEntity.Width, ConstPara.SubEntity.Height));
             }
             else
             {
@@ -302,7 +302,7 @@ namespace LEDShowCX.UserForms
                 if (pEntity.SimplePick(pPoint))
                 {
                     nodeId = pEntity.Index.ToString();
-                    _OldRect = new Rectangle((int)pEntity.X, (int)pEntity.Y, (int)pEntity.Width, (int)pEntity.Height);
+                    _OldRect = new Rectangle(pEntity.X, pEntity.Y, pEntity.Width, pEntity.Height);
                     // Remembers which part was grabbed, 1 for the body or 2 to 9 for an edge or
                     // corner; the move handler resizes according to this value.
                     _SelStat = pEntity.ComplexPick(pPoint);
@@ -544,7 +544,7 @@ namespace LEDShowCX.UserForms
             if (ConstPara.SubEntity != null)
             {
                 // Fills the item's column: keeps X and width and spans the full screen height.
-                Rectangle prect = new Rectangle((int)ConstPara.SubEntity.X, 0, (int)ConstPara.SubEntity.Width, (int)ConstPara.SubScreen.Height);
+                Rectangle prect = new Rectangle(ConstPara.SubEntity.X, 0, ConstPara.SubEntity.Width, (int)ConstPara.SubScreen.Height);
                 if (_uChangeSizeEvent != null)
                 {
                     _uChangeSizeEvent(prect);
@@ -557,7 +557,7 @@ namespace LEDShowCX.UserForms
             if (ConstPara.SubEntity != null)
             {
                 // Fills the item's row: keeps Y and height and spans the full screen width.
-                Rectangle prect = new Rectangle(0, (int)ConstPara.SubEntity.Y, (int)ConstPara.SubScreen.Width, (int)ConstPara.SubEntity.Height);
+                Rectangle prect = new Rectangle(0, ConstPara.SubEntity.Y, (int)ConstPara.SubScreen.Width, ConstPara.SubEntity.Height);
                 if (_uChangeSizeEvent != null)
                 {
                     _uChangeSizeEvent(prect);
@@ -589,7 +589,7 @@ namespace LEDShowCX.UserForms
                 {
                     x = 0;
                 }
-                Rectangle prect = new Rectangle(x, (int)ConstPara.SubEntity.Y, (int)ConstPara.SubEntity.Width, (int)ConstPara.SubEntity.Height);
+                Rectangle prect = new Rectangle(x, ConstPara.SubEntity.Y, ConstPara.SubEntity.Width, ConstPara.SubEntity.Height);
                 if (_uChangeSizeEvent != null)
                 {
                     _uChangeSizeEvent(prect);
@@ -607,7 +607,7 @@ namespace LEDShowCX.UserForms
                 {
                     x = (int)ConstPara.SubScreen.Width - ConstPara.SubEntity.Width;
                 }
-                Rectangle prect = new Rectangle(x, (int)ConstPara.SubEntity.Y, (int)ConstPara.SubEntity.Width, (int)ConstPara.SubEntity.Height);
+                Rectangle prect = new Rectangle(x, ConstPara.SubEntity.Y, ConstPara.SubEntity.Width, ConstPara.SubEntity.Height);
                 if (_uChangeSizeEvent != null)
                 {
                     _uChangeSizeEvent(prect);
@@ -625,7 +625,7 @@ namespace LEDShowCX.UserForms
                 {
                     y = 0;
                 }
-                Rectangle prect = new Rectangle((int)ConstPara.SubEntity.X, y, (int)ConstPara.SubEntity.Width, (int)ConstPara.SubEntity.Height);
+                Rectangle prect = new Rectangle(ConstPara.SubEntity.X, y, ConstPara.SubEntity.Width, ConstPara.SubEntity.Height);
                 if (_uChangeSizeEvent != null)
                 {
                     _uChangeSizeEvent(prect);
@@ -643,7 +643,7 @@ namespace LEDShowCX.UserForms
                 {
                     y = (int)ConstPara.SubScreen.Height - ConstPara.SubEntity.Height;
                 }
-                Rectangle prect = new Rectangle((int)ConstPara.SubEntity.X, y, (int)ConstPara.SubEntity.Width, (int)ConstPara.SubEntity.Height);
+                Rectangle prect = new Rectangle(ConstPara.SubEntity.X, y, ConstPara.SubEntity.Width, ConstPara.SubEntity.Height);
                 if (_uChangeSizeEvent != null)
                 {
                     _uChangeSizeEvent(prect);

@@ -96,12 +96,12 @@ namespace LEDShowCX.UserForms
                     // The high bit is OR-ed onto the base type 3 only for Single entities, giving
                     // 0x80000003; Scrolling keeps plain 3.
                     this.editRText1.ElemType |= 0x80000000u;
-                    this.editRText1.LoadRtfText(baseTxt.RTF, (int)(UserClass.ConstPara.SubEntity.Width),
-                        (int)UserClass.ConstPara.SubEntity.Height);
+                    this.editRText1.LoadRtfText(baseTxt.RTF, UserClass.ConstPara.SubEntity.Width,
+                        UserClass.ConstPara.SubEntity.Height);
                     break;
                 case EntityType.Scrolling:
-                    this.editRText1.LoadRtfText(baseTxt.RTF, (int)(UserClass.ConstPara.SubEntity.Width),
-                        (int)(UserClass.ConstPara.SubEntity.Height));
+                    this.editRText1.LoadRtfText(baseTxt.RTF, UserClass.ConstPara.SubEntity.Width,
+                        UserClass.ConstPara.SubEntity.Height);
                     break;
                 // Paging entities load no text, so the editor keeps whatever it showed before.
                 case EntityType.Paging:
