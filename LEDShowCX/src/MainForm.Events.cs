@@ -79,8 +79,8 @@ namespace LEDShowCX
             ofd.Filter = "UFLib|*.uflib";
             if (ofd.ShowDialog() == DialogResult.OK)
             {
-                UserClass.BackEffstrcut tempitem = new UserClass.BackEffstrcut();
-                List<UserClass.BackEffstrcut> exeElemlist = new List<UserClass.BackEffstrcut>();
+                UserClass.BackEffStruct tempitem = new UserClass.BackEffStruct();
+                List<UserClass.BackEffStruct> exeElemlist = new List<UserClass.BackEffStruct>();
                 string elemText = string.Empty;
 
                 // The library import merges its effect names into three per-language lists; each
@@ -88,7 +88,7 @@ namespace LEDShowCX
                 StreamReader srelem = new StreamReader(ConstPara.AppBackDIR+"zhCNlist.txt", Encoding.Unicode);
                 while ((elemText = srelem.ReadLine()) != null)
                 {
-                    tempitem = new UserClass.BackEffstrcut(elemText.Split(','));
+                    tempitem = new UserClass.BackEffStruct(elemText.Split(','));
                     exeElemlist.Add(tempitem);
                 }
                 srelem.Close();
@@ -143,7 +143,7 @@ namespace LEDShowCX
                     // key uses the list size at that moment. For example, with 40 entries the new
                     // key is "E_40_40" and the next unmatched name gets "E_41_41".
                     int totelem = exeElemlist.Count;
-                    foreach (UserClass.BackEffstrcut abc in exeElemlist)
+                    foreach (UserClass.BackEffStruct abc in exeElemlist)
                     {
                         if (abc.Name == tempzhCN[i])
                         {
@@ -156,7 +156,7 @@ namespace LEDShowCX
                     if (tempname[i] == null)
                     {
                         tempname[i] = "E_" + totelem.ToString() + "_" + totelem.ToString();
-                        tempitem = new UserClass.BackEffstrcut(tempzhCN[i], tempname[i]);
+                        tempitem = new UserClass.BackEffStruct(tempzhCN[i], tempname[i]);
                         exeElemlist.Add(tempitem);
                     } 
                 }
@@ -164,7 +164,7 @@ namespace LEDShowCX
                 // The whole list is rewritten, so existing entries keep their order and new
                 // entries follow them.
                 StreamWriter sww = new StreamWriter(ConstPara.AppBackDIR+"zhCNlist.txt", false, Encoding.Unicode);
-                foreach (UserClass.BackEffstrcut abc in exeElemlist)
+                foreach (UserClass.BackEffStruct abc in exeElemlist)
                 {
                     sww.WriteLine(abc.Value + "," + abc.Name);
                 }
@@ -178,7 +178,7 @@ namespace LEDShowCX
                 srelem = new StreamReader(ConstPara.AppBackDIR + "zhTWlist.txt", Encoding.Unicode);
                 while ((elemText = srelem.ReadLine()) != null)
                 {
-                    tempitem = new UserClass.BackEffstrcut(elemText.Split(','));
+                    tempitem = new UserClass.BackEffStruct(elemText.Split(','));
                     exeElemlist.Add(tempitem);
                 }
                 srelem.Close();
@@ -195,7 +195,7 @@ namespace LEDShowCX
                     tempzhTW[i] = Encoding.Default.GetString(bMsgBuf, 0, bMsgBuf.Length).Replace("\0", "");
 
                     int totelem = exeElemlist.Count;
-                    foreach (UserClass.BackEffstrcut abc in exeElemlist)
+                    foreach (UserClass.BackEffStruct abc in exeElemlist)
                     {
                         if (abc.Name == tempzhTW[i])
                         {
@@ -206,12 +206,12 @@ namespace LEDShowCX
                     if (tempname[i]==null)
                     {
                         tempname[i] = "E_" + totelem.ToString() + "_" + totelem.ToString();
-                        tempitem = new UserClass.BackEffstrcut(tempzhTW[i], tempname[i]);
+                        tempitem = new UserClass.BackEffStruct(tempzhTW[i], tempname[i]);
                         exeElemlist.Add(tempitem);
                     }
                 }
                 sww = new StreamWriter(ConstPara.AppBackDIR + "zhTWlist.txt", false, Encoding.Unicode);
-                foreach (UserClass.BackEffstrcut abc in exeElemlist)
+                foreach (UserClass.BackEffStruct abc in exeElemlist)
                 {
                     sww.WriteLine(abc.Value + "," + abc.Name);
                 }
@@ -223,7 +223,7 @@ namespace LEDShowCX
                 srelem = new StreamReader(ConstPara.AppBackDIR + "enUSlist.txt", Encoding.Unicode);
                 while ((elemText = srelem.ReadLine()) != null)
                 {
-                    tempitem = new UserClass.BackEffstrcut(elemText.Split(','));
+                    tempitem = new UserClass.BackEffStruct(elemText.Split(','));
                     exeElemlist.Add(tempitem);
                 }
                 srelem.Close();
@@ -238,7 +238,7 @@ namespace LEDShowCX
                     tempeenUS[i] = Encoding.Default.GetString(bMsgBuf, 0, bMsgBuf.Length).Replace("\0", "");
 
                     int totelem = exeElemlist.Count;
-                    foreach (UserClass.BackEffstrcut abc in exeElemlist)
+                    foreach (UserClass.BackEffStruct abc in exeElemlist)
                     {
                         if (abc.Name == tempeenUS[i])
                         {
@@ -249,13 +249,13 @@ namespace LEDShowCX
                     if (tempname[i] == null)
                     {
                         tempname[i] = "E_" + totelem.ToString() + "_" + totelem.ToString();
-                        tempitem = new UserClass.BackEffstrcut(tempeenUS[i], tempname[i]);
+                        tempitem = new UserClass.BackEffStruct(tempeenUS[i], tempname[i]);
                         exeElemlist.Add(tempitem);
                     }
 
                 }
                 sww = new StreamWriter(ConstPara.AppBackDIR + "enUSlist.txt", false, Encoding.Unicode);
-                foreach (UserClass.BackEffstrcut abc in exeElemlist)
+                foreach (UserClass.BackEffStruct abc in exeElemlist)
                 {
                     sww.WriteLine(abc.Value + "," + abc.Name);
                 }
@@ -385,7 +385,7 @@ namespace LEDShowCX
 
         private void SendSocketmni_Click(object sender, EventArgs e)
         {
-            ProgressFrom pForm = new ProgressFrom();
+            ProgressForm pForm = new ProgressForm();
             pForm.LoadLanguage();
             pForm.ShowDialog();
         }
@@ -406,7 +406,7 @@ namespace LEDShowCX
 
         private void Brightmni_Click(object sender, EventArgs e)
         {
-            BrightFrom bfom = new BrightFrom();
+            BrightForm bfom = new BrightForm();
             bfom.LoadLanguage();
             bfom.ShowDialog();
         }
@@ -452,7 +452,7 @@ namespace LEDShowCX
 
         private void FixedTimemni_Click(object sender, EventArgs e)
         {
-            TrunTimgingForm tForm = new TrunTimgingForm();
+            TurnTimingForm tForm = new TurnTimingForm();
             tForm.LoadLanguage();
             tForm.ShowDialog();
         }

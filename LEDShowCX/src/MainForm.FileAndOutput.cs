@@ -23,7 +23,7 @@ namespace LEDShowCX
         /// <summary>
         /// 用户浮动窗口
         /// </summary>
-        private DispllayForm UserDisplayForm = new DispllayForm();
+        private DisplayForm UserDisplayForm = new DisplayForm();
 
         /// <summary>
         /// 保存子窗口弹出的位置

@@ -419,10 +419,10 @@ namespace LEDShowCX
         /// </summary>
         private void LoadFormEvent()
         {
-            UserDisplayForm.uSelectEvent += new UserForms.DispllayForm.NameEventHandle(ChangeSeleDataEntity);
-            UserDisplayForm.uDeleteEvent += new UserForms.DispllayForm.NameEventHandle(DelElemData);
-            UserDisplayForm.uDoubleClickEvent += new UserForms.DispllayForm.NameEventHandle(ShowSelForm);
-            UserDisplayForm.uChangeSizeEvent += new UserForms.DispllayForm.SizeEventHandle(ChangeElemSize);
+            UserDisplayForm.uSelectEvent += new UserForms.DisplayForm.NameEventHandle(ChangeSeleDataEntity);
+            UserDisplayForm.uDeleteEvent += new UserForms.DisplayForm.NameEventHandle(DelElemData);
+            UserDisplayForm.uDoubleClickEvent += new UserForms.DisplayForm.NameEventHandle(ShowSelForm);
+            UserDisplayForm.uChangeSizeEvent += new UserForms.DisplayForm.SizeEventHandle(ChangeElemSize);
             
         }
 

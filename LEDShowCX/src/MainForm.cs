@@ -371,9 +371,9 @@ namespace LEDShowCX
 		private void ShowEditTextForm()
 		{
 
-			EditTextFrom editTextFrom = new EditTextFrom();
+			EditTextForm editTextFrom = new EditTextForm();
 			editTextFrom.LoadLanguage();
-			editTextFrom.AttrChangEvent += new LEDShowCX.UserForms.EditTextFrom.AttrEventHandler(this.ShowViewForm);
+			editTextFrom.AttrChangEvent += new LEDShowCX.UserForms.EditTextForm.AttrEventHandler(this.ShowViewForm);
 			editTextFrom.ReDrawForm();
 			editTextFrom.Location = new System.Drawing.Point(this.UserLocation.X + 5, this.UserDisplayForm.Location.Y + this.UserDisplayForm.Height);
 			editTextFrom.ShowDialog(this);

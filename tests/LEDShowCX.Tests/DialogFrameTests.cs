@@ -17,9 +17,9 @@ namespace LEDShowCX.Tests
             screen.TimeON = new DateTime(2026, 1, 1, 7, 30, 0);
             screen.TimeOFF = new DateTime(2026, 1, 1, 22, 5, 0);
             screen.Timeweek = 0x001F;
-            Assert.Equal(new byte[] { 9, 0, 0x39, 0x07, 0x30, 0x22, 0x05, 0x1F, 0x00 }, TrunTimgingForm.SwitchFrame(screen));
+            Assert.Equal(new byte[] { 9, 0, 0x39, 0x07, 0x30, 0x22, 0x05, 0x1F, 0x00 }, TurnTimingForm.SwitchFrame(screen));
             screen.Switchoff = false;
-            Assert.Equal(new byte[] { 9, 0, 0x39, 0xFF, 0xFF, 0xFF, 0xFF, 0x1F, 0x00 }, TrunTimgingForm.SwitchFrame(screen));
+            Assert.Equal(new byte[] { 9, 0, 0x39, 0xFF, 0xFF, 0xFF, 0xFF, 0x1F, 0x00 }, TurnTimingForm.SwitchFrame(screen));
         }
     }
 }

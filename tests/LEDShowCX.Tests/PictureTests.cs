@@ -76,7 +76,7 @@ namespace LEDShowCX.Tests
             var program = new BaseProgram();
             program.AddData(elem);
             ConstPara.SubProgram = program;   // the program the preview window shows
-            new PreviewClass111(program, 40, 20).BuildData();
+            new PreviewClass(program, 40, 20).BuildData();
             Assert.Equal(new Size(10, 4), picture.Data.Size);
             var video = new BaseEntity { EntityType = 12, Name = "Video-1", Width = 40, Height = 20 };
             var animation = (BaseEntity.Animation)video.Data;

@@ -29,7 +29,7 @@ namespace LEDShowCX.Tests
             program.AddData(elem);
             ConstPara.SubProgram = program;
 
-            var preview = new PreviewClass111(program, 128, 64);
+            var preview = new PreviewClass(program, 128, 64);
             preview.BuildData();
             Bitmap early = preview.GetFrameBitmap(200), later = preview.GetFrameBitmap(900);
             Assert.Equal(new Size(128, 64), early.Size);
@@ -120,7 +120,7 @@ namespace LEDShowCX.Tests
             // The page effect shows a picture shorter than the screen as one page.
             var shortPicture = new Bitmap(8, 4);
             using (Graphics g = Graphics.FromImage(shortPicture)) g.Clear(Color.White);
-            Assert.Equal(white, new EffectClass111().EffFunction0x01(shortPicture, new Size(8, 16), 1, 1, 0).GetPixel(0, 0).ToArgb());
+            Assert.Equal(white, new PreviewEffectClass().EffFunction0x01(shortPicture, new Size(8, 16), 1, 1, 0).GetPixel(0, 0).ToArgb());
         }
     }
 }

@@ -53,9 +53,9 @@ namespace LEDShowCX.Tests
             ConstPara.CurSocket.ClientIP = IPAddress.Parse("127.0.0.6");
 
             byte[] header = Enumerable.Range(0, 324).Select(i => (byte)i).ToArray();
-            byte[] program = Enumerable.Range(0, ProgressFrom.PacketData * 2 + 100).Select(i => (byte)(i * 7)).ToArray();
+            byte[] program = Enumerable.Range(0, ProgressForm.PacketData * 2 + 100).Select(i => (byte)(i * 7)).ToArray();
             bool sent;
-            using (var dialog = new ProgressFrom())
+            using (var dialog = new ProgressForm())
                 sent = dialog.SendData(header, program);
             card.Close();
 

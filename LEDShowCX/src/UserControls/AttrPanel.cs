@@ -18,7 +18,7 @@ namespace LEDShowCX.UserControls
     /// </summary>
     public class AttrPanel : UserControl
     {
-        public event DispllayForm.NameEventHandle uRefreshEvent;
+        public event DisplayForm.NameEventHandle uRefreshEvent;
 
         private readonly FlowLayoutPanel flow = new FlowLayoutPanel();
         private readonly List<KeyValuePair<string, Control>> labels = new List<KeyValuePair<string, Control>>();
@@ -189,7 +189,7 @@ namespace LEDShowCX.UserControls
             {
                 foreach (string line in File.ReadAllLines(file, Encoding.Unicode))
                 {
-                    BackEffstrcut item = new BackEffstrcut(line.Split(','));
+                    BackEffStruct item = new BackEffStruct(line.Split(','));
                     // Only effects whose files are in Effect\ under a 7-character key, the only
                     // keys the renderers match.
                     if (item.Value.Length != 7 || Directory.GetFiles(ConstPara.AppBackDIR, item.Value + "_*.hwtj").Length == 0)

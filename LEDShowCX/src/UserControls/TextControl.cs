@@ -29,7 +29,7 @@ namespace LEDShowCX.UserControls
         // Opens the text editor the way the main window does.
         private void EditText()
         {
-            EditTextFrom editTextFrom = new EditTextFrom();
+            EditTextForm editTextFrom = new EditTextForm();
             editTextFrom.LoadLanguage();
             editTextFrom.AttrChangEvent += ControlRefresh;
             editTextFrom.ReDrawForm();

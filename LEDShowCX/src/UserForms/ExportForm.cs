@@ -36,7 +36,7 @@ namespace LEDShowCX.UserForms
         public bool Export(string folder)
         {
             byte[] header, program;
-            if (!ProgressFrom.BuildDownloadData(out header, out program))
+            if (!ProgressForm.BuildDownloadData(out header, out program))
             {
                 return false;
             }

@@ -8,7 +8,7 @@ using LEDShowCX.UserClass;
 namespace LEDShowCX.UserForms
 {
     /// <summary>
-    /// Plays the selected program at the screen's size: PreviewClass111 builds its frames, and a
+    /// Plays the selected program at the screen's size: PreviewClass builds its frames, and a
     /// timer draws the frame for the running time (in milliseconds), from the start to LongTime and
     /// round again.
     /// </summary>
@@ -17,7 +17,7 @@ namespace LEDShowCX.UserForms
         private readonly PictureBox pictureBox1 = new PictureBox();
         private readonly Timer timer1 = new Timer();
         private readonly Stopwatch clock = new Stopwatch();
-        private PreviewClass111 preview;
+        private PreviewClass preview;
 
         public PreviewForm()
         {
@@ -47,7 +47,7 @@ namespace LEDShowCX.UserForms
             ClientSize = new Size(width * zoom, height * zoom);
             if (ConstPara.SubProgram != null)
             {
-                preview = new PreviewClass111(ConstPara.SubProgram, width, height);
+                preview = new PreviewClass(ConstPara.SubProgram, width, height);
                 preview.BuildData();
             }
             clock.Restart();

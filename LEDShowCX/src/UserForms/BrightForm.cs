@@ -11,12 +11,12 @@ namespace LEDShowCX.UserForms
     /// whole table) is stored in the screen, which the screen header sends with the programs, and sent
     /// to the card now in the 0x38 frame.
     /// </summary>
-    public class BrightFrom : CardForm
+    public class BrightForm : CardForm
     {
         private readonly Label levelLabel = new Label();
         private readonly TrackBar levelBar = new TrackBar();
 
-        public BrightFrom()
+        public BrightForm()
         {
             levelLabel.AutoSize = true;
             levelBar.Minimum = 0;

@@ -12,7 +12,7 @@ namespace LEDShowCX.UserForms
     /// program data in numbered 0x44 packets, each acknowledged before the next, the card naming a
     /// packet it wants again.
     /// </summary>
-    public class ProgressFrom : CardForm
+    public class ProgressForm : CardForm
     {
         /// <summary>
         /// Program bytes in one packet: what a UDP datagram carries (65507 bytes) less the 11 bytes
@@ -20,7 +20,7 @@ namespace LEDShowCX.UserForms
         /// </summary>
         public const int PacketData = 65507 - 11;
 
-        public ProgressFrom()
+        public ProgressForm()
         {
             Shown += delegate { Run(); };
         }

@@ -7,7 +7,7 @@ namespace LEDShowCX.UserClass
     /// Each method returns a new bitmap the size of psize and owned by the caller. Each draws a
     /// frame from pbmp for the time pcurtime. Screen areas that are not drawn stay black.
     /// </summary>
-    public class EffectClass111
+    public class PreviewEffectClass
     {
         /// <summary>
         /// Page effect: shows one screen-sized page of the picture at a time, with no transition.

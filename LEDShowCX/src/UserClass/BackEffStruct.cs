@@ -3,7 +3,7 @@ namespace LEDShowCX.UserClass
     /// <summary>
     /// 背景效果结构体
     /// </summary>
-    public class BackEffstrcut
+    public class BackEffStruct
     {
         #region 字段
         /// <summary>
@@ -34,7 +34,7 @@ namespace LEDShowCX.UserClass
         }
         #endregion
         #region 构造方法
-        public BackEffstrcut()
+        public BackEffStruct()
         {
 
         }
@@ -42,7 +42,7 @@ namespace LEDShowCX.UserClass
         /// <summary>
         /// Constructs the pair directly from a name and a value.
         /// </summary>
-        public BackEffstrcut(string pname,string pvalue)
+        public BackEffStruct(string pname,string pvalue)
         {
             _name = pname;
             _value = pvalue;
@@ -51,7 +51,7 @@ namespace LEDShowCX.UserClass
         /// string数组
         /// </summary>
         /// <param name="ppara"></param>
-        public BackEffstrcut(string[] ppara)
+        public BackEffStruct(string[] ppara)
         {
             // The array form reads the name from index 1 and the value from index 0. The array
             // needs at least two elements.

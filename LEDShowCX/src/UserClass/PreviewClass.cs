@@ -18,7 +18,7 @@ using SWFToImage;
 
 namespace LEDShowCX.UserClass
 {
-    public class PreviewClass111
+    public class PreviewClass
     {
         private int _longtime;
         private int _scrwidth;
@@ -35,13 +35,13 @@ namespace LEDShowCX.UserClass
         }
 
         private BaseProgram _curprog;
-        private EffectClass111 _cureffc;
-        public PreviewClass111(BaseProgram pprog, int pwid, int phei)
+        private PreviewEffectClass _cureffc;
+        public PreviewClass(BaseProgram pprog, int pwid, int phei)
         {
             _curprog = pprog;
             _scrwidth = pwid;
             _scrheight = phei;
-            _cureffc = new EffectClass111();
+            _cureffc = new PreviewEffectClass();
             
         }
 

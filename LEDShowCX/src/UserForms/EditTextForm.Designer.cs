@@ -1,6 +1,6 @@
 namespace LEDShowCX.UserForms
 {
-    partial class EditTextFrom
+    partial class EditTextForm
     {
         private System.ComponentModel.IContainer components = null;
 
@@ -31,7 +31,7 @@ namespace LEDShowCX.UserForms
             this.editRText1.TabIndex = 0;
             this.editRText1.FirstBmpChanged += new EidtTextLibrary.EditRText.BmpChangedEventHandler(this.editRText1_FirstBmpChanged);
             // 
-            // EditTextFrom
+            // EditTextForm
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
@@ -39,13 +39,13 @@ namespace LEDShowCX.UserForms
             this.Controls.Add(this.editRText1);
             this.MaximizeBox = false;
             this.MinimizeBox = false;
-            this.Name = "EditTextFrom";
+            this.Name = "EditTextForm";
             this.ShowIcon = false;
             this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             this.Text = "EditText";
-            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.EditTextFrom_FormClosing);
-            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.EditTextFrom_FormClosed);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.EditTextForm_FormClosing);
+            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.EditTextForm_FormClosed);
             this.ResumeLayout(false);
         }
 

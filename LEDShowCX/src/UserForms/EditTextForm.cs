@@ -4,12 +4,12 @@ using PelvoMex;
 
 namespace LEDShowCX.UserForms
 {
-    public partial class EditTextFrom : Form
+    public partial class EditTextForm : Form
     {
         public delegate void AttrEventHandler();
         public event AttrEventHandler AttrChangEvent;
 
-        public EditTextFrom()
+        public EditTextForm()
         {
             InitializeComponent();
         }
@@ -109,7 +109,7 @@ namespace LEDShowCX.UserForms
             }
         }
 
-        private void EditTextFrom_FormClosing(object sender, FormClosingEventArgs e)
+        private void EditTextForm_FormClosing(object sender, FormClosingEventArgs e)
         {
         }
         #endregion
@@ -141,7 +141,7 @@ namespace LEDShowCX.UserForms
             }
         }
         #endregion Form控件方法
-        private void EditTextFrom_FormClosed(object sender, FormClosedEventArgs e)
+        private void EditTextForm_FormClosed(object sender, FormClosedEventArgs e)
         {
         }
     }

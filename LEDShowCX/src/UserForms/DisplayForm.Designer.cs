@@ -1,6 +1,6 @@
 namespace LEDShowCX.UserForms
 {
-    partial class DispllayForm
+    partial class DisplayForm
     {
         private System.ComponentModel.IContainer components = null;
 
@@ -18,7 +18,7 @@ namespace LEDShowCX.UserForms
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
-            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(DispllayForm));
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(DisplayForm));
             this.viewControl1 = new LEDShowCX.UserControls.ViewControl();
             this.toolStripEx1 = new LEDShowCX.UserComponets.ToolStripEx(this.components);
             this.toolStripButton1 = new System.Windows.Forms.ToolStripButton();
@@ -170,7 +170,7 @@ namespace LEDShowCX.UserForms
             this.toolStripButton9.Text = "下移";
             this.toolStripButton9.Click += new System.EventHandler(this.toolStripButton9_Click);
             // 
-            // DispllayForm
+            // DisplayForm
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
@@ -181,14 +181,14 @@ namespace LEDShowCX.UserForms
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
             this.MaximizeBox = false;
             this.MinimizeBox = false;
-            this.Name = "DispllayForm";
+            this.Name = "DisplayForm";
             this.ShowIcon = false;
             this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             this.Text = "DispllayForm";
-            this.Activated += new System.EventHandler(this.DispllayForm_Activated);
-            this.SizeChanged += new System.EventHandler(this.DispllayForm_SizeChanged);
-            this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.DispllayForm_KeyDown);
+            this.Activated += new System.EventHandler(this.DisplayForm_Activated);
+            this.SizeChanged += new System.EventHandler(this.DisplayForm_SizeChanged);
+            this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.DisplayForm_KeyDown);
             this.toolStripEx1.ResumeLayout(false);
             this.toolStripEx1.PerformLayout();
             this.ResumeLayout(false);

@@ -8,7 +8,7 @@ using LEDShowCX.UserClass;
 
 namespace LEDShowCX.UserForms
 {
-    public partial class DispllayForm : Form
+    public partial class DisplayForm : Form
     {
         #region 委托事件变量定义
         /// <summary>
@@ -57,7 +57,7 @@ namespace LEDShowCX.UserForms
         private int _SelStat = 0;   //选择状态值
 
         #region 构造函数
-        public DispllayForm()
+        public DisplayForm()
         {
             InitializeComponent();
         }
@@ -242,7 +242,7 @@ namespace LEDShowCX.UserForms
 
         #region 窗体事件处理
         //按键传递事件
-        private void DispllayForm_KeyDown(object sender, KeyEventArgs e)
+        private void DisplayForm_KeyDown(object sender, KeyEventArgs e)
         {
         }
         //按键响应事件
@@ -259,7 +259,7 @@ namespace LEDShowCX.UserForms
             }
         }
         //窗体被激活
-        private void DispllayForm_Activated(object sender, EventArgs e)
+        private void DisplayForm_Activated(object sender, EventArgs e)
         {
             // Sends WM_NCACTIVATE with a true flag to the owner so its title bar stays drawn as
             // active while this tool window has focus.
@@ -267,7 +267,7 @@ namespace LEDShowCX.UserForms
         }
         #endregion
 
-        private void DispllayForm_SizeChanged(object sender, EventArgs e)
+        private void DisplayForm_SizeChanged(object sender, EventArgs e)
         {
 
         }

@@ -12,14 +12,14 @@ namespace LEDShowCX.UserForms
     /// the 0x39 frame laid out as the header writes them: on time and off time as BCD hour and minute
     /// (FF FF where timed on/off is off), then the weekday bits, low byte first.
     /// </summary>
-    public class TrunTimgingForm : CardForm
+    public class TurnTimingForm : CardForm
     {
         private readonly CheckBox enableBox = new CheckBox();
         private readonly DateTimePicker onPicker = new DateTimePicker(), offPicker = new DateTimePicker();
         private readonly Label onLabel = new Label(), offLabel = new Label();
         private readonly CheckBox[] days = new CheckBox[7];
 
-        public TrunTimgingForm()
+        public TurnTimingForm()
         {
             BaseScreen screen = ConstPara.SubScreen;
             enableBox.AutoSize = onLabel.AutoSize = offLabel.AutoSize = true;
