@@ -158,7 +158,7 @@ namespace LEDShowCX
             this.ElemtoEditcsmi = Item(new ToolStripMenuItem(), "ElemtoEditcsmi", this.ObjEdit);
             this.toolStripSeparator23 = new ToolStripSeparator();
             this.ElemtoMoveupcsmi = Item(new ToolStripMenuItem(), "ElemtoMoveupcsmi", this.ObjMoveUp);
-            this.ELemtoMovedowncsmi = Item(new ToolStripMenuItem(), "ELemtoMovedowncsmi", this.ObjMoveDown);
+            this.ElemtoMovedowncsmi = Item(new ToolStripMenuItem(), "ElemtoMovedowncsmi", this.ObjMoveDown);
             this.toolStripSeparator24 = new ToolStripSeparator();
             this.ElemtoCopycsmi = Item(new ToolStripMenuItem(), "ElemtoCopycsmi", this.ObjCopy);
             this.ElemtoPastecsmi = Item(new ToolStripMenuItem(), "ElemtoPastecsmi", this.ObjPaste);
@@ -166,7 +166,7 @@ namespace LEDShowCX
             this.ElemtoDelcsmi = Item(new ToolStripMenuItem(), "ElemtoDelcsmi", this.EditDelmni_Click);
             this.Elecms = new ContextMenuStrip(this.components);
             this.Elecms.Name = "Elecms";
-            this.Elecms.Items.AddRange(new ToolStripItem[] { this.ElemtoEditcsmi, this.toolStripSeparator23, this.ElemtoMoveupcsmi, this.ELemtoMovedowncsmi, this.toolStripSeparator24, this.ElemtoCopycsmi, this.ElemtoPastecsmi, this.toolStripSeparator25, this.ElemtoDelcsmi });
+            this.Elecms.Items.AddRange(new ToolStripItem[] { this.ElemtoEditcsmi, this.toolStripSeparator23, this.ElemtoMoveupcsmi, this.ElemtoMovedowncsmi, this.toolStripSeparator24, this.ElemtoCopycsmi, this.ElemtoPastecsmi, this.toolStripSeparator25, this.ElemtoDelcsmi });
             this.statusStrip1 = new StatusStrip();
             this.toolStripStatusLabel1 = new ToolStripStatusLabel();
             this.toolStripStatusLabel1.Name = "toolStripStatusLabel1";

@@ -271,7 +271,7 @@ namespace LEDShowCX
         /// <param name="ppara"></param>
         /// <param name="pnum"></param>
         /// <returns></returns>
-        private Bitmap GetSoureFrameBmp(BaseEntity.Animation ppara, int pnum)
+        private Bitmap GetSourceFrameBmp(BaseEntity.Animation ppara, int pnum)
         {
             Bitmap w_result = null;
             BaseEntity.Animation w_para = ppara;
@@ -441,8 +441,8 @@ namespace LEDShowCX
                             br.ReadBytes(128);
                             // In this layout the two 2-byte fields after the 128-byte header are
                             // the width and height of one frame in the file, both little-endian.
-                            int w_picWdith = br.ReadByte();
-                            w_picWdith = w_picWdith + br.ReadByte() * 256;
+                            int w_picWidth = br.ReadByte();
+                            w_picWidth = w_picWidth + br.ReadByte() * 256;
                             int w_picHeight = br.ReadByte();
                             w_picHeight = w_picHeight + br.ReadByte() * 256;
                             int StopFrameNum = br.ReadByte();
@@ -466,7 +466,7 @@ namespace LEDShowCX
                             Bitmap bmp2 = new Bitmap(w_elem.Width, w_elem.Height * StopFrameNum);
                             Graphics g2 = Graphics.FromImage(bmp2);
                             g2.Clear(Color.Black);
-                            // With the fallback file, each frame is scaled from its w_picWdith x
+                            // With the fallback file, each frame is scaled from its w_picWidth x
                             // w_picHeight cell to the area size. Frame n comes from row
                             // n*w_picHeight and goes to row n*Height; with frames 64 high in a
                             // 32-high area, frame 2 moves from y 128 to y 64.
@@ -474,7 +474,7 @@ namespace LEDShowCX
                             {
                                 for (int num = 0; num < StopFrameNum; num++)
                                 {
-                                    g2.DrawImage(Image.FromStream(ms), new Rectangle(0, num * w_elem.Height, w_elem.Width, w_elem.Height), new Rectangle(0, num * w_picHeight, w_picWdith, w_picHeight), GraphicsUnit.Pixel);
+                                    g2.DrawImage(Image.FromStream(ms), new Rectangle(0, num * w_elem.Height, w_elem.Width, w_elem.Height), new Rectangle(0, num * w_picHeight, w_picWidth, w_picHeight), GraphicsUnit.Pixel);
                                 }
                             }
                             else
@@ -519,8 +519,8 @@ namespace LEDShowCX
                             FileStream w_backfs = new FileStream(w_backPath, FileMode.Open, FileAccess.Read);
                             BinaryReader w_backbr = new BinaryReader(w_backfs);
                             w_backbr.ReadBytes(128);
-                            int w_backPicWdith = w_backbr.ReadByte();
-                            w_backPicWdith = w_backPicWdith + w_backbr.ReadByte() * 256;
+                            int w_backPicWidth = w_backbr.ReadByte();
+                            w_backPicWidth = w_backPicWidth + w_backbr.ReadByte() * 256;
                             int w_backPicHeight = w_backbr.ReadByte();
                             w_backPicHeight = w_backPicHeight + w_backbr.ReadByte() * 256;
                             int w_backStopFrameNum = w_backbr.ReadByte();
@@ -546,7 +546,7 @@ namespace LEDShowCX
                             {
                                 for (int num = 0; num < w_backStopFrameNum; num++)
                                 {
-                                    w_backg.DrawImage(Image.FromStream(w_backms), new Rectangle(0, num * w_elem.Height, w_elem.Width, w_elem.Height), new Rectangle(0, num * w_backPicHeight, w_backPicWdith, w_backPicHeight), GraphicsUnit.Pixel);
+                                    w_backg.DrawImage(Image.FromStream(w_backms), new Rectangle(0, num * w_elem.Height, w_elem.Width, w_elem.Height), new Rectangle(0, num * w_backPicHeight, w_backPicWidth, w_backPicHeight), GraphicsUnit.Pixel);
                                 }
                             }
                             else
@@ -687,7 +687,7 @@ namespace LEDShowCX
                                 w_gc.Clear(Color.Black);
                                 // A frame is fetched per index, so Allnum must not exceed the
                                 // frames the source file really has.
-                                Bitmap w_tbt = GetSoureFrameBmp(w_ani, n);
+                                Bitmap w_tbt = GetSourceFrameBmp(w_ani, n);
                                 // The rotation and layout rules are the same as for the picture
                                 // area, applied to each frame on its own.
                                 switch (w_ani.RotateAngle)

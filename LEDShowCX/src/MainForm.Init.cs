@@ -49,12 +49,12 @@ namespace LEDShowCX
                 bmp = new Bitmap(pbe.Width, pbe.Height);
                 if (pbe.Data == null)
                 {
-                    string strFoneName = "宋体";
+                    string strFontName = "宋体";
                     CustomCultureInfo commonconfig = new CustomCultureInfo(ConstPara.AppLanguageFile);
-                    strFoneName = commonconfig.GetElemName("//Language/Disarray/FontName");
+                    strFontName = commonconfig.GetElemName("//Language/Disarray/FontName");
                     commonconfig.Close();
                     Brush fontback = new SolidBrush(Color.FromArgb(0, 100, 0));
-                    Font fontdraw = new Font(strFoneName, 14, FontStyle.Regular, GraphicsUnit.Pixel);
+                    Font fontdraw = new Font(strFontName, 14, FontStyle.Regular, GraphicsUnit.Pixel);
                     Brush fontbrush = new SolidBrush(Color.Red);
                     Graphics graph = Graphics.FromImage(bmp);
                     graph.FillRectangle(fontback, new Rectangle(new Point(0, 0), bmp.Size));
@@ -341,7 +341,7 @@ namespace LEDShowCX
 
             ElemtoEditcsmi.Text = commonconfig.GetElemName("//Language/MainForm/ScreenList/Edit");
             ElemtoMoveupcsmi.Text = commonconfig.GetElemName("//Language/MainForm/ScreenList/MoveUp");
-            ELemtoMovedowncsmi.Text = commonconfig.GetElemName("//Language/MainForm/ScreenList/MoveDown");
+            ElemtoMovedowncsmi.Text = commonconfig.GetElemName("//Language/MainForm/ScreenList/MoveDown");
             ElemtoCopycsmi.Text = commonconfig.GetElemName("//Language/MainForm/ScreenList/Copy");
             ElemtoPastecsmi.Text = commonconfig.GetElemName("//Language/MainForm/ScreenList/Paste");
             ElemtoDelcsmi.Text = commonconfig.GetElemName("//Language/MainForm/ScreenList/Dele");

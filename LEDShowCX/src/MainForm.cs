@@ -280,7 +280,7 @@ namespace LEDShowCX
 
         private ToolStripMenuItem ElemtoMoveupcsmi;
 
-        private ToolStripMenuItem ELemtoMovedowncsmi;
+        private ToolStripMenuItem ElemtoMovedowncsmi;
 
         private ToolStripSeparator toolStripSeparator24;
 
@@ -371,12 +371,12 @@ namespace LEDShowCX
 		private void ShowEditTextForm()
 		{
 
-			EditTextForm editTextFrom = new EditTextForm();
-			editTextFrom.LoadLanguage();
-			editTextFrom.AttrChangEvent += new LEDShowCX.UserForms.EditTextForm.AttrEventHandler(this.ShowViewForm);
-			editTextFrom.ReDrawForm();
-			editTextFrom.Location = new System.Drawing.Point(this.UserLocation.X + 5, this.UserDisplayForm.Location.Y + this.UserDisplayForm.Height);
-			editTextFrom.ShowDialog(this);
+			EditTextForm editTextForm = new EditTextForm();
+			editTextForm.LoadLanguage();
+			editTextForm.AttrChangeEvent += new LEDShowCX.UserForms.EditTextForm.AttrEventHandler(this.ShowViewForm);
+			editTextForm.ReDrawForm();
+			editTextForm.Location = new System.Drawing.Point(this.UserLocation.X + 5, this.UserDisplayForm.Location.Y + this.UserDisplayForm.Height);
+			editTextForm.ShowDialog(this);
 		}
 
 		private void ShowPictureForm()
@@ -479,7 +479,7 @@ namespace LEDShowCX
 			}
 		}
 
-		private void UserChangSize()
+		private void UserChangeSize()
 		{
 		}
 

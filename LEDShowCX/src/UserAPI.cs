@@ -102,41 +102,41 @@ namespace LEDShowCX
 			Graphics lGraphics = Graphics.FromImage(lBitmap);
 
 			///为保证准确性，测量两个字的宽度并做差,返回的(结果值/2)为单宽度
-			SizeF lCharSizeSingel8 = lGraphics.MeasureString("汉", StrType);        //获取测试字符的尺寸
+			SizeF lCharSizeSingle8 = lGraphics.MeasureString("汉", StrType);        //获取测试字符的尺寸
 			// Measuring one glyph and then two, and taking the difference, cancels the fixed
 			// padding that Graphics.MeasureString adds around any string. The difference is the
 			// width of one glyph.
 			SizeF lCharSizeDouble8 = lGraphics.MeasureString("汉汉", StrType);      //获取测试字符的尺寸
 
 			lResult[0] = TextRenderer.MeasureText("汉", StrType).Height;                         //单位：像素
-			lResult[1] = lCharSizeDouble8.Width - lCharSizeSingel8.Width;  //单位：像素
+			lResult[1] = lCharSizeDouble8.Width - lCharSizeSingle8.Width;  //单位：像素
 			// Adds 10% for spacing between characters. A 16.0 px advance becomes 17.6 px and
 			// rounds up to 18 px further down.
 			lResult[1] += (lResult[1] * 0.1f);//字间距。
 
-			lCharSizeSingel8 = lGraphics.MeasureString("8", StrType);        //获取测试字符的尺寸
+			lCharSizeSingle8 = lGraphics.MeasureString("8", StrType);        //获取测试字符的尺寸
 			lCharSizeDouble8 = lGraphics.MeasureString("88", StrType);      //获取测试字符的尺寸
-			lResult[2] = lCharSizeDouble8.Width - lCharSizeSingel8.Width;  //单位：像素
+			lResult[2] = lCharSizeDouble8.Width - lCharSizeSingle8.Width;  //单位：像素
 			lResult[2] += (lResult[2] * 0.1f);//字间距。
 
-			lCharSizeSingel8 = lGraphics.MeasureString("/", StrType);        //获取测试字符的尺寸
+			lCharSizeSingle8 = lGraphics.MeasureString("/", StrType);        //获取测试字符的尺寸
 			lCharSizeDouble8 = lGraphics.MeasureString("//", StrType);      //获取测试字符的尺寸
-			lResult[3] = lCharSizeDouble8.Width - lCharSizeSingel8.Width;  //单位：像素
+			lResult[3] = lCharSizeDouble8.Width - lCharSizeSingle8.Width;  //单位：像素
 			lResult[3] += (lResult[3] * 0.1f);//字间距。
 
-			lCharSizeSingel8 = lGraphics.MeasureString("-", StrType);        //获取测试字符的尺寸
+			lCharSizeSingle8 = lGraphics.MeasureString("-", StrType);        //获取测试字符的尺寸
 			lCharSizeDouble8 = lGraphics.MeasureString("--", StrType);      //获取测试字符的尺寸
-			lResult[4] = lCharSizeDouble8.Width - lCharSizeSingel8.Width;  //单位：像素
+			lResult[4] = lCharSizeDouble8.Width - lCharSizeSingle8.Width;  //单位：像素
 			lResult[4] += (lResult[4] * 0.1f);//字间距。
 
-			lCharSizeSingel8 = lGraphics.MeasureString(".", StrType);        //获取测试字符的尺寸
+			lCharSizeSingle8 = lGraphics.MeasureString(".", StrType);        //获取测试字符的尺寸
 			lCharSizeDouble8 = lGraphics.MeasureString("..", StrType);      //获取测试字符的尺寸
-			lResult[5] = lCharSizeDouble8.Width - lCharSizeSingel8.Width;  //单位：像素
+			lResult[5] = lCharSizeDouble8.Width - lCharSizeSingle8.Width;  //单位：像素
 			lResult[5] += (lResult[5] * 0.1f);//字间距。
 
-			lCharSizeSingel8 = lGraphics.MeasureString(":", StrType);        //获取测试字符的尺寸
+			lCharSizeSingle8 = lGraphics.MeasureString(":", StrType);        //获取测试字符的尺寸
 			lCharSizeDouble8 = lGraphics.MeasureString("::", StrType);      //获取测试字符的尺寸
-			lResult[6] = lCharSizeDouble8.Width - lCharSizeSingel8.Width;  //单位：像素
+			lResult[6] = lCharSizeDouble8.Width - lCharSizeSingle8.Width;  //单位：像素
 			lResult[6] += (lResult[6] * 0.1f);//字间距。
 
 			lGraphics.Dispose();
@@ -599,7 +599,7 @@ namespace LEDShowCX
 			return OutValidSize;
 		}
 
-		internal static Bitmap GetVaildBitmap(Bitmap psourbmp)
+		internal static Bitmap GetValidBitmap(Bitmap psourbmp)
 		{
 			if (psourbmp == null)
 			{
@@ -927,14 +927,14 @@ namespace LEDShowCX
 
 			///**3、构成总位图**///
 			// A source with no lit line still gives a bitmap, one black row high.
-			int realTotelHeight = Math.Max(upArr[upArr.Length - 1], 1);
+			int realTotalHeight = Math.Max(upArr[upArr.Length - 1], 1);
 			if (!psize.IsEmpty)
 			{
 				// When a page size is given, the result is always a whole number of pages tall.
-				realTotelHeight = pagenum * psize.Height;
+				realTotalHeight = pagenum * psize.Height;
 			}
 
-			Bitmap totalBmp = new Bitmap(TempWidth, realTotelHeight);			//构成新位图
+			Bitmap totalBmp = new Bitmap(TempWidth, realTotalHeight);			//构成新位图
 			Graphics totalgraph = Graphics.FromImage(totalBmp);
 			totalgraph.Clear(Color.Black);
 			for (int i = 0; i < TempBitmaplist.Count; i++)						//绘图处理

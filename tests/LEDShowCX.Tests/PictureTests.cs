@@ -113,7 +113,7 @@ namespace LEDShowCX.Tests
             var played = System.Diagnostics.Stopwatch.StartNew();
             while ((int)field("counttime") < 400 && played.ElapsedMilliseconds < 5000)
                 System.Windows.Forms.Application.DoEvents();
-            Assert.NotEqual(0, (int)field("_CartPlayFram"));
+            Assert.NotEqual(0, (int)field("_CartPlayFrame"));
             press("toolStripButton3_Click");
             // The file loaded again, from another folder, plays from its first frame.
             string moved = Path.Combine(Path.GetTempPath(), "ledshow-moved.gif");
@@ -121,7 +121,7 @@ namespace LEDShowCX.Tests
             answer = MainFormHost.AnswerFileDialog(moved);
             press("toolStripButton1_Click");
             answer.Stop();
-            Assert.Equal(0, (int)field("_CartPlayFram"));
+            Assert.Equal(0, (int)field("_CartPlayFrame"));
             press("toolStripButton4_Click");
             Assert.Equal(new ushort[] { 20, 50, 80 }, elem.StopTime.ToArray());
             Assert.Equal(3, ((BaseEntity.Animation)elem.Data).Allnum);

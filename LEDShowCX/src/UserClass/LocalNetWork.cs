@@ -45,18 +45,18 @@ namespace LEDShowCX.UserClass
                 this.linkdevice = pds;
             }
         }
-        static List<QueryStruct> LoaclIPList = null;		// 本机IP地址列表
+        static List<QueryStruct> LocalIPList = null;		// 本机IP地址列表
         public static QueryStruct CurLocalQuery;		// 当前选择计算机IP
         public static List<LinkIPStruct> LinkIPList = null;		// 周边设备地址列表
         /// <summary>
         /// 搜索本机IP
         /// </summary>
-        public static void GetLoacalIPList()
+        public static void GetLocalIPList()
         {
             try
             {
                 int niCount = 0;
-                LoaclIPList = new List<QueryStruct>();
+                LocalIPList = new List<QueryStruct>();
                 NetworkInterface[] adapters = NetworkInterface.GetAllNetworkInterfaces();
                 if (adapters == null)
                 {
@@ -97,7 +97,7 @@ namespace LEDShowCX.UserClass
                                             tqs.ipaddr = unicastIPAddressInformation.Address.ToString();
                                             tqs.ipsubnet = unicastIPAddressInformation.IPv4Mask.ToString();
                                             tqs.ipMAC = ni.GetPhysicalAddress().GetAddressBytes();
-                                            LoaclIPList.Add(tqs);
+                                            LocalIPList.Add(tqs);
                                         }
                                     }
                                 }
@@ -121,12 +121,12 @@ namespace LEDShowCX.UserClass
         {
             bool lret = false;
             int count = 0;
-            if (LoaclIPList == null)
+            if (LocalIPList == null)
             {
                 // The adapter list is built lazily on first query and reused afterwards.
-                GetLoacalIPList();
+                GetLocalIPList();
             }
-            count = LoaclIPList.Count;
+            count = LocalIPList.Count;
             if (count <= 0)
             {
                 return (lret);
@@ -137,10 +137,10 @@ namespace LEDShowCX.UserClass
             {
                 // Each adapter in turn becomes the current one; after the loop ConstPara holds the
                 // last adapter's address and mask.
-                CurLocalQuery = LoaclIPList[i];
+                CurLocalQuery = LocalIPList[i];
                 MainForm.psendQuery = false;
-                ConstPara.LocalIP = IPAddress.Parse(LoaclIPList[i].ipaddr);
-                ConstPara.LocalSubnet = IPAddress.Parse(LoaclIPList[i].ipsubnet);
+                ConstPara.LocalIP = IPAddress.Parse(LocalIPList[i].ipaddr);
+                ConstPara.LocalSubnet = IPAddress.Parse(LocalIPList[i].ipsubnet);
                 ConstPara.CurSocket.LocalIP = ConstPara.LocalIP;
                 // Limited broadcast, so controllers reply regardless of their configured address.
                 ConstPara.CurSocket.ClientIP = IPAddress.Parse("255.255.255.255");

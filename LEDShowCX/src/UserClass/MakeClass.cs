@@ -193,7 +193,7 @@ namespace LEDShowCX.UserClass
         /// <param name="ppara"></param>
         /// <param name="pnum"></param>
         /// <returns></returns>
-        private Bitmap GetSoureFrameBmp(BaseEntity.Animation ppara, int pnum)
+        private Bitmap GetSourceFrameBmp(BaseEntity.Animation ppara, int pnum)
         {
             Bitmap dbmp = null;
             BaseEntity.Animation animt = ppara;
@@ -1717,7 +1717,7 @@ namespace LEDShowCX.UserClass
                 Graphics bigGraphics = System.Drawing.Graphics.FromImage(bigImg);
                 bigGraphics.Clear(Color.Black);//在开始产生素材时清空素材数据
 
-                Bitmap apicBitmap = GetSoureFrameBmp(ate, h);
+                Bitmap apicBitmap = GetSourceFrameBmp(ate, h);
 
                 switch (ate.RotateAngle) //先根据旋转值来旋转原图
                 {

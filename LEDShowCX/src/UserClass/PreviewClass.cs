@@ -451,7 +451,7 @@ namespace LEDShowCX.UserClass
             pbe.SourBitmap.Add(bmpsour);
         }
         //获取动画播放帧
-        private Bitmap GetSoureFrameBmp(BaseEntity.Animation ppara, int pnum)
+        private Bitmap GetSourceFrameBmp(BaseEntity.Animation ppara, int pnum)
         {
             Bitmap resultbmp = null;
             BaseEntity.Animation itt = ppara;
@@ -528,7 +528,7 @@ namespace LEDShowCX.UserClass
                 cuGraph.Clear(Color.Black);
                 // For a source type other than 1, 2 or 3, srcbmp is null and the rotation below
                 // throws.
-                Bitmap srcbmp = GetSoureFrameBmp(nm, i);
+                Bitmap srcbmp = GetSourceFrameBmp(nm, i);
                 //重新获取scrbmp
                 //先进行旋转
                 switch (nm.RotateAngle)
@@ -634,7 +634,7 @@ namespace LEDShowCX.UserClass
         }
 
         //创建数字时钟图形
-        private void BulidDigitall(BaseEntity pbe)
+        private void BuildDigital(BaseEntity pbe)
         {
             if (pbe == null)
             {
@@ -651,7 +651,7 @@ namespace LEDShowCX.UserClass
         }
 
         //创建模拟时钟图形
-        private void BulidClock(BaseEntity pbe)
+        private void BuildClock(BaseEntity pbe)
         {
             if (pbe == null)
             {
@@ -670,7 +670,7 @@ namespace LEDShowCX.UserClass
         }
 
         //创建计时器
-        private void BulidTimer(BaseEntity pbe)
+        private void BuildTimer(BaseEntity pbe)
         {
             // Unlike the other builders, this one has no null check, so a null element throws
             // here.
@@ -797,7 +797,7 @@ namespace LEDShowCX.UserClass
             Bitmap curbmp = new Bitmap(pden.Width, pden.Height);
             Graphics cuGraph = Graphics.FromImage(curbmp);
             cuGraph.Clear(Color.Black);
-            Bitmap srcbmp = GetSoureFrameBmp(itt, curnum);
+            Bitmap srcbmp = GetSourceFrameBmp(itt, curnum);
 
             //重新获取scrbmp
             //先进行旋转
@@ -979,9 +979,9 @@ namespace LEDShowCX.UserClass
                         case 3:
                         case (int)(BaseProgram.SubUnit.Dtext): BuildMText(itt); BuildBackground(itt); break;
                         case (int)(BaseProgram.SubUnit.Pict): BuildPicture(itt); BuildBackground(itt); break;
-                        case (int)(BaseProgram.SubUnit.Data): BulidDigitall(itt); break;
-                        case (int)(BaseProgram.SubUnit.Time): BulidClock(itt); break;
-                        case (int)(BaseProgram.SubUnit.Tmer): BulidTimer(itt); break;
+                        case (int)(BaseProgram.SubUnit.Data): BuildDigital(itt); break;
+                        case (int)(BaseProgram.SubUnit.Time): BuildClock(itt); break;
+                        case (int)(BaseProgram.SubUnit.Tmer): BuildTimer(itt); break;
                         default: break;
                     }
                 }

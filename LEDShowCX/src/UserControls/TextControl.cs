@@ -29,11 +29,11 @@ namespace LEDShowCX.UserControls
         // Opens the text editor the way the main window does.
         private void EditText()
         {
-            EditTextForm editTextFrom = new EditTextForm();
-            editTextFrom.LoadLanguage();
-            editTextFrom.AttrChangEvent += ControlRefresh;
-            editTextFrom.ReDrawForm();
-            editTextFrom.ShowDialog(this);
+            EditTextForm editTextForm = new EditTextForm();
+            editTextForm.LoadLanguage();
+            editTextForm.AttrChangeEvent += ControlRefresh;
+            editTextForm.ReDrawForm();
+            editTextForm.ShowDialog(this);
         }
     }
 }

@@ -51,7 +51,7 @@ namespace LEDShowCX.UserForms
 
 		private bool _HaveSelRec;
 
-		private Point _MoveBeforPos;
+		private Point _MoveBeforePos;
 
 		private Size _PicSelRecSize;
 
@@ -59,7 +59,7 @@ namespace LEDShowCX.UserForms
 
 		private Point _OffsetMoveXY = new Point(0, 0);
 
-		private bool _PicAtuoZoom;
+		private bool _PicAutoZoom;
 
 		private int _PicRoteType;
 
@@ -81,7 +81,7 @@ namespace LEDShowCX.UserForms
 
 		private SWFToImageObjectClass _SwfIntptr;
 
-		private int _CartPlayFram;
+		private int _CartPlayFrame;
 
 		private int _AllFrmNum;
 
@@ -240,7 +240,7 @@ namespace LEDShowCX.UserForms
 			_PicViewRec = new RectangleF(0f, 0f, _PicView.Width, _PicView.Height);
 			_PicSelRecSize = new Size(ConstPara.SubEntity.Width, ConstPara.SubEntity.Height);
 			_PicCutRecPot = _Animation.StartPoint;
-			_PicAtuoZoom = _Animation.IsZoom;
+			_PicAutoZoom = _Animation.IsZoom;
 			_PicLedRec = new Rectangle(0, 0, _PicSelRecSize.Width, _PicSelRecSize.Height);
 			_PicSelCutRect = new Rectangle(_PicCutRecPot, _PicSelRecSize);
 			_PicZoomCutRect = new Rectangle(0, 0, _Animation.Width, _Animation.Height);
@@ -289,18 +289,18 @@ namespace LEDShowCX.UserForms
 			}
 			// RefreshCartFrame rebuilds the whole chain for the current playback frame: source,
 			// then rotated, then scaled, then LED, then view.
-			Bitmap SoureFrameBmp = GetSoureFrameBmp(_CartPlayFram);
-			if (SoureFrameBmp == null)
+			Bitmap SourceFrameBmp = GetSourceFrameBmp(_CartPlayFrame);
+			if (SourceFrameBmp == null)
 			{
 				// Without its source file only the stored first frame can be shown.
-				SoureFrameBmp = new Bitmap(_Animation.Data[0]);
+				SourceFrameBmp = new Bitmap(_Animation.Data[0]);
 			}
-			_OldPicBuf = new Bitmap(SoureFrameBmp.Width, SoureFrameBmp.Height);
+			_OldPicBuf = new Bitmap(SourceFrameBmp.Width, SourceFrameBmp.Height);
 			Graphics oldGraphics = Graphics.FromImage(_OldPicBuf);
 			oldGraphics.Clear(Color.Black);
-			oldGraphics.DrawImage(SoureFrameBmp, new Point(0, 0));
+			oldGraphics.DrawImage(SourceFrameBmp, new Point(0, 0));
 			oldGraphics.Dispose();
-			SoureFrameBmp.Dispose();
+			SourceFrameBmp.Dispose();
 			OldPicToRotePic();
 			if (_TurnPicBuf != null)
 			{
@@ -308,7 +308,7 @@ namespace LEDShowCX.UserForms
 			}
 			// In auto-zoom mode the scaled buffer keeps the rotated size. Otherwise it is scaled
 			// by _PicZoomCoe.
-			if (_PicAtuoZoom)
+			if (_PicAutoZoom)
 			{
 				_TurnPicBuf = new Bitmap(_RotPicBuf.Width, _RotPicBuf.Height);
 			}
@@ -367,8 +367,8 @@ namespace LEDShowCX.UserForms
 				DrawLedPic();
 				RefreshViewPic();
 				LoadRoteSel();
-				checkBox1.Checked = _PicAtuoZoom;
-				if (!_PicAtuoZoom)
+				checkBox1.Checked = _PicAutoZoom;
+				if (!_PicAutoZoom)
 				{
 					RefreshPicSelRet();
 				}
@@ -399,7 +399,7 @@ namespace LEDShowCX.UserForms
 			// The scale is 1.0 only when neither axis needed shrinking. Otherwise the smaller
 			// per-axis ratio is used, so the whole LED area stays inside the view.
 			newZoomCoe = ((!(newZoomCoe < 1.0) && !(newZoomCoeH < 1.0)) ? 1.0 : Math.Min(newZoomCoe, newZoomCoeH));
-			if (_PicAtuoZoom)
+			if (_PicAutoZoom)
 			{
 				if (newZoomCoe != _PicZoomCoe)
 				{
@@ -1075,7 +1075,7 @@ namespace LEDShowCX.UserForms
 		{
 			_PicCutRecPot = new Point(0, 0);
 			_PicSelCutRect = new Rectangle(_PicCutRecPot, _PicSelRecSize);
-			_PicAtuoZoom = _Animation.IsZoom;
+			_PicAutoZoom = _Animation.IsZoom;
 			_PicRoteType = 0;
 			_PicBackColor = Color.Black;
 			LoadObjByPicObj();
@@ -1144,7 +1144,7 @@ namespace LEDShowCX.UserForms
 				}
 				// Only frame 0 is copied into Data, by saving it as PNG to a stream and reading it
 				// back. This gives a bitmap separate from the multi-frame image. The other frames
-				// are decoded on demand in GetSoureFrameBmp.
+				// are decoded on demand in GetSourceFrameBmp.
 				MemoryStream StreamA = new MemoryStream();
 				_GifIntptr.SelectActiveFrame(_GifFrameDim, 0);
 				_GifIntptr.Save(StreamA, ImageFormat.Png);
@@ -1178,14 +1178,14 @@ namespace LEDShowCX.UserForms
 				// reloaded into memory. The same file name is reused for every frame fetched
 				// later.
 				_SwfIntptr.SaveToFile("swftoimg.jpg");
-				int pAllFarmes = _SwfIntptr.FramesCount;
+				int pAllFrames = _SwfIntptr.FramesCount;
 				_SwfIntptr.Execute_End();
-				_AllFrmNum = pAllFarmes;
-				_CartFrDelay = new ushort[pAllFarmes];
+				_AllFrmNum = pAllFrames;
+				_CartFrDelay = new ushort[pAllFrames];
 				_Animation.FileName = _cName;
-				_Animation.Allnum = pAllFarmes;
+				_Animation.Allnum = pAllFrames;
 				_Animation.Type = 2;
-				for (int i = 0; i < pAllFarmes; i++)
+				for (int i = 0; i < pAllFrames; i++)
 				{
 					Application.DoEvents();
 					// SWF frames have no delay data here, so every frame gets a fixed delay of 10.
@@ -1216,7 +1216,7 @@ namespace LEDShowCX.UserForms
 			try
 			{
 				int speed = 0;
-				int allFame = 0;
+				int allFrame = 0;
 				byte[] liColum = new byte[4];
 				byte[] frame = new byte[4];
 				FileStream fileA = new FileStream(_cName, FileMode.Open, FileAccess.Read);
@@ -1238,14 +1238,14 @@ namespace LEDShowCX.UserForms
 				Bitmap imgTemp = _AviIntptr.GetFrame(0);
 				_Animation.Width = imgTemp.Width;
 				_Animation.Height = imgTemp.Height;
-				allFame = _AviIntptr.GetMaxFrameCount();
-				_AllFrmNum = allFame;
-				_CartFrDelay = new ushort[allFame];
+				allFrame = _AviIntptr.GetMaxFrameCount();
+				_AllFrmNum = allFrame;
+				_CartFrDelay = new ushort[allFrame];
 				_Animation.FileName = _cName;
-				_Animation.Allnum = allFame;
+				_Animation.Allnum = allFrame;
 				_Animation.Type = 3;
 				_Animation.Data.Add(imgTemp);
-				for (int i = 0; i < allFame; i++)
+				for (int i = 0; i < allFrame; i++)
 				{
 					_CartFrDelay[i] = (ushort)speed;
 					_Animation.Speed.Add(speed);
@@ -1263,7 +1263,7 @@ namespace LEDShowCX.UserForms
 		/// _Animation.Type. It returns null when the matching source object was never opened, for
 		/// example when the file was missing in ReDrawForm. The caller owns the returned bitmap.
 		/// </summary>
-		private Bitmap GetSoureFrameBmp(int pnum)
+		private Bitmap GetSourceFrameBmp(int pnum)
 		{
 			Bitmap tempBmp = null;
 			MemoryStream StreamA = new MemoryStream();
@@ -1376,7 +1376,7 @@ namespace LEDShowCX.UserForms
 						toolStripButton3.Enabled = true;
 						toolStripButton4.Enabled = true;
 						// Playback of the new file starts from its first frame.
-						_CartPlayFram = 0;
+						_CartPlayFrame = 0;
 						_CartRepeatNum = 0;
 						AfreshLoadObj(0);
 						toolStripStatusLabel1.Text = myCulture.GetElemName("//Language/AnimationForm/Label7");
@@ -1544,7 +1544,7 @@ namespace LEDShowCX.UserForms
 			if (_isAuro)
 			{
 				_Animation.IsZoom = checkBox1.Checked;
-				_PicAtuoZoom = _Animation.IsZoom;
+				_PicAutoZoom = _Animation.IsZoom;
 				AfreshLoadObj(2);
 			}
 		}
@@ -1611,10 +1611,10 @@ namespace LEDShowCX.UserForms
 		{
 			// Dragging works only in layout 0 with auto-zoom off, because only that layout crops
 			// at a chosen position.
-			if (_Animation.ImageLayout == 0 && !_PicAtuoZoom && e.Button == MouseButtons.Left)
+			if (_Animation.ImageLayout == 0 && !_PicAutoZoom && e.Button == MouseButtons.Left)
 			{
-				_MoveBeforPos = new Point(e.X, e.Y);
-				if (_PicSelRec.Contains(_MoveBeforPos))
+				_MoveBeforePos = new Point(e.X, e.Y);
+				if (_PicSelRec.Contains(_MoveBeforePos))
 				{
 					_HaveSelRec = true;
 				}
@@ -1623,19 +1623,19 @@ namespace LEDShowCX.UserForms
 
 		private void panel3_MouseMove(object sender, MouseEventArgs e)
 		{
-			if (_Animation.ImageLayout == 0 && !_PicAtuoZoom && e.Button == MouseButtons.Left)
+			if (_Animation.ImageLayout == 0 && !_PicAutoZoom && e.Button == MouseButtons.Left)
 			{
 				// This is the offset since the last move event. The stored position is updated
 				// right away, so each event applies only the new movement.
-				int offsetx = e.X - _MoveBeforPos.X;
-				int offsety = e.Y - _MoveBeforPos.Y;
-				if (_MoveBeforPos.X != e.X)
+				int offsetx = e.X - _MoveBeforePos.X;
+				int offsety = e.Y - _MoveBeforePos.Y;
+				if (_MoveBeforePos.X != e.X)
 				{
-					_MoveBeforPos.X = e.X;
+					_MoveBeforePos.X = e.X;
 				}
-				if (_MoveBeforPos.Y != e.Y)
+				if (_MoveBeforePos.Y != e.Y)
 				{
-					_MoveBeforPos.Y = e.Y;
+					_MoveBeforePos.Y = e.Y;
 				}
 				if (_HaveSelRec)
 				{
@@ -1708,7 +1708,7 @@ namespace LEDShowCX.UserForms
 
 		private void panel3_MouseUp(object sender, MouseEventArgs e)
 		{
-			if (_Animation.ImageLayout == 0 && !_PicAtuoZoom)
+			if (_Animation.ImageLayout == 0 && !_PicAutoZoom)
 			{
 				if (_HaveSelRec)
 				{
@@ -1769,13 +1769,13 @@ namespace LEDShowCX.UserForms
 				// The frame delay counts ticks of the play timer: a delay of 5 shows the current
 				// frame for 5 ticks before moving on. A zero delay is raised to 1, so every frame
 				// is shown for at least one tick.
-				_CartRepeatNum = Math.Max(_CartFrDelay[_CartPlayFram] / 1, 1);
+				_CartRepeatNum = Math.Max(_CartFrDelay[_CartPlayFrame] / 1, 1);
 			}
 			// The frame advances on the tick where the countdown is at 1. The decrement below then
 			// brings it to 0, so the next tick reloads the countdown from the new frame's delay.
 			if (_CartRepeatNum == 1)
 			{
-				_CartPlayFram++;
+				_CartPlayFrame++;
 			}
 			if (_CartRepeatNum > 0)
 			{
@@ -1783,12 +1783,12 @@ namespace LEDShowCX.UserForms
 			}
 			// Once the last frame has played, wrap back to frame 0 and clear the countdown, so the
 			// first frame's delay is loaded again.
-			if (_CartPlayFram >= _AllFrmNum)
+			if (_CartPlayFrame >= _AllFrmNum)
 			{
-				_CartPlayFram = 0;
+				_CartPlayFrame = 0;
 				_CartRepeatNum = 0;
 			}
-			toolStripStatusLabel1.Text = "Play:" + _CartPlayFram.ToString() + " Time:" + counttime.ToString();
+			toolStripStatusLabel1.Text = "Play:" + _CartPlayFrame.ToString() + " Time:" + counttime.ToString();
 		}
 
 		private void comboBox3_SelectedIndexChanged(object sender, EventArgs e)
@@ -1804,7 +1804,7 @@ namespace LEDShowCX.UserForms
 				// layouts force it off.
 				case 4:
 					_Animation.IsZoom = true;
-					_PicAtuoZoom = _Animation.IsZoom;
+					_PicAutoZoom = _Animation.IsZoom;
 					AfreshLoadObj(2);
 					break;
 				case 0:
@@ -1812,7 +1812,7 @@ namespace LEDShowCX.UserForms
 				case 2:
 				case 3:
 					_Animation.IsZoom = false;
-					_PicAtuoZoom = _Animation.IsZoom;
+					_PicAutoZoom = _Animation.IsZoom;
 					AfreshLoadObj(2);
 					break;
 				}

@@ -69,17 +69,17 @@ namespace LEDShowCX.UserForms
         {
             // Each toolbar label is read from the language file and reused as its tooltip; the
             // reader is closed afterwards.
-            CustomCultureInfo pCultreInfo = new CustomCultureInfo(ConstPara.AppLanguageFile);
+            CustomCultureInfo pCultureInfo = new CustomCultureInfo(ConstPara.AppLanguageFile);
             //工具栏
-            this.toolStripButton1.Text = pCultreInfo.GetElemName("//Language/DisplayFrom/Label1");
-            this.toolStripButton2.Text = pCultreInfo.GetElemName("//Language/DisplayFrom/Label2");
-            this.toolStripButton3.Text = pCultreInfo.GetElemName("//Language/DisplayFrom/Label3");
-            this.toolStripButton4.Text = pCultreInfo.GetElemName("//Language/DisplayFrom/Label4");
-            this.toolStripButton5.Text = pCultreInfo.GetElemName("//Language/DisplayFrom/Label5");
-            this.toolStripButton6.Text = pCultreInfo.GetElemName("//Language/DisplayFrom/Label6");
-            this.toolStripButton7.Text = pCultreInfo.GetElemName("//Language/DisplayFrom/Label7");
-            this.toolStripButton8.Text = pCultreInfo.GetElemName("//Language/DisplayFrom/Label8");
-            this.toolStripButton9.Text = pCultreInfo.GetElemName("//Language/DisplayFrom/Label9");
+            this.toolStripButton1.Text = pCultureInfo.GetElemName("//Language/DisplayFrom/Label1");
+            this.toolStripButton2.Text = pCultureInfo.GetElemName("//Language/DisplayFrom/Label2");
+            this.toolStripButton3.Text = pCultureInfo.GetElemName("//Language/DisplayFrom/Label3");
+            this.toolStripButton4.Text = pCultureInfo.GetElemName("//Language/DisplayFrom/Label4");
+            this.toolStripButton5.Text = pCultureInfo.GetElemName("//Language/DisplayFrom/Label5");
+            this.toolStripButton6.Text = pCultureInfo.GetElemName("//Language/DisplayFrom/Label6");
+            this.toolStripButton7.Text = pCultureInfo.GetElemName("//Language/DisplayFrom/Label7");
+            this.toolStripButton8.Text = pCultureInfo.GetElemName("//Language/DisplayFrom/Label8");
+            this.toolStripButton9.Text = pCultureInfo.GetElemName("//Language/DisplayFrom/Label9");
             this.toolStripButton1.ToolTipText = this.toolStripButton1.Text;
             this.toolStripButton2.ToolTipText = this.toolStripButton2.Text;
             this.toolStripButton3.ToolTipText = this.toolStripButton3.Text;
@@ -89,7 +89,7 @@ namespace LEDShowCX.UserForms
             this.toolStripButton7.ToolTipText = this.toolStripButton7.Text;
             this.toolStripButton8.ToolTipText = this.toolStripButton8.Text;
             this.toolStripButton9.ToolTipText = this.toolStripButton9.Text;
-            pCultreInfo.Close();
+            pCultureInfo.Close();
         }
         #endregion
         #region 系统函数

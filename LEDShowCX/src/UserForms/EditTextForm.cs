@@ -7,7 +7,7 @@ namespace LEDShowCX.UserForms
     public partial class EditTextForm : Form
     {
         public delegate void AttrEventHandler();
-        public event AttrEventHandler AttrChangEvent;
+        public event AttrEventHandler AttrChangeEvent;
 
         public EditTextForm()
         {
@@ -135,9 +135,9 @@ namespace LEDShowCX.UserForms
             UserClass.ConstPara.SubEntity.Data = bt;
             // Listeners are raised only after Data has been written, so handlers read the new
             // text.
-            if (AttrChangEvent != null)
+            if (AttrChangeEvent != null)
             {
-                AttrChangEvent();
+                AttrChangeEvent();
             }
         }
         #endregion Form控件方法
