@@ -224,13 +224,11 @@ namespace PelvoMex
         /// <returns>节目的长度</returns>
         public virtual int SaveProgramNum(int pno ,string pfilename)
         {
-            int templen = 0;
             if (pno < 0) throw new Exception(ErrorCode.BaseGenerate.ToString());
             // PorLength is only valid after SaveProgramData (or GetProgramData) has run, so the
             // length is read after the save.
             _programdata[pno].SaveProgramData(pfilename);
-            templen = _programdata[pno].PorLength;
-            return templen;
+            return _programdata[pno].PorLength;
         }
 
 
@@ -2334,7 +2332,6 @@ namespace PelvoMex
                 /// <returns>源文件比特流</returns>
                 internal virtual byte[] GetSourceData()
                 {
-                    byte[] tempbyte = null;
                     if (_sourbmps == null) throw new Exception("error:1101");
                     if (_sourbmps.Count <= 0) throw new Exception("error:1101");
                     int bmpcount = _sourbmps.Count;
@@ -2415,13 +2412,11 @@ namespace PelvoMex
                         temlist.AddRange(GetBitmapBytes(_backimage));
                     }
 
-                    tempbyte = temlist.ToArray();
-                    return tempbyte;
+                    return temlist.ToArray();
                 }
 
                 internal virtual byte[] GetAdditionData()
                 {
-                    byte[] tempbyte = null;
                     List<byte> temlist = new List<byte>();
                     // The parameter bytes come first, then every bitmap in list order.
                     // AdditionParas must be set before calling, and the bitmap order must match
@@ -2431,9 +2426,7 @@ namespace PelvoMex
                     {
                         temlist.AddRange(GetBitmapBytes(_additionbmps[i]));
                     }
-                    tempbyte = temlist.ToArray();
-
-                    return tempbyte;
+                    return temlist.ToArray();
                 }
                 /// <summary>
                 /// 反差设置

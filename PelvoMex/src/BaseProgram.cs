@@ -428,8 +428,7 @@ namespace PelvoMex
             {
                 throw new Exception(ErrorCode.BaseProgram.ToString());
             }
-            Bitmap fbmp = null;
-            return fbmp;
+            return null;
         }
         #endregion
 

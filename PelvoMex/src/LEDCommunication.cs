@@ -85,16 +85,13 @@ namespace PelvoMex
                 private int SendUDPMessage(byte[] _data)
                 {
                     UdpClient client = null;
-                    int num = 0;
                     try
                     {
                         client = new UdpClient();
-                        num = 0;
                         // Connect sets a default remote endpoint for UDP; no handshake takes
                         // place. After it, Send needs no address.
                         client.Connect(this.Client);
-                        num = client.Send(_data, _data.Length);
-                        return num;
+                        return client.Send(_data, _data.Length);
                     }
                     catch (System.Exception exception)
                     {

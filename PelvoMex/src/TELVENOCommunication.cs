@@ -312,12 +312,10 @@ namespace PelvoMex
                     // A new UdpClient is created for every message and closed in finally, so no
                     // socket outlives a single send.
                     _UDPClient = new UdpClient();
-                    int rel = 0;
                     // Connect only fixes the default remote endpoint for UDP. No handshake
                     // happens, so an unreachable host does not fail here.
                     _UDPClient.Connect(Client);
-                    rel = _UDPClient.Send(_data, _data.Length);
-                    return rel;
+                    return _UDPClient.Send(_data, _data.Length);
                 }
                 catch (Exception e)
                 {
