@@ -902,20 +902,17 @@ namespace LEDShowCX.UserClass
         private Bitmap DigiFrameBitmap(BaseEntity pden, int pcurtime)
         {
             BaseEntity.Diaitall dte = (BaseEntity.Diaitall)(pden.Data);
-            Bitmap destbmp = dte.GetdiaitallBitmap(pden.Width, pden.Height);
-            return destbmp;
+            return dte.GetdiaitallBitmap(pden.Width, pden.Height);
         }
         private Bitmap ClockFrameBitmap(BaseEntity pden, int pcurtime)
         {
             BaseEntity.Clock dte = (BaseEntity.Clock)(pden.Data);
-            Bitmap destbmp = dte.GetClockBitmap(pden.Width, pden.Height);
-            return destbmp;
+            return dte.GetClockBitmap(pden.Width, pden.Height);
         }
         private Bitmap TimerFrameBitmap(BaseEntity pden, int pcurtime)
         {
             BaseEntity.Timer dte = (BaseEntity.Timer)(pden.Data);
-            Bitmap destbmp = dte.GetTimerBitmap(pden.Width, pden.Height);
-            return destbmp;
+            return dte.GetTimerBitmap(pden.Width, pden.Height);
         }
         /// <summary>
         /// Selects the background strip frame for pcurtime. Unlike the animation, the last stop
