@@ -929,11 +929,11 @@ namespace PelvoMex
                 // with 3 elements the first source file sits at 50 + 3*64 = 242.
                 UInt32 _offectaddr=(UInt32)(_rdata[0].RecordDataLength * elemcount +ProgramHeaderLength);
                 bool IsNoneOther = true;
-                // IsNoneOther stays true only when every element is a type 7, 8 or 9. Those
-                // elements then get bit 8 of their run effect set below.
+                // IsNoneOther stays true only when every element is a digital, clock or timer
+                // element. Those elements then get bit 8 of their run effect set below.
                 for (int j = 0; j < elemcount; j++)
                 {
-                    if(pprogram.Data[j].EntityType !=7 && pprogram.Data[j].EntityType !=8 && pprogram.Data[j].EntityType !=9 )
+                    if(pprogram.Data[j].EntityType !=(ushort)BaseEntity.ENTITYTYPE.DIGITAL && pprogram.Data[j].EntityType !=(ushort)BaseEntity.ENTITYTYPE.CLOCK && pprogram.Data[j].EntityType !=(ushort)BaseEntity.ENTITYTYPE.TIMER )
                     {
                         IsNoneOther = false;
                         break;
@@ -1011,7 +1011,7 @@ namespace PelvoMex
                     // Types 7, 8 and 9 write extra parameter bytes and bitmaps after their source
                     // file. The offset must also move past that extra data, using the computed
                     // length that matches what GetAdditionData produces.
-                    if(pprogram.Data[i].EntityType==7)
+                    if(pprogram.Data[i].EntityType==(ushort)BaseEntity.ENTITYTYPE.DIGITAL)
                     {
                         int tempwid = pprogram.Data[i].Width;
                         int temphei = pprogram.Data[i].Height;
@@ -1034,7 +1034,7 @@ namespace PelvoMex
                         _rdata[i].Objstop = pprogram.Data[i].Eff.s_stop;
                     }
 
-                    if (pprogram.Data[i].EntityType == 8)
+                    if (pprogram.Data[i].EntityType == (ushort)BaseEntity.ENTITYTYPE.CLOCK)
                     {
                         BaseEntity.Clock tempclock = (BaseEntity.Clock)pprogram.Data[i].Data;
                         _sdata[i].Additionbmps = tempclock.Destbmp;
@@ -1054,7 +1054,7 @@ namespace PelvoMex
                         _rdata[i].Objstop = pprogram.Data[i].Eff.s_stop;
                     }
 
-                    if (pprogram.Data[i].EntityType == 9)
+                    if (pprogram.Data[i].EntityType == (ushort)BaseEntity.ENTITYTYPE.TIMER)
                     {
                         int tempwid = pprogram.Data[i].Width;
                         int temphei = pprogram.Data[i].Height;
