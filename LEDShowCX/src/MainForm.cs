@@ -440,21 +440,21 @@ namespace LEDShowCX
 			switch (ConstPara.SubEntity.EntityType)
 			{
 			case 0:
-			case 1:
-			case 2:
-			case 3:
+			case (ushort)BaseEntity.ENTITYTYPE.SINGLETEXT:
+			case (ushort)BaseEntity.ENTITYTYPE.MULTITEXT:
+			case (ushort)BaseEntity.ENTITYTYPE.TABLETEXT:
 				this.ShowEditTextForm();
 				break;
-			case 4:
+			case (ushort)BaseEntity.ENTITYTYPE.IMAGE:
 				this.ShowPictureForm();
 				break;
-			case 5:
+			case (ushort)BaseEntity.ENTITYTYPE.TEXTEFF:
 				this.ShowCartForm();
 				break;
-			case 6:
+			case (ushort)BaseEntity.ENTITYTYPE.PICTEFF:
 				this.ShowFlashForm();
 				break;
-            case 12:
+            case (ushort)BaseEntity.ENTITYTYPE.AVIANIMA:
                 this.ShowAVIForm();
                 break;
 			}

@@ -2098,27 +2098,27 @@ namespace LEDShowCX.UserClass
                                 // and timer. Other types get no file.
                                 switch (be.EntityType)
                                 {
-                                    case 1:
+                                    case (ushort)BaseEntity.EntityStyle.SinText:
                                         this.MakeSText(be);
                                         break;
-                                    case 2:
+                                    case (ushort)BaseEntity.EntityStyle.ModText:
                                         this.MakeMText(be);
                                         break;
-                                    case 4:
+                                    case (ushort)BaseEntity.EntityStyle.Picture:
                                         this.MakePict(be);
                                         break;
-                                    case 5:
-                                    case 6:
-                                    case 12:
+                                    case (ushort)BaseEntity.EntityStyle.Animation:
+                                    case (ushort)BaseEntity.EntityStyle.Flash:
+                                    case (ushort)BaseEntity.EntityStyle.Video:
                                         this.MakeVideo(be);
                                         break;
-                                    case 7:
+                                    case (ushort)BaseEntity.EntityStyle.Diaitall:
                                         this.MakeDiaitall(be);
                                         break;
-                                    case 8:
+                                    case (ushort)BaseEntity.EntityStyle.Clock:
                                         this.MakeClock(be);
                                         break;
-                                    case 9:
+                                    case (ushort)BaseEntity.EntityStyle.Timer:
                                         this.MakeTimer(be);
                                         break;
                                 }
