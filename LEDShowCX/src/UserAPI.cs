@@ -94,7 +94,7 @@ namespace LEDShowCX
 		/// "汉", "8", "/", "-", "." and ":" in that order. Callers read them by position, so the
 		/// order must stay fixed.
 		/// </summary>
-		internal static int[] GetSizeByFont1111(Font StrType)   //StrType为字体类型
+		internal static int[] GetSpacedSizeByFont(Font StrType)   //StrType为字体类型
 		{
 			int[] CalRes = new int[7];
 			float[] lResult = new float[7];

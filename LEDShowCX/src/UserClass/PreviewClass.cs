@@ -132,27 +132,27 @@ namespace LEDShowCX.UserClass
             Image backimg = Image.FromStream(backms);
             // The background becomes a vertical strip with one element-sized frame per stop.
             // BackFrameBitmap selects a frame by offsetting curnum * Height.
-            Bitmap backbmp111 = new Bitmap(pbe.Width, pbe.Height * tmpst);
-            Graphics backgr111 = Graphics.FromImage(backbmp111);
+            Bitmap backstrip = new Bitmap(pbe.Width, pbe.Height * tmpst);
+            Graphics backstripgr = Graphics.FromImage(backstrip);
 
-            backgr111.Clear(Color.Black);
+            backstripgr.Clear(Color.Black);
             if (!hei)
             {
                 for (int js = 0; js < tmpst; js++)
                 {
                     // Frame js of the 256x64 source starts at js * tmphe and is stretched into
                     // slot js of the strip.
-                    backgr111.DrawImage(backimg, new Rectangle(0, js * pbe.Height, pbe.Width, pbe.Height), new Rectangle(0, js * tmphe, tmpwi, tmphe), GraphicsUnit.Pixel);
+                    backstripgr.DrawImage(backimg, new Rectangle(0, js * pbe.Height, pbe.Width, pbe.Height), new Rectangle(0, js * tmphe, tmpwi, tmphe), GraphicsUnit.Pixel);
                 }
             }
             else
             {
-                backgr111.DrawImage(backimg, new Point(0, 0));
+                backstripgr.DrawImage(backimg, new Point(0, 0));
             }
-            backgr111.Dispose();
-            pbe.BackImage = backbmp111;
+            backstripgr.Dispose();
+            pbe.BackImage = backstrip;
             // The reader is disposed before the stream it wraps, and backms is disposed after
-            // Image.FromStream. backbmp111 is a separate copy drawn through Graphics, so it does
+            // Image.FromStream. backstrip is a separate copy drawn through Graphics, so it does
             // not depend on backms.
             bh.Dispose();
             backms.Dispose();
