@@ -19,10 +19,10 @@ namespace LEDShowCX.UserClass
     {
         private int[] _colorsort;//发送数据的色彩顺序
         private UnitDataMode _datapol;            //单元板数据极性（低0/高1）
-        private Image _GifIntptr;                       //当前动画bmp句柄
-        private AviFile _AviIntptr;                     //AVI对象句柄
+        private Image _GifFile;                       //当前动画bmp句柄
+        private AviFile _AviFile;                     //AVI对象句柄
         private FrameDimension _GifFrameDim;
-        private SWFToImageObjectClass _SwfIntptr;
+        private SWFToImageObjectClass _SwfFile;
 
         //判断是否是系统自带的背景
         private bool ExistsEff(string peffname)
@@ -205,21 +205,21 @@ namespace LEDShowCX.UserClass
                     // GIF frames are selected on the shared image and then copied through a PNG
                     // stream, so the returned bitmap does not depend on the active frame changing
                     // later.
-                    _GifIntptr.SelectActiveFrame(_GifFrameDim, pnum);
-                    _GifIntptr.Save(ms, ImageFormat.Png);
+                    _GifFile.SelectActiveFrame(_GifFrameDim, pnum);
+                    _GifFile.Save(ms, ImageFormat.Png);
                     Image gifFrame = Bitmap.FromStream(ms);
                     dbmp = new Bitmap(gifFrame);
                     gifFrame.Dispose();
                     break;
                 case 2:
-                    _SwfIntptr.Execute_Begin();
-                    _SwfIntptr.FrameIndex = pnum;
-                    _SwfIntptr.Execute_GetImage();
+                    _SwfFile.Execute_Begin();
+                    _SwfFile.FrameIndex = pnum;
+                    _SwfFile.Execute_GetImage();
                     // SWF frames go through a fixed jpg file in the current directory. It is
                     // reopened each call, and disposing tmpimg releases the file for the next
                     // frame.
-                    _SwfIntptr.SaveToFile("swftoimg.jpg");
-                    _SwfIntptr.Execute_End();
+                    _SwfFile.SaveToFile("swftoimg.jpg");
+                    _SwfFile.Execute_End();
                     Image tmpimg = Image.FromFile("swftoimg.jpg");
                     tmpimg.Save(ms, ImageFormat.Png);
                     tmpimg.Dispose();
@@ -228,7 +228,7 @@ namespace LEDShowCX.UserClass
                     swfFrame.Dispose();
                     break;
                 case 3:
-                    dbmp = _AviIntptr.GetFrame(pnum);
+                    dbmp = _AviFile.GetFrame(pnum);
                     break;
             }
             ms.Close(); ms.Dispose(); ms = null;
@@ -1693,17 +1693,17 @@ namespace LEDShowCX.UserClass
             {
                 case 1:
                     // Only the first frame dimension of the GIF is used for selecting frames.
-                    _GifIntptr = Image.FromFile(ate.FileName);
-                    _GifFrameDim = new FrameDimension(_GifIntptr.FrameDimensionsList[0]); //只使用第一帧
+                    _GifFile = Image.FromFile(ate.FileName);
+                    _GifFrameDim = new FrameDimension(_GifFile.FrameDimensionsList[0]); //只使用第一帧
                     break;
                 case 2:
-                    _SwfIntptr = new SWFToImageObjectClass();
-                    _SwfIntptr.InitLibrary("demo", "demo");
-                    _SwfIntptr.InputSWFFileName = ate.FileName;
-                    _SwfIntptr.ImageOutputType = (TImageOutputType)1;
+                    _SwfFile = new SWFToImageObjectClass();
+                    _SwfFile.InitLibrary("demo", "demo");
+                    _SwfFile.InputSWFFileName = ate.FileName;
+                    _SwfFile.ImageOutputType = (TImageOutputType)1;
                     break;
                 case 3:
-                    _AviIntptr = new AviFile(ate.FileName);//产生一个新的对象
+                    _AviFile = new AviFile(ate.FileName);//产生一个新的对象
                     break;
             }
 
@@ -1870,17 +1870,17 @@ namespace LEDShowCX.UserClass
             {
                 _GifFrameDim = null;
             }
-            if (null != _GifIntptr)
+            if (null != _GifFile)
             {
-                _GifIntptr.Dispose();
+                _GifFile.Dispose();
             }
-            if (null != _SwfIntptr)
+            if (null != _SwfFile)
             {
-                _SwfIntptr = null;
+                _SwfFile = null;
             }
-            if (null != _AviIntptr)
+            if (null != _AviFile)
             {
-                _AviIntptr.Dispose();
+                _AviFile.Dispose();
             }
         }
 

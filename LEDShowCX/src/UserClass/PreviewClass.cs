@@ -24,10 +24,10 @@ namespace LEDShowCX.UserClass
         private int _scrwidth;
         private int _scrheight;
         //图片，动画可能会用到
-        private Image _GifIntptr;
-        private AviFile _AviIntptr;
+        private Image _GifFile;
+        private AviFile _AviFile;
         private FrameDimension _GifFrameDim;
-        private SWFToImageObjectClass _SwfIntptr;
+        private SWFToImageObjectClass _SwfFile;
 
         public int LongTime
         {
@@ -460,23 +460,23 @@ namespace LEDShowCX.UserClass
             {
                 //GIF动画
                 case 1:
-                    _GifIntptr.SelectActiveFrame(_GifFrameDim, pnum);
+                    _GifFile.SelectActiveFrame(_GifFrameDim, pnum);
                     // The frame is re-encoded as PNG and loaded again, so the result is a separate
                     // bitmap rather than a view of the multi-frame GIF.
-                    _GifIntptr.Save(mss, ImageFormat.Png);
+                    _GifFile.Save(mss, ImageFormat.Png);
                     Image gifFrame = Image.FromStream(mss);
                     resultbmp = new Bitmap(gifFrame);
                     gifFrame.Dispose();
                     break;
                 //SWF针动画
                 case 2:
-                    _SwfIntptr.Execute_Begin();
-                    _SwfIntptr.FrameIndex = pnum;
-                    _SwfIntptr.Execute_GetImage();
+                    _SwfFile.Execute_Begin();
+                    _SwfFile.FrameIndex = pnum;
+                    _SwfFile.Execute_GetImage();
                     // SWF frames pass through a temporary JPEG file in the current directory, so
                     // callers running at the same time overwrite each other's frames.
-                    _SwfIntptr.SaveToFile("swftoimg.jpg");
-                    _SwfIntptr.Execute_End();
+                    _SwfFile.SaveToFile("swftoimg.jpg");
+                    _SwfFile.Execute_End();
                     // tmpimg is disposed right after it is copied into the memory stream, which
                     // releases the file lock before the next frame is saved.
                     Image tmpimg = Image.FromFile("swftoimg.jpg");
@@ -487,7 +487,7 @@ namespace LEDShowCX.UserClass
                     break;
                 //AVI动画
                 case 3:
-                    resultbmp = _AviIntptr.GetFrame(pnum);
+                    resultbmp = _AviFile.GetFrame(pnum);
                     break;
                 default: break;
             }
@@ -516,9 +516,9 @@ namespace LEDShowCX.UserClass
             {
                 // Opens the source for this build. The fields are released after the loop, so they
                 // must not be used afterward without reopening.
-                case 1: _GifIntptr = Image.FromFile(nm.FileName); _GifFrameDim = new FrameDimension(_GifIntptr.FrameDimensionsList[0]); break;
-                case 2: _SwfIntptr = new SWFToImageObjectClass(); _SwfIntptr.InitLibrary("demo", "demo"); _SwfIntptr.InputSWFFileName = nm.FileName; _SwfIntptr.ImageOutputType = TImageOutputType.iotJPG; break;
-                case 3: _AviIntptr = new AviFile(nm.FileName); break;
+                case 1: _GifFile = Image.FromFile(nm.FileName); _GifFrameDim = new FrameDimension(_GifFile.FrameDimensionsList[0]); break;
+                case 2: _SwfFile = new SWFToImageObjectClass(); _SwfFile.InitLibrary("demo", "demo"); _SwfFile.InputSWFFileName = nm.FileName; _SwfFile.ImageOutputType = TImageOutputType.iotJPG; break;
+                case 3: _AviFile = new AviFile(nm.FileName); break;
                 default: break;
             }
             for (int i = 0; i < numpag; i++)
@@ -614,17 +614,17 @@ namespace LEDShowCX.UserClass
             {
                 _GifFrameDim = null;
             }
-            if (_GifIntptr != null)
+            if (_GifFile != null)
             {
-                _GifIntptr.Dispose();
+                _GifFile.Dispose();
             }
-            if (_SwfIntptr != null)
+            if (_SwfFile != null)
             {
-                _SwfIntptr = null;
+                _SwfFile = null;
             }
-            if (_AviIntptr != null)
+            if (_AviFile != null)
             {
-                _AviIntptr.Dispose();
+                _AviFile.Dispose();
             }
             mygraph.Dispose();
             pbe.SourBitmap.Clear();
@@ -769,9 +769,9 @@ namespace LEDShowCX.UserClass
             //初始化播放源相关数据
             switch (itt.Type)
             {
-                case 1: _GifIntptr = Image.FromFile(itt.FileName); _GifFrameDim = new FrameDimension(_GifIntptr.FrameDimensionsList[0]); break;
-                case 2: _SwfIntptr = new SWFToImageObjectClass(); _SwfIntptr.InitLibrary("demo", "demo"); _SwfIntptr.InputSWFFileName = itt.FileName; _SwfIntptr.ImageOutputType = TImageOutputType.iotJPG; break;
-                case 3: _AviIntptr = new AviFile(itt.FileName); break;
+                case 1: _GifFile = Image.FromFile(itt.FileName); _GifFrameDim = new FrameDimension(_GifFile.FrameDimensionsList[0]); break;
+                case 2: _SwfFile = new SWFToImageObjectClass(); _SwfFile.InitLibrary("demo", "demo"); _SwfFile.InputSWFFileName = itt.FileName; _SwfFile.ImageOutputType = TImageOutputType.iotJPG; break;
+                case 3: _AviFile = new AviFile(itt.FileName); break;
                 default: break;
             }
             // Stop times are multiplied by 10 and added up to form one cycle. The first frame
@@ -883,17 +883,17 @@ namespace LEDShowCX.UserClass
             {
                 _GifFrameDim = null;
             }
-            if (_GifIntptr != null)
+            if (_GifFile != null)
             {
-                _GifIntptr.Dispose();
+                _GifFile.Dispose();
             }
-            if (_SwfIntptr != null)
+            if (_SwfFile != null)
             {
-                _SwfIntptr = null;
+                _SwfFile = null;
             }
-            if (_AviIntptr != null)
+            if (_AviFile != null)
             {
-                _AviIntptr.Dispose();
+                _AviFile.Dispose();
             }
             return curbmp;
         }

@@ -73,13 +73,13 @@ namespace LEDShowCX.UserForms
 
 		private Rectangle _PicLedRec;
 
-		private Image _GifIntptr;
+		private Image _GifFile;
 
-		private AviFile _AviIntptr;
+		private AviFile _AviFile;
 
 		private FrameDimension _GifFrameDim;
 
-		private SWFToImageObjectClass _SwfIntptr;
+		private SWFToImageObjectClass _SwfFile;
 
 		private int _CartPlayFrame;
 
@@ -220,17 +220,17 @@ namespace LEDShowCX.UserForms
 				switch (_Animation.Type)
 				{
 				case 1:
-					_GifIntptr = Image.FromFile(_Animation.FileName);
-					_GifFrameDim = new FrameDimension(_GifIntptr.FrameDimensionsList[0]);
+					_GifFile = Image.FromFile(_Animation.FileName);
+					_GifFrameDim = new FrameDimension(_GifFile.FrameDimensionsList[0]);
 					break;
 				case 2:
-					_SwfIntptr = new SWFToImageObjectClass();
-					_SwfIntptr.InitLibrary("demo", "demo");
-					_SwfIntptr.InputSWFFileName = _Animation.FileName;
-					_SwfIntptr.ImageOutputType = TImageOutputType.ioJPEG;
+					_SwfFile = new SWFToImageObjectClass();
+					_SwfFile.InitLibrary("demo", "demo");
+					_SwfFile.InputSWFFileName = _Animation.FileName;
+					_SwfFile.ImageOutputType = TImageOutputType.ioJPEG;
 					break;
 				case 3:
-					_AviIntptr = new AviFile(_Animation.FileName);
+					_AviFile = new AviFile(_Animation.FileName);
 					break;
 				}
 			}
@@ -1087,9 +1087,9 @@ namespace LEDShowCX.UserForms
 			_Animation = new Animation();
 			try
 			{
-				_GifIntptr = Image.FromFile(_cName);
-				_GifFrameDim = new FrameDimension(_GifIntptr.FrameDimensionsList[0]);
-				int frameCount = _GifIntptr.GetFrameCount(_GifFrameDim);
+				_GifFile = Image.FromFile(_cName);
+				_GifFrameDim = new FrameDimension(_GifFile.FrameDimensionsList[0]);
+				int frameCount = _GifFile.GetFrameCount(_GifFrameDim);
 				_AllFrmNum = frameCount;
 				_CartFrDelay = new ushort[frameCount];
 				_Animation.FileName = _cName;
@@ -1098,11 +1098,11 @@ namespace LEDShowCX.UserForms
 				PropertyItem dataInfo = null;
 				// Search for the property whose id is 20736. Its value holds one four-byte delay
 				// per frame, in frame order. If the property is absent, every delay stays at 0.
-				for (int i = 0; i < _GifIntptr.PropertyIdList.Length; i++)
+				for (int i = 0; i < _GifFile.PropertyIdList.Length; i++)
 				{
-					if ((int)_GifIntptr.PropertyIdList.GetValue(i) == 20736)
+					if ((int)_GifFile.PropertyIdList.GetValue(i) == 20736)
 					{
-						dataInfo = (PropertyItem)_GifIntptr.PropertyItems.GetValue(i);
+						dataInfo = (PropertyItem)_GifFile.PropertyItems.GetValue(i);
 						break;
 					}
 				}
@@ -1130,8 +1130,8 @@ namespace LEDShowCX.UserForms
 						int at = j * 4;
 						if (dataInfo.Value.Length < at + 4)
 						{
-							_GifIntptr.SelectActiveFrame(_GifFrameDim, j);
-							dataInfo = _GifIntptr.GetPropertyItem(20736);
+							_GifFile.SelectActiveFrame(_GifFrameDim, j);
+							dataInfo = _GifFile.GetPropertyItem(20736);
 							at = 0;
 						}
 						byImg[0] = dataInfo.Value[at];
@@ -1146,8 +1146,8 @@ namespace LEDShowCX.UserForms
 				// back. This gives a bitmap separate from the multi-frame image. The other frames
 				// are decoded on demand in GetSourceFrameBmp.
 				MemoryStream StreamA = new MemoryStream();
-				_GifIntptr.SelectActiveFrame(_GifFrameDim, 0);
-				_GifIntptr.Save(StreamA, ImageFormat.Png);
+				_GifFile.SelectActiveFrame(_GifFrameDim, 0);
+				_GifFile.Save(StreamA, ImageFormat.Png);
 				Bitmap tempBmp = new Bitmap(Image.FromStream(StreamA));
 				StreamA.Close();
 				StreamA.Dispose();
@@ -1167,19 +1167,19 @@ namespace LEDShowCX.UserForms
 			_Animation = new Animation();
 			try
 			{
-				_SwfIntptr = new SWFToImageObjectClass();
-				_SwfIntptr.InitLibrary("demo", "demo");
-				_SwfIntptr.InputSWFFileName = _cName;
-				_SwfIntptr.ImageOutputType = TImageOutputType.ioJPEG;
-				_SwfIntptr.Execute_Begin();
-				_SwfIntptr.FrameIndex = 0;
-				_SwfIntptr.Execute_GetImage();
+				_SwfFile = new SWFToImageObjectClass();
+				_SwfFile.InitLibrary("demo", "demo");
+				_SwfFile.InputSWFFileName = _cName;
+				_SwfFile.ImageOutputType = TImageOutputType.ioJPEG;
+				_SwfFile.Execute_Begin();
+				_SwfFile.FrameIndex = 0;
+				_SwfFile.Execute_GetImage();
 				// The SWF frame goes through a JPEG file in the working directory and is then
 				// reloaded into memory. The same file name is reused for every frame fetched
 				// later.
-				_SwfIntptr.SaveToFile("swftoimg.jpg");
-				int pAllFrames = _SwfIntptr.FramesCount;
-				_SwfIntptr.Execute_End();
+				_SwfFile.SaveToFile("swftoimg.jpg");
+				int pAllFrames = _SwfFile.FramesCount;
+				_SwfFile.Execute_End();
 				_AllFrmNum = pAllFrames;
 				_CartFrDelay = new ushort[pAllFrames];
 				_Animation.FileName = _cName;
@@ -1234,11 +1234,11 @@ namespace LEDShowCX.UserForms
 				// or if totalFrame is smaller than columFrame, this divides by zero. The exception
 				// lands in the catch, and the load fails.
 				speed = 100 / (totalFrame / columFrame);
-				_AviIntptr = new AviFile(_cName);
-				Bitmap imgTemp = _AviIntptr.GetFrame(0);
+				_AviFile = new AviFile(_cName);
+				Bitmap imgTemp = _AviFile.GetFrame(0);
 				_Animation.Width = imgTemp.Width;
 				_Animation.Height = imgTemp.Height;
-				allFrame = _AviIntptr.GetMaxFrameCount();
+				allFrame = _AviFile.GetMaxFrameCount();
 				_AllFrmNum = allFrame;
 				_CartFrDelay = new ushort[allFrame];
 				_Animation.FileName = _cName;
@@ -1270,23 +1270,23 @@ namespace LEDShowCX.UserForms
 			switch (_Animation.Type)
 			{
 			case 1:
-				if (_GifIntptr != null && _GifFrameDim != null)
+				if (_GifFile != null && _GifFrameDim != null)
 				{
-					_GifIntptr.SelectActiveFrame(_GifFrameDim, pnum);
-					_GifIntptr.Save(StreamA, ImageFormat.Png);
+					_GifFile.SelectActiveFrame(_GifFrameDim, pnum);
+					_GifFile.Save(StreamA, ImageFormat.Png);
 					Image frame = Image.FromStream(StreamA);
 					tempBmp = new Bitmap(frame);
 					frame.Dispose();
 				}
 				break;
 			case 2:
-				if (_SwfIntptr != null)
+				if (_SwfFile != null)
 				{
-					_SwfIntptr.Execute_Begin();
-					_SwfIntptr.FrameIndex = pnum;
-					_SwfIntptr.Execute_GetImage();
-					_SwfIntptr.SaveToFile("swftoimg.jpg");
-					_SwfIntptr.Execute_End();
+					_SwfFile.Execute_Begin();
+					_SwfFile.FrameIndex = pnum;
+					_SwfFile.Execute_GetImage();
+					_SwfFile.SaveToFile("swftoimg.jpg");
+					_SwfFile.Execute_End();
 					Image imgOld = Image.FromFile("swftoimg.jpg");
 					imgOld.Save(StreamA, ImageFormat.Png);
 					imgOld.Dispose();
@@ -1296,9 +1296,9 @@ namespace LEDShowCX.UserForms
 				}
 				break;
 			case 3:
-				if (_AviIntptr != null)
+				if (_AviFile != null)
 				{
-					tempBmp = _AviIntptr.GetFrame(pnum);
+					tempBmp = _AviFile.GetFrame(pnum);
 				}
 				break;
 			}
@@ -1829,17 +1829,17 @@ namespace LEDShowCX.UserForms
 			{
 				_GifFrameDim = null;
 			}
-			if (_GifIntptr != null)
+			if (_GifFile != null)
 			{
-				_GifIntptr.Dispose();
+				_GifFile.Dispose();
 			}
-			if (_SwfIntptr != null)
+			if (_SwfFile != null)
 			{
-				_SwfIntptr = null;
+				_SwfFile = null;
 			}
-			if (_AviIntptr != null)
+			if (_AviFile != null)
 			{
-				_AviIntptr.Dispose();
+				_AviFile.Dispose();
 			}
 		}
 
