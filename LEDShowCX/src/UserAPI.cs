@@ -568,7 +568,7 @@ namespace LEDShowCX
 		/// </summary>
 		/// <param name="psourbmp">指定要处理的源位图</param>
 		/// <returns>返回处理后的位图</returns>
-		internal static Size VaildBitmap(Bitmap psourbmp)
+		internal static Size ValidBitmapSize(Bitmap psourbmp)
 		{
 			Size OutValidSize = new Size(psourbmp.Width, psourbmp.Height);
 
