@@ -8,7 +8,7 @@ namespace LEDShowCX.UserClass
     /// </summary>
     public class EffectClass
     {
-        #region 特技功能0X01固定,2011-6-3
+        #region 特技功能0X01固定
         /// <summary>
         /// 特技功能0X01
         /// </summary>
@@ -47,7 +47,7 @@ namespace LEDShowCX.UserClass
             return vSelList;
         }
         #endregion
-        #region 特技功能0X02,2011-6-4
+        #region 特技功能0X02
         /// <summary>
         /// 特技功能0X02
         /// </summary>
@@ -63,7 +63,7 @@ namespace LEDShowCX.UserClass
             return vSelList;
         }
         #endregion
-        #region 特技功能0X03,2011-6-4
+        #region 特技功能0X03
         /// <summary>
         /// 特技功能0X03
         /// </summary>
@@ -78,7 +78,7 @@ namespace LEDShowCX.UserClass
             return vSelList;
         }
         #endregion
-        #region 特技功能0X04,2011-6-4
+        #region 特技功能0X04
         /// <summary>
         /// 特技功能0X04
         /// </summary>
@@ -116,7 +116,7 @@ namespace LEDShowCX.UserClass
             return vSelList;
         }
         #endregion
-        #region 特技功能0X05,2011-6-4 逐条移入的效果
+        #region 特技功能0X05 逐条移入的效果
         /// <summary>
         /// 特技功能0X05
         /// </summary>
@@ -160,7 +160,7 @@ namespace LEDShowCX.UserClass
             return vSelList;
         }
         #endregion
-        #region 特技功能0X06逐条移出的效果,2011-6-4
+        #region 特技功能0X06逐条移出的效果
         /// <summary>
         /// 特技功能0X06
         /// <remarks>逐条移出的效果</remarks>
@@ -202,7 +202,7 @@ namespace LEDShowCX.UserClass
             return vSelList;
         }
         #endregion
-        #region 特技功能0X07,左边沿右滚移入 2011-6-4
+        #region 特技功能0X07 左边沿右滚移入
         /// <summary>
         /// 特技功能0X07,左边沿右滚移入
         /// </summary>
@@ -253,7 +253,7 @@ namespace LEDShowCX.UserClass
             return vSelList;
         }
         #endregion
-        #region 特技功能0X08 左边沿移出效果，基本上无 2011-6-4
+        #region 特技功能0X08 左边沿移出效果，基本上无
         /// <summary>
         /// 特技功能0X08,左边沿移出效果，基本上无
         /// </summary>
@@ -315,7 +315,7 @@ namespace LEDShowCX.UserClass
             return vSelList;
         }
         #endregion
-        #region 特技功能0X09 上边沿下垂移入，2011-6-4
+        #region 特技功能0X09 上边沿下垂移入
         /// <summary>
         /// 特技功能0X09
         /// </summary>
@@ -373,7 +373,7 @@ namespace LEDShowCX.UserClass
             return vSelList;
         }
         #endregion
-        #region 特技功能0X0A 右边沿左移入 2011-6-4
+        #region 特技功能0X0A 右边沿左移入
         /// <summary>
         /// 特技功能0X0A 右边沿左移入
         /// </summary>
@@ -410,7 +410,7 @@ namespace LEDShowCX.UserClass
             return vSelList;
         }
         #endregion
-        #region 特技功能0X0B 右边至左边部分显示移出  2011-6-4
+        #region 特技功能0X0B 右边至左边部分显示移出
         /// <summary>
         /// 特技功能0X0B 右边至左边部分显示移出
         /// </summary>
@@ -447,7 +447,7 @@ namespace LEDShowCX.UserClass
             return vSelList;
         }
         #endregion
-        #region 特技功能0X0C 下边沿上移入  2011-6-4
+        #region 特技功能0X0C 下边沿上移入
         /// <summary>
         /// 特技功能0X0C 下边沿上移入
         /// </summary>
@@ -483,7 +483,7 @@ namespace LEDShowCX.UserClass
             return vSelList;
         }
         #endregion
-        #region 特技功能0X0D 上边沿下移入 2011-6-4
+        #region 特技功能0X0D 上边沿下移入
         /// <summary>
         /// 特技功能0X0D 上边沿下移入
         /// </summary>
@@ -519,7 +519,7 @@ namespace LEDShowCX.UserClass
             return vSelList;
         }
         #endregion
-        #region 特技功能0X0E  中间向左右,2011-6-4
+        #region 特技功能0X0E  中间向左右
         /// <summary>
         /// 特技功能0X0E  中间向左右
         /// </summary>
@@ -558,7 +558,7 @@ namespace LEDShowCX.UserClass
             return vSelList;
         }
         #endregion
-        #region 特技功能0X0F 左右向中间,2011-6-4
+        #region 特技功能0X0F 左右向中间
         /// <summary>
         /// 特技功能0X0F 左右向中间
         /// </summary>
@@ -598,7 +598,7 @@ namespace LEDShowCX.UserClass
             return vSelList;
         }
         #endregion
-        #region 特技功能0X10 中间向上下 2011-6-4
+        #region 特技功能0X10 中间向上下
         /// <summary>
         /// 特技功能0X10 中间向上下
         /// </summary>
@@ -636,7 +636,7 @@ namespace LEDShowCX.UserClass
             return vSelList;
         }
         #endregion
-        #region 特技功能0X11 上下至中间 2011-6-4
+        #region 特技功能0X11 上下至中间
         /// <summary>
         /// 特技功能0X11 上下向中间
         /// </summary>
@@ -675,7 +675,7 @@ namespace LEDShowCX.UserClass
             return vSelList;
         }
         #endregion
-        #region 特技功能0X12 分时移入 2011-6-4
+        #region 特技功能0X12 分时移入
         /// <summary>
         /// 特技功能0X12 分时移入
         /// </summary>
