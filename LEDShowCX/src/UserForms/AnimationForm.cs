@@ -17,7 +17,7 @@ namespace LEDShowCX.UserForms
 	{
 		private IContainer components;
 
-		private bool _isAuro = true;
+		private bool _isUserChange = true;
 
 		private int _cType;
 
@@ -61,7 +61,7 @@ namespace LEDShowCX.UserForms
 
 		private bool _PicAutoZoom;
 
-		private int _PicRoteType;
+		private int _PicRotateType;
 
 		private double _PicZoomCoe = 1.0;
 
@@ -198,12 +198,12 @@ namespace LEDShowCX.UserForms
 
 		/// <summary>
 		/// This fills the controls from the current sub-entity and reopens the source file for
-		/// playback. _isAuro stays false throughout, so the control-change handlers ignore these
+		/// playback. _isUserChange stays false throughout, so the control-change handlers ignore these
 		/// programmatic updates.
 		/// </summary>
 		public void ReDrawForm()
 		{
-			_isAuro = false;
+			_isUserChange = false;
 			_Animation = (Animation)ConstPara.SubEntity.Data;
 			comboBox3.SelectedIndex = _Animation.ImageLayout;
 			checkBox1.Checked = _Animation.IsZoom;
@@ -244,7 +244,7 @@ namespace LEDShowCX.UserForms
 			_PicLedRec = new Rectangle(0, 0, _PicSelRecSize.Width, _PicSelRecSize.Height);
 			_PicSelCutRect = new Rectangle(_PicCutRecPot, _PicSelRecSize);
 			_PicZoomCutRect = new Rectangle(0, 0, _Animation.Width, _Animation.Height);
-			_PicRoteType = _Animation.RotateAngle;
+			_PicRotateType = _Animation.RotateAngle;
 			// LoadObjByPicObj needs _PicView, the buffers and the rectangles set above before it
 			// runs.
 			LoadObjByPicObj();
@@ -278,7 +278,7 @@ namespace LEDShowCX.UserForms
 				toolStripButton3.Enabled = false;
 				toolStripButton4.Enabled = false;
 			}
-			_isAuro = true;
+			_isUserChange = true;
 		}
 
 		private void RefreshCartFrame()
@@ -301,7 +301,7 @@ namespace LEDShowCX.UserForms
 			oldGraphics.DrawImage(SourceFrameBmp, new Point(0, 0));
 			oldGraphics.Dispose();
 			SourceFrameBmp.Dispose();
-			OldPicToRotePic();
+			OldPicToRotatePic();
 			if (_TurnPicBuf != null)
 			{
 				_TurnPicBuf.Dispose();
@@ -349,7 +349,7 @@ namespace LEDShowCX.UserForms
 				oldGraphics2.DrawImage(oldBmp, 0, 0, oldBmp.Width, oldBmp.Height);
 				oldGraphics2.Dispose();
 				oldBmp.Dispose();
-				OldPicToRotePic();
+				OldPicToRotatePic();
 				_PicZoomCoe = 1.0;
 				_PicSelRec = new RectangleF(0f, 0f, _PicSelRecSize.Width, _PicSelRecSize.Height);
 				if (_LoadPicBuf != null)
@@ -366,7 +366,7 @@ namespace LEDShowCX.UserForms
 				FirstComPicZoomCoe();
 				DrawLedPic();
 				RefreshViewPic();
-				LoadRoteSel();
+				LoadRotateSel();
 				checkBox1.Checked = _PicAutoZoom;
 				if (!_PicAutoZoom)
 				{
@@ -595,7 +595,7 @@ namespace LEDShowCX.UserForms
 			panelGraphics.Dispose();
 		}
 
-		private void LoadRoteSel()
+		private void LoadRotateSel()
 		{
 			switch (_Animation.RotateAngle)
 			{
@@ -739,7 +739,7 @@ namespace LEDShowCX.UserForms
 		/// index outside 1 to 5, leaves the image unrotated. The combo box order is 0, 90, 180,
 		/// 270, horizontal flip, vertical flip.
 		/// </summary>
-		private void OldPicToRotePic()
+		private void OldPicToRotatePic()
 		{
 			if (_RotPicBuf != null)
 			{
@@ -749,7 +749,7 @@ namespace LEDShowCX.UserForms
 			Graphics rotaGraphics = Graphics.FromImage(_RotPicBuf);
 			rotaGraphics.DrawImage(_OldPicBuf, 0, 0, _OldPicBuf.Width, _OldPicBuf.Height);
 			rotaGraphics.Dispose();
-			switch (_PicRoteType)
+			switch (_PicRotateType)
 			{
 			case 1:
 				_RotPicBuf.RotateFlip(RotateFlipType.Rotate90FlipNone);
@@ -1034,7 +1034,7 @@ namespace LEDShowCX.UserForms
 
 		private void InitPictRota()
 		{
-			OldPicToRotePic();
+			OldPicToRotatePic();
 			// The zoom crop takes the turned size, which the scaled buffer gets below.
 			_PicZoomCutRect = new Rectangle(0, 0, _RotPicBuf.Width, _RotPicBuf.Height);
 			_PicZoomCoe = 1.0;
@@ -1076,7 +1076,7 @@ namespace LEDShowCX.UserForms
 			_PicCutRecPot = new Point(0, 0);
 			_PicSelCutRect = new Rectangle(_PicCutRecPot, _PicSelRecSize);
 			_PicAutoZoom = _Animation.IsZoom;
-			_PicRoteType = 0;
+			_PicRotateType = 0;
 			_PicBackColor = Color.Black;
 			LoadObjByPicObj();
 			_PicZoomCutRect = new Rectangle(0, 0, _RotPicBuf.Width, _RotPicBuf.Height);
@@ -1309,9 +1309,9 @@ namespace LEDShowCX.UserForms
 
 		private void toolStripButton1_Click(object sender, EventArgs e)
 		{
-			// _isAuro is false while the form fills its own controls, so this handler and the
+			// _isUserChange is false while the form fills its own controls, so this handler and the
 			// others are ignored until ReDrawForm finishes.
-			if (_isAuro)
+			if (_isUserChange)
 			{
 				_iserror = false;
 				panel3.Enabled = false;
@@ -1395,7 +1395,7 @@ namespace LEDShowCX.UserForms
 
 		private void toolStripButton2_Click(object sender, EventArgs e)
 		{
-			if (_isAuro)
+			if (_isUserChange)
 			{
 				toolStripButton1.Enabled = false;
 				toolStripButton2.Enabled = false;
@@ -1407,7 +1407,7 @@ namespace LEDShowCX.UserForms
 
 		private void toolStripButton3_Click(object sender, EventArgs e)
 		{
-			if (_isAuro)
+			if (_isUserChange)
 			{
 				toolStripButton3.Enabled = false;
 				toolStripButton2.Enabled = true;
@@ -1418,7 +1418,7 @@ namespace LEDShowCX.UserForms
 
 		private void toolStripButton4_Click(object sender, EventArgs e)
 		{
-			if (_isAuro)
+			if (_isUserChange)
 			{
 				try
 				{
@@ -1443,7 +1443,7 @@ namespace LEDShowCX.UserForms
 						oldGraphics.DrawImage(loadBmp, new Point(0, 0));
 						// The rotation and the scaled buffer are rebuilt from the stored frame, as
 						// RefreshCartFrame does for a played one, so the LED image below is that frame.
-						OldPicToRotePic();
+						OldPicToRotatePic();
 						Graphics turnGraphics = Graphics.FromImage(_TurnPicBuf);
 						turnGraphics.DrawImage(_RotPicBuf, new Rectangle(0, 0, _RotPicBuf.Width, _RotPicBuf.Height), new Rectangle(0, 0, _TurnPicBuf.Width, _TurnPicBuf.Height), GraphicsUnit.Pixel);
 						turnGraphics.Dispose();
@@ -1533,7 +1533,7 @@ namespace LEDShowCX.UserForms
 
 		private void toolStripButton5_Click(object sender, EventArgs e)
 		{
-			if (_isAuro)
+			if (_isUserChange)
 			{
 				Close();
 			}
@@ -1541,7 +1541,7 @@ namespace LEDShowCX.UserForms
 
 		private void checkBox1_CheckedChanged(object sender, EventArgs e)
 		{
-			if (_isAuro)
+			if (_isUserChange)
 			{
 				_Animation.IsZoom = checkBox1.Checked;
 				_PicAutoZoom = _Animation.IsZoom;
@@ -1551,43 +1551,43 @@ namespace LEDShowCX.UserForms
 
 		private void comboBox1_SelectedIndexChanged(object sender, EventArgs e)
 		{
-			if (_isAuro)
+			if (_isUserChange)
 			{
 				_Animation.RotateAngle = comboBox1.SelectedIndex;
-				_PicRoteType = _Animation.RotateAngle;
+				_PicRotateType = _Animation.RotateAngle;
 				AfreshLoadObj(1);
 			}
 		}
 
 		private void numericUpDown1_ValueChanged(object sender, EventArgs e)
 		{
-			if (_isAuro)
+			if (_isUserChange)
 			{
 				_Animation.PlaySpeed = (int)numericUpDown1.Value;
 			}
 		}
 
 		/// <summary>
-		/// The trackbar and the numeric box mirror each other. _isAuro is cleared while one sets
+		/// The trackbar and the numeric box mirror each other. _isUserChange is cleared while one sets
 		/// the other, so the second change event does not echo back.
 		/// </summary>
 		private void trackBar1_Scroll(object sender, EventArgs e)
 		{
-			if (_isAuro)
+			if (_isUserChange)
 			{
-				_isAuro = false;
+				_isUserChange = false;
 				numericUpDown2.Value = trackBar1.Value;
-				_isAuro = true;
+				_isUserChange = true;
 			}
 		}
 
 		private void numericUpDown2_ValueChanged(object sender, EventArgs e)
 		{
-			if (_isAuro)
+			if (_isUserChange)
 			{
-				_isAuro = false;
+				_isUserChange = false;
 				trackBar1.Value = (int)numericUpDown2.Value;
-				_isAuro = true;
+				_isUserChange = true;
 			}
 		}
 
@@ -1793,7 +1793,7 @@ namespace LEDShowCX.UserForms
 
 		private void comboBox3_SelectedIndexChanged(object sender, EventArgs e)
 		{
-			if (_isAuro)
+			if (_isUserChange)
 			{
 				_Animation.ImageLayout = comboBox3.SelectedIndex;
 				switch (comboBox3.SelectedIndex)
