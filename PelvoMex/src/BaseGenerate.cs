@@ -167,7 +167,7 @@ namespace PelvoMex
             // GetScrConfigBytes must run first. It builds _headerbytes and fixes Progaddr, and
             // this method writes the program offsets back into that same array.
             if (_headerbytes == null) throw new Exception(ErrorCode.BaseGenerate.ToString());
-            int poraddr=0;
+            int proaddr=0;
             // tempaddr walks the header's offset table 4 bytes per program that is actually
             // emitted. Null or empty programs take no slot, so the entries stay packed from the
             // start of the table.
@@ -181,19 +181,19 @@ namespace PelvoMex
                 {
                     if (!_programdata[j].IsNull)
                     {
-                        // GetProgramData must be called before PorLength is read below, because it
+                        // GetProgramData must be called before ProLength is read below, because it
                         // is what sets the length. Swapping these steps would add a stale length.
                         tempblist.AddRange(_programdata[j].GetProgramData());
                         // Each offset is relative to the start of the combined program stream,
                         // stored little-endian. For example, programs of 1000 and 500 bytes get
                         // offsets 0 and 1000.
-                        _headerbytes[tempaddr++] = (byte)poraddr;
-                        _headerbytes[tempaddr++] = (byte)(poraddr >> 8);
-                        _headerbytes[tempaddr++] = (byte)(poraddr >> 16);
-                        _headerbytes[tempaddr++] = (byte)(poraddr >> 24);
+                        _headerbytes[tempaddr++] = (byte)proaddr;
+                        _headerbytes[tempaddr++] = (byte)(proaddr >> 8);
+                        _headerbytes[tempaddr++] = (byte)(proaddr >> 16);
+                        _headerbytes[tempaddr++] = (byte)(proaddr >> 24);
                         // The table has room for 64 entries (ProgramLength); each emitted program
                         // uses one.
-                        poraddr += _programdata[j].PorLength;
+                        proaddr += _programdata[j].ProLength;
                     }
                 }
             }
@@ -225,10 +225,10 @@ namespace PelvoMex
         public virtual int SaveProgramNum(int pno ,string pfilename)
         {
             if (pno < 0) throw new Exception(ErrorCode.BaseGenerate.ToString());
-            // PorLength is only valid after SaveProgramData (or GetProgramData) has run, so the
+            // ProLength is only valid after SaveProgramData (or GetProgramData) has run, so the
             // length is read after the save.
             _programdata[pno].SaveProgramData(pfilename);
-            return _programdata[pno].PorLength;
+            return _programdata[pno].ProLength;
         }
 
 
@@ -831,7 +831,7 @@ namespace PelvoMex
             /// <summary>
             /// 节目数据长度
             /// </summary>
-            public int PorLength
+            public int ProLength
             {
                 get { return _prolength; }
             }
@@ -927,7 +927,7 @@ namespace PelvoMex
                 _rdata[0] = new RecordData();
                 // Element data starts right after the header and the record table. For example,
                 // with 3 elements the first source file sits at 50 + 3*64 = 242.
-                UInt32 _offectaddr=(UInt32)(_rdata[0].RecordDataLength * elemcount +ProgramHeaderLength);
+                UInt32 _offsetaddr=(UInt32)(_rdata[0].RecordDataLength * elemcount +ProgramHeaderLength);
                 bool IsNoneOther = true;
                 // IsNoneOther stays true only when every element is a digital, clock or timer
                 // element. Those elements then get bit 8 of their run effect set below.
@@ -966,7 +966,7 @@ namespace PelvoMex
                     // right 29.
                     _rdata[i].Rectright = (ushort)(pprogram.Data[i].X + pprogram.Data[i].Width - 1);
                     _rdata[i].Rectbottom = (ushort)(pprogram.Data[i].Y + pprogram.Data[i].Height - 1);
-                    _rdata[i].Objoff = _offectaddr;
+                    _rdata[i].Objoff = _offsetaddr;
                     _rdata[i].Objruneff = (ushort)(pprogram.Data[i].Eff.s_value | (ushort)pprogram.Data[i].AdditionEff);
                     _rdata[i].Objeffnum = 0;
                     _rdata[i].Objtmpnum = 0;
@@ -980,7 +980,7 @@ namespace PelvoMex
                     // it lies right after the element's bitmap data, inside the same file.
                     if (pprogram.Data[i].BackGroundExist)
                     {
-                        _rdata[i].Backoff = (uint)(_offectaddr + _sdata[i].GetSourFileLength());
+                        _rdata[i].Backoff = (uint)(_offsetaddr + _sdata[i].GetSourFileLength());
                         _rdata[i].Backruneff = 1;
                     }
                     else
@@ -1006,7 +1006,7 @@ namespace PelvoMex
                     // The next element's offset moves past this element's whole source file, as
                     // read from disk. GetProgramData and SaveProgramData must write exactly that
                     // file, or every later offset is wrong.
-                    _offectaddr += (uint)_sdata[i].GetFileLength();
+                    _offsetaddr += (uint)_sdata[i].GetFileLength();
                     
                     // Types 7, 8 and 9 write extra parameter bytes and bitmaps after their source
                     // file. The offset must also move past that extra data, using the computed
@@ -1020,7 +1020,7 @@ namespace PelvoMex
                         _sdata[i].Additionbmps = tempitall.Destbmp;
                         tempitall.GetLocation(tempwid, temphei);
                         _sdata[i].AdditionParas = tempitall.ConvertToBytes();
-                        _offectaddr += (uint)_sdata[i].GetDigitalLength();
+                        _offsetaddr += (uint)_sdata[i].GetDigitalLength();
                         if (IsNoneOther)
                         {
                             _rdata[i].Objruneff |= 0x1 << 8;
@@ -1039,7 +1039,7 @@ namespace PelvoMex
                         BaseEntity.Clock tempclock = (BaseEntity.Clock)pprogram.Data[i].Data;
                         _sdata[i].Additionbmps = tempclock.Destbmp;
                         _sdata[i].AdditionParas = tempclock.ConvertToBytes();
-                        _offectaddr += (uint)_sdata[i].GetClockLength();
+                        _offsetaddr += (uint)_sdata[i].GetClockLength();
                         // For type 8 the run effect is reset to the plain effect value, so
                         // AdditionEff from above is dropped before bits 8 and 9 are applied.
                         _rdata[i].Objruneff = pprogram.Data[i].Eff.s_value;
@@ -1082,7 +1082,7 @@ namespace PelvoMex
                         }
                         _sdata[i].AdditionParas = temptimer.GetParaBytes();
 
-                        _offectaddr += (uint)_sdata[i].GetTimerLength();
+                        _offsetaddr += (uint)_sdata[i].GetTimerLength();
                         if (IsNoneOther)
                         {
                             _rdata[i].Objruneff |= 0x1 << 8;
@@ -1238,7 +1238,7 @@ namespace PelvoMex
                 tempbyte = temlist.ToArray();
                 temlist.Clear();
                 temlist = null;
-                // PorLength is only set here and in SaveProgramData; it is 0 until one of them has
+                // ProLength is only set here and in SaveProgramData; it is 0 until one of them has
                 // run.
                 _prolength = tempbyte.Length;
 
