@@ -355,7 +355,7 @@ namespace RichTextEdit
 
 			int i,j,p,q;
 			float kw,ox;
-			int Jusrt;
+			int n;
 			Point[] TPot;
 
 
@@ -373,32 +373,32 @@ namespace RichTextEdit
 				TempRichb.Rtf = "{\\rtf1\\rtlch}";
 				TempRichb.Rtf = TempRicha.SelectedRtf;
 				
-				Jusrt = TempRichb.TextLength;
+				n = TempRichb.TextLength;
 				LineStr[0] = TempRichb.Text;
 
 				LineAL[0] = (int)TempRicha.SelectionAlignment;
 		
 				// 抓取本行該行各點的新坐標
-				TPot = new Point[Jusrt];//一個字符一個點
-				for(i=0;i<Jusrt;i++)
+				TPot = new Point[n];//一個字符一個點
+				for(i=0;i<n;i++)
 				{
 					SendMessage(TempRichb.Handle, EM_POSFROMCHAR,ref TParam,i);// 取得座標
 					TPot[i] = new Point(TParam.x-1,TParam.y-1);
 				}	
 				PageTPot.Add(TPot);
-				// The trailing newline gives positions just past the last character, Jusrt, and at
-				// the start of the next line, Jusrt + 1. The first gives the text width; the
+				// The trailing newline gives positions just past the last character, n, and at
+				// the start of the next line, n + 1. The first gives the text width; the
 				// second gives the line height as a y offset.
 				TempRichb.AppendText("\n");//每行字符末端加一個換行符
 			
 				TempRichb.SelectionStart = 0;//文本框內容由絕對位置0開始(便於精確打印)
 			
 				// 取得字符串長度
-				SendMessage(TempRichb.Handle, EM_POSFROMCHAR,ref TParam,Jusrt);
+				SendMessage(TempRichb.Handle, EM_POSFROMCHAR,ref TParam,n);
 				i = TParam.x - 1 ;
 			
 				// 取得行高
-				SendMessage(TempRichb.Handle, EM_POSFROMCHAR,ref TParam,Jusrt + 1);
+				SendMessage(TempRichb.Handle, EM_POSFROMCHAR,ref TParam,n + 1);
 				// Pixels times 15 gives twips, the same unit as dyLineSpacing.
 				LineTH[0] = (TParam.y - 1)*15;
 				//取得間距
@@ -657,13 +657,13 @@ namespace RichTextEdit
 					{
 						// In the all-in-one image, a positive SH of the first line pushes the text
 						// down by half of that excess.
-						Jusrt = LineSH[0]/30;
+						n = LineSH[0]/30;
 					}
 					else
 					{
-						Jusrt = 0;
+						n = 0;
 					}
-					Jusrt +=U_VertOff;
+					n +=U_VertOff;
 
 					// 定義筆畫
 					GraphicsPath gp = new GraphicsPath();
@@ -733,7 +733,7 @@ namespace RichTextEdit
 							gp.AddString(TempRicha.SelectedText, 
 								TempRicha.SelectionFont.FontFamily, (int)TempRicha.SelectionFont.Style, 
 								TempRicha.SelectionFont.SizeInPoints * 1.374F,
-								new Point(TPot[i].X + (int)ox,Jusrt + th), 
+								new Point(TPot[i].X + (int)ox,n + th), 
 								strFormat);
 							
 							if (!U_EmptyText)
@@ -747,7 +747,7 @@ namespace RichTextEdit
 							}
 							ox += kw;
 						}
-						Jusrt += (LineTH[p] + LineJH[p]) / 15;
+						n += (LineTH[p] + LineJH[p]) / 15;
 					}
 					AGraphics.Dispose();
 				}
@@ -812,7 +812,7 @@ namespace RichTextEdit
 					
 						if ((U_drawType & 0x80000000) != 0)
 						{
-							Jusrt = U_drawHeight * 15 - LineTH[p];
+							n = U_drawHeight * 15 - LineTH[p];
 						}
 						else
 						{
@@ -823,35 +823,35 @@ namespace RichTextEdit
 							j = 0;
 							if (p == 0)
 							{// 第一頁
-								Jusrt = 0;
+								n = 0;
 							}
 							else
 							{
-								Jusrt = PageNu[p - 1] + 1;
+								n = PageNu[p - 1] + 1;
 							}
-							for (;h>=Jusrt;h--)
+							for (;h>=n;h--)
 							{
 								j += LineJH[h] + LineTH[h];
 							}
 					
-							if (LineSH[Jusrt] > 0)
+							if (LineSH[n] > 0)
 							{
-								Jusrt = LineSH[Jusrt] + U_drawHeight * 15 - j;
+								n = LineSH[n] + U_drawHeight * 15 - j;
 							}
 							else
 							{
-								if (LineSH[Jusrt] < 0)
+								if (LineSH[n] < 0)
 								{
-									Jusrt = U_drawHeight * 15 - ( j - LineJH[w] );
+									n = U_drawHeight * 15 - ( j - LineJH[w] );
 								}
 								else
 								{
-									Jusrt = U_drawHeight * 15 - j;
+									n = U_drawHeight * 15 - j;
 								}
 							}
 						}
-						Jusrt = Jusrt / 30 ;
-						Jusrt +=U_VertOff;
+						n = n / 30 ;
+						n +=U_VertOff;
 
 						// 繪畫影片buff
 
@@ -940,7 +940,7 @@ namespace RichTextEdit
 								gp.AddString(TempRicha.SelectedText, 
 									TempRicha.SelectionFont.FontFamily, (int)TempRicha.SelectionFont.Style, 
 									TempRicha.SelectionFont.SizeInPoints * 1.374F,
-									new Point(TPot[i].X + (int)ox,Jusrt + th), 
+									new Point(TPot[i].X + (int)ox,n + th), 
 									strFormat);
 							
 								if (!U_EmptyText)
@@ -956,7 +956,7 @@ namespace RichTextEdit
 								ox += kw;
 							}
 							// 本行高
-							Jusrt += (LineTH[w] + LineJH[w]) / 15;
+							n += (LineTH[w] + LineJH[w]) / 15;
 						}						
 						AGraphics.DrawImage(PageBuff,new Rectangle(0,p*U_drawHeight,U_drawWidth,U_drawHeight),new Rectangle(0,0,U_drawWidth,U_drawHeight),GraphicsUnit.Pixel);
 						PageBuff.Dispose();
