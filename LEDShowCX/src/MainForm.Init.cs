@@ -27,7 +27,7 @@ namespace LEDShowCX
             if (pbe != null)
             {
                 BaseEntity.Clock clk = (BaseEntity.Clock)pbe.Data;
-                return ((clk).GetClockBitmap(pbe.Width, pbe.Height));
+                return clk.GetClockBitmap(pbe.Width, pbe.Height);
             }
             return new Bitmap(1, 1);
         }
@@ -37,7 +37,7 @@ namespace LEDShowCX
             if (pbe != null)
             {
                 BaseEntity.Timer tmr = (BaseEntity.Timer)pbe.Data;
-                return ((tmr).GetTimerBitmap(pbe.Width, pbe.Height));
+                return tmr.GetTimerBitmap(pbe.Width, pbe.Height);
             }
             return new Bitmap(1, 1);
         }
