@@ -143,11 +143,11 @@ namespace LEDShowCX
                     // key uses the list size at that moment. For example, with 40 entries the new
                     // key is "E_40_40" and the next unmatched name gets "E_41_41".
                     int totelem = exeElemlist.Count;
-                    foreach (UserClass.BackEffStruct abc in exeElemlist)
+                    foreach (UserClass.BackEffStruct backEff in exeElemlist)
                     {
-                        if (abc.Name == tempzhCN[i])
+                        if (backEff.Name == tempzhCN[i])
                         {
-                            tempname[i] = abc.Value;
+                            tempname[i] = backEff.Value;
                             break;
                         }
                     }
@@ -164,9 +164,9 @@ namespace LEDShowCX
                 // The whole list is rewritten, so existing entries keep their order and new
                 // entries follow them.
                 StreamWriter sww = new StreamWriter(ConstPara.AppBackDIR+"zhCNlist.txt", false, Encoding.Unicode);
-                foreach (UserClass.BackEffStruct abc in exeElemlist)
+                foreach (UserClass.BackEffStruct backEff in exeElemlist)
                 {
-                    sww.WriteLine(abc.Value + "," + abc.Name);
+                    sww.WriteLine(backEff.Value + "," + backEff.Name);
                 }
                 sww.Close();
                 // The block files are named by these Simplified Chinese keys.
@@ -195,11 +195,11 @@ namespace LEDShowCX
                     tempzhTW[i] = Encoding.Default.GetString(bMsgBuf, 0, bMsgBuf.Length).Replace("\0", "");
 
                     int totelem = exeElemlist.Count;
-                    foreach (UserClass.BackEffStruct abc in exeElemlist)
+                    foreach (UserClass.BackEffStruct backEff in exeElemlist)
                     {
-                        if (abc.Name == tempzhTW[i])
+                        if (backEff.Name == tempzhTW[i])
                         {
-                            tempname[i] = abc.Value;
+                            tempname[i] = backEff.Value;
                             break;
                         }
                     }
@@ -211,9 +211,9 @@ namespace LEDShowCX
                     }
                 }
                 sww = new StreamWriter(ConstPara.AppBackDIR + "zhTWlist.txt", false, Encoding.Unicode);
-                foreach (UserClass.BackEffStruct abc in exeElemlist)
+                foreach (UserClass.BackEffStruct backEff in exeElemlist)
                 {
-                    sww.WriteLine(abc.Value + "," + abc.Name);
+                    sww.WriteLine(backEff.Value + "," + backEff.Name);
                 }
                 sww.Close();
                 #endregion
@@ -238,11 +238,11 @@ namespace LEDShowCX
                     tempeenUS[i] = Encoding.Default.GetString(bMsgBuf, 0, bMsgBuf.Length).Replace("\0", "");
 
                     int totelem = exeElemlist.Count;
-                    foreach (UserClass.BackEffStruct abc in exeElemlist)
+                    foreach (UserClass.BackEffStruct backEff in exeElemlist)
                     {
-                        if (abc.Name == tempeenUS[i])
+                        if (backEff.Name == tempeenUS[i])
                         {
-                            tempname[i] = abc.Value;
+                            tempname[i] = backEff.Value;
                             break;
                         }
                     }
@@ -255,9 +255,9 @@ namespace LEDShowCX
 
                 }
                 sww = new StreamWriter(ConstPara.AppBackDIR + "enUSlist.txt", false, Encoding.Unicode);
-                foreach (UserClass.BackEffStruct abc in exeElemlist)
+                foreach (UserClass.BackEffStruct backEff in exeElemlist)
                 {
-                    sww.WriteLine(abc.Value + "," + abc.Name);
+                    sww.WriteLine(backEff.Value + "," + backEff.Name);
                 }
                 sww.Close();
                 #endregion

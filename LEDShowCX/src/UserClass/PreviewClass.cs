@@ -166,27 +166,27 @@ namespace LEDShowCX.UserClass
             ArrayList paglist = new ArrayList();              //用于存储所有的分页字符串
             string[] lastpag = new string[1];           //用于存储所有的分页字符串
             BaseEntity.Text typ = (BaseEntity.Text)(pbe.Data);
-            RichTextEdit.RtfPaging aa = new RtfPaging();
-            aa.Scattered = typ.Scattered;
-            aa.VertOff = typ.Offset;
+            RichTextEdit.RtfPaging rpage = new RtfPaging();
+            rpage.Scattered = typ.Scattered;
+            rpage.VertOff = typ.Offset;
 
             //生成第一次分页图片
-            aa.LoadRtfPar(typ.RTF, pbe.Width, pbe.Height, ConstPara.EditText002);
-            if (aa.ElemEmpty)
+            rpage.LoadRtfPar(typ.RTF, pbe.Width, pbe.Height, ConstPara.EditText002);
+            if (rpage.ElemEmpty)
             {
                 return Destbmp;
             }
             // Effect 2 pages with EditText001. Every other effect pages with EditText002.
             if (pbe.Eff.s_value == 2)
             {
-                aa.LoadRtfPar(typ.RTF, pbe.Width, pbe.Height, ConstPara.EditText001);
-                aa.GetAllPage(ref Destbmp, ref paglist, ref lastpag);
+                rpage.LoadRtfPar(typ.RTF, pbe.Width, pbe.Height, ConstPara.EditText001);
+                rpage.GetAllPage(ref Destbmp, ref paglist, ref lastpag);
             }
             ///端对端显示
             else
             {
-                aa.LoadRtfPar(typ.RTF, pbe.Width, pbe.Height, ConstPara.EditText002);
-                aa.GetAllPage(ref Destbmp, ref paglist, ref lastpag);
+                rpage.LoadRtfPar(typ.RTF, pbe.Width, pbe.Height, ConstPara.EditText002);
+                rpage.GetAllPage(ref Destbmp, ref paglist, ref lastpag);
             }
 
             return Destbmp;
@@ -197,27 +197,27 @@ namespace LEDShowCX.UserClass
             ArrayList paglist = new ArrayList();              //用于存储所有的分页字符串
             string[] lastpag = new string[1];           //用于存储所有的分页字符串
             BaseEntity.Text typ = (BaseEntity.Text)(pbe.Data);
-            RtfStrokePag bbb = new RtfStrokePag();
-            bbb.Scattered = typ.Scattered;
-            bbb.VertOff = typ.Offset;
-            bbb.StrokPen = new Pen(typ.BorderColor, typ.BorderWidth);
+            RtfStrokePag strokepag = new RtfStrokePag();
+            strokepag.Scattered = typ.Scattered;
+            strokepag.VertOff = typ.Offset;
+            strokepag.StrokPen = new Pen(typ.BorderColor, typ.BorderWidth);
 
             //生成第一次分页图片
-            bbb.LoadRtfPar(typ.RTF, pbe.Width, pbe.Height, ConstPara.EditText003);
-            if (bbb.ElemEmpty)
+            strokepag.LoadRtfPar(typ.RTF, pbe.Width, pbe.Height, ConstPara.EditText003);
+            if (strokepag.ElemEmpty)
             {
                 return Destbmp;
             }
             if (pbe.Eff.s_value == 2)
             {
-                bbb.LoadRtfPar(typ.RTF, pbe.Width, pbe.Height, ConstPara.EditText001);
-                bbb.GetAllPage(ref Destbmp, ref paglist, ref lastpag);
+                strokepag.LoadRtfPar(typ.RTF, pbe.Width, pbe.Height, ConstPara.EditText001);
+                strokepag.GetAllPage(ref Destbmp, ref paglist, ref lastpag);
             }
             ///端对端显示
             else
             {
-                bbb.LoadRtfPar(typ.RTF, pbe.Width, pbe.Height, ConstPara.EditText002);
-                bbb.GetAllPage(ref Destbmp, ref paglist, ref lastpag);
+                strokepag.LoadRtfPar(typ.RTF, pbe.Width, pbe.Height, ConstPara.EditText002);
+                strokepag.GetAllPage(ref Destbmp, ref paglist, ref lastpag);
             }
 
 
@@ -255,20 +255,20 @@ namespace LEDShowCX.UserClass
             ArrayList paglist = new ArrayList();              //用于存储所有的分页字符串
             string[] lastpag = new string[1];           //用于存储所有的分页字符串
             BaseEntity.Text typ = (BaseEntity.Text)(pbe.Data);
-            RichTextEdit.RtfPaging aa = new RtfPaging();
-            aa.Scattered = typ.Scattered;
-            aa.VertOff = typ.Offset;
+            RichTextEdit.RtfPaging rpage = new RtfPaging();
+            rpage.Scattered = typ.Scattered;
+            rpage.VertOff = typ.Offset;
 
             //生成第一次分页图片
-            aa.LoadRtfPar(typ.RTF, pbe.Width, pbe.Height, ConstPara.EditText002);
-            if (aa.ElemEmpty)
+            rpage.LoadRtfPar(typ.RTF, pbe.Width, pbe.Height, ConstPara.EditText002);
+            if (rpage.ElemEmpty)
             {
                 return Destbmp;
             }
             if (pbe.Eff.s_value == 3)
             {
-                aa.LoadRtfPar(typ.RTF, pbe.Width, pbe.Height, ConstPara.EditText003);
-                aa.GetAllPage(ref Destbmp, ref paglist, ref lastpag);
+                rpage.LoadRtfPar(typ.RTF, pbe.Width, pbe.Height, ConstPara.EditText003);
+                rpage.GetAllPage(ref Destbmp, ref paglist, ref lastpag);
                 // The ushort casts wrap for a bitmap wider or taller than 65535 pixels.
                 pbe.SourceWidth = (ushort)(Destbmp.Width);
                 pbe.SourceHeight = (ushort)(Destbmp.Height);
@@ -276,8 +276,8 @@ namespace LEDShowCX.UserClass
                   //端对端显示
             else
             {
-                aa.LoadRtfPar(typ.RTF, pbe.Width, pbe.Height, ConstPara.EditText004);
-                aa.GetAllPage(ref Destbmp, ref paglist, ref lastpag);
+                rpage.LoadRtfPar(typ.RTF, pbe.Width, pbe.Height, ConstPara.EditText004);
+                rpage.GetAllPage(ref Destbmp, ref paglist, ref lastpag);
             }
 
             return Destbmp;
@@ -290,29 +290,29 @@ namespace LEDShowCX.UserClass
             ArrayList paglist = new ArrayList();              //用于存储所有的分页字符串
             string[] lastpag = new string[1];           //用于存储所有的分页字符串
             BaseEntity.Text typ = (BaseEntity.Text)(pbe.Data);
-            RichTextEdit.RtfStrokePag aa = new RtfStrokePag();
-            aa.Scattered = typ.Scattered;
-            aa.VertOff = typ.Offset;
-            aa.StrokPen = new Pen(typ.BorderColor, typ.BorderWidth);
+            RichTextEdit.RtfStrokePag strokepag = new RtfStrokePag();
+            strokepag.Scattered = typ.Scattered;
+            strokepag.VertOff = typ.Offset;
+            strokepag.StrokPen = new Pen(typ.BorderColor, typ.BorderWidth);
 
             //生成第一次分页图片
-            aa.LoadRtfPar(typ.RTF, pbe.Width, pbe.Height, ConstPara.EditText002);
-            if (aa.ElemEmpty)
+            strokepag.LoadRtfPar(typ.RTF, pbe.Width, pbe.Height, ConstPara.EditText002);
+            if (strokepag.ElemEmpty)
             {
                 return Destbmp;
             }
             if (pbe.Eff.s_value == 3)
             {
-                aa.LoadRtfPar(typ.RTF, pbe.Width, pbe.Height, ConstPara.EditText003);
-                aa.GetAllPage(ref Destbmp, ref paglist, ref lastpag);
+                strokepag.LoadRtfPar(typ.RTF, pbe.Width, pbe.Height, ConstPara.EditText003);
+                strokepag.GetAllPage(ref Destbmp, ref paglist, ref lastpag);
                 pbe.SourceWidth = (ushort)(Destbmp.Width);
                 pbe.SourceHeight = (ushort)(Destbmp.Height);
             }
                  //端对端显示
             else
             {
-                aa.LoadRtfPar(typ.RTF, pbe.Width, pbe.Height, ConstPara.EditText004);
-                aa.GetAllPage(ref Destbmp, ref paglist, ref lastpag);
+                strokepag.LoadRtfPar(typ.RTF, pbe.Width, pbe.Height, ConstPara.EditText004);
+                strokepag.GetAllPage(ref Destbmp, ref paglist, ref lastpag);
             }
             return Destbmp;
         }
