@@ -495,7 +495,7 @@ namespace RichTextEdit
                     // the call.
                     IntPtr lParam = Marshal.AllocCoTaskMem(Marshal.SizeOf(fr));
                     Marshal.StructureToPtr(fr, lParam, false);
-                    i = SendMessage(TempRicha.Handle, EM_FORMATRANGE, 1, lParam);
+                    SendMessage(TempRicha.Handle, EM_FORMATRANGE, 1, lParam);
                     Marshal.FreeCoTaskMem(lParam);
 
                     biG.ReleaseHdc(p);
@@ -721,7 +721,7 @@ namespace RichTextEdit
 
                         IntPtr lParam = Marshal.AllocCoTaskMem(Marshal.SizeOf(fr));
                         Marshal.StructureToPtr(fr, lParam, false);
-                        ln_index = SendMessage(TempRicha.Handle, EM_FORMATRANGE, 1, lParam);
+                        SendMessage(TempRicha.Handle, EM_FORMATRANGE, 1, lParam);
                         Marshal.FreeCoTaskMem(lParam);
 
                         biG.ReleaseHdc(p);
